@@ -1,0 +1,76 @@
+using UnityEngine;
+
+namespace Tavern.Core.Bots.Peoples.Customers
+{
+    /// <summary>
+    /// Order record linking food code, customer id and the customer's mark; as a struct it is
+    /// copied on assignment.
+    /// </summary>
+    public struct CustomerOrder
+    {
+        public int FoodType;
+
+        public int CustomerID;
+
+        public CustomerMark Mark;
+    }
+
+    /// <summary>
+    /// Contract the waiter and bosses use to drive a customer through seating, ordering, eating and
+    /// paying.
+    /// </summary>
+    public interface ICustomerBehaviour : IBotBehaviour
+    {
+        string CustomerType { get; }
+
+        int ID { get; set; }
+
+        void SitTheTable();
+
+        /// <summary>
+        /// Returns the food code of the order taken.
+        /// </summary>
+        int TookOrder();
+
+        void Pay();
+
+        void DeactivateCollider();
+
+        void GetDishWithFood(GameObject dish);
+
+        void ActivateDish();
+
+        void DishToGarbage();
+
+        void CurrentFoodDone();
+
+        void ReleaseDish();
+
+        void OnTableMess(bool val);
+
+        void OnTableNoise();
+
+        void GetSweets();
+
+        void GetSnacks(GameObject snacksGO);
+
+        /// <summary>
+        /// Returns whether the drink could be given.
+        /// </summary>
+        bool TryToGiveDrinks();
+
+        void ClaimBenchBonus();
+
+        /// <summary>
+        /// Debuff is named by string and adjusted by addValue.
+        /// </summary>
+        void SetDebuf(string debufType, float addValue);
+
+        void RobbedByAThief(); 
+    }
+
+    public interface ICustomerLinker
+    {
+        CustomerBehaviour CustomerBehaviour { get; }
+    }
+}

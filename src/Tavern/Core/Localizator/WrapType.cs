@@ -1,0 +1,11 @@
+namespace Tavern.Core.Localizator
+{
+    /// <summary>
+    /// Text wrapping mode for localized strings.
+    /// </summary>
+    public enum WrapType
+    {
+        Normal,
+        Half
+    }
+}
