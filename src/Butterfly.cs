@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Assets.Scripts.Tavern.Scenes.GameMap;
-using eSavca.Core.Localizator;
 using Tavern.Core.Localizator;
 using Tavern.Core.Profiler;
 using UnityEngine;

@@ -20,7 +20,6 @@ using TavernGame.SystemManagers.CollectionPiece;
 using TavernGame.SystemManagers.Sounds;
 using TavernGame.SystemManagers.Tutorial;
 using UnityEngine;
-using eSavca.Core.Localizator;
 using eSavca.Observer;
 using Tavern.Collections;
 

@@ -61,7 +61,7 @@ namespace MiniGames.Dragons
         /// Dragons managa component.
         /// </summary>
         [SerializeField]
-        private Dragon.DragonsManager _dragonsManager;
+        private Components.Dragon.DragonsManager _dragonsManager;
 
         /// <summary>
         /// How much dragons player has been killed.
@@ -73,7 +73,7 @@ namespace MiniGames.Dragons
         /// Timer component.
         /// </summary>
         [SerializeField]
-        private TimerSlider _timerComponent;
+        private Components.Timer.TimerComponent _timerComponent;
 
         /// <summary>
         /// Back button.

@@ -11,10 +11,6 @@ using Tavern.Common.Unity.Utils;
 using Tavern.Core.Localizator;
 using Tavern.Core.Profiler;
 using Tavern.Core.Resources;
-using Tavern.Core.Resources.DataController;
-using Tavern.Core.Utils.Xml;
-using Tavern.Javascripts;
-using UI.Panels.Models;
 using UnityEngine;
 
 namespace MiniGames.Farm

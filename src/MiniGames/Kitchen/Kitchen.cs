@@ -12,10 +12,6 @@ using Tavern.Common.Unity.Utils;
 using Tavern.Core.Localizator;
 using Tavern.Core.Profiler;
 using Tavern.Core.Resources;
-using Tavern.Core.Resources.DataController;
-using Tavern.Core.Utils.Xml;
-using Tavern.Javascripts;
-using UI.Panels.Models;
 using UnityEngine;
 
 namespace MiniGames.Kitchen
@@ -37,7 +33,7 @@ namespace MiniGames.Kitchen
         [SerializeField]
         private Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton.ThreeStates_Button _backBtn;
         [SerializeField]
-        private TimerSlider _timerComponent;
+        private Timer.TimerComponent _timerComponent;
         [SerializeField]
         private Transform[] _dishPositions;
         [SerializeField]

@@ -10,7 +10,6 @@ using Tavern.Common.Links;
 using Tavern.Common.Notifications;
 using Tavern.Common.Unity.Utils;
 using Tavern.Core;
-using Tavern.Core.HighlightingSystem.Presenters;
 using Tavern.Core.HighlightingSystem.View2D;
 using Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton;
 using Tavern.Core.Localizator;
@@ -41,7 +40,7 @@ namespace MiniGames.Klondike
         [SerializeField]
         ThreeStates_Button _backBtn = null;
         [SerializeField]
-        TimerSlider _timerComponent = null;
+        Timer.TimerComponent _timerComponent = null;
         /// <summary>
         /// Static, so items can read it from their Init. It stays null until the XML has loaded.
         /// </summary>

@@ -6,7 +6,6 @@ using UnityEngine.SceneManagement;
 
 using eSavca.Observer;
 using Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton;
-using Tavern.Core.PlatformManager;
 using MiniGames.Paddock.Components;
 using Tavern.Core.Profiler;
 using Tavern.Common.Links;
@@ -230,17 +229,17 @@ namespace MiniGames.Paddock
 
                     if (itemCollect == 1)
                     {
-                        _eggCollector.AddToCollection();
+                        _eggCollector.AddToCollection(1);
                         ((Action<object>)e.MethOut)(new Pack { Parameters = new object[] { _eggCollector.transform.position, true } });
                     }
                     else if (itemCollect == 2)
                     {
-                        _cheeseCollector.AddToCollection();
+                        _cheeseCollector.AddToCollection(1);
                         ((Action<object>)e.MethOut)(new Pack { Parameters = new object[] { _cheeseCollector.transform.position, true } });
                     }
                     else if (itemCollect == 3)
                     {
-                        _meatCollector.AddToCollection();
+                        _meatCollector.AddToCollection(1);
                         ((Action<object>)e.MethOut)(new Pack { Parameters = new object[] { _meatCollector.transform.position, true } });
                     }
                     else

@@ -113,6 +113,10 @@ namespace Tavern.Collections {
 		BonusSong5,
 		BonusSong6,
 		BonusSong7,
+
+		// The names BgMusicManager gives the tavern's and the castle's music.
+		Bar = Tavern,
+		RoomWithImages = Castle,
 	}
 
 	public enum RoomFxTypes {

@@ -14,13 +14,9 @@ using Tavern.Common.Notifications;
 using Tavern.Common.Unity.Utils;
 using Tavern.Core.Localizator;
 using Tavern.Core.Resources;
-using Tavern.Core.SoundGame;
-using Tavern.Core.UI.AnimationPresets;
-using Tavern.Root;
 using Tavern.Common.EventSystem.Streams;
 
 using Tavern.Collections;
-using Tavern.View.UI.MemoriesTutorial;
 using TavernGame.Notifications.NotificationTypes.LevelEnterCost;
 using TavernGame.src.Notifications.NotificationTypes;
 using TavernGame.src.Notifications.NotificationTypes.Wardrobe;

@@ -241,6 +241,27 @@ namespace MiniGames.Klondike.Wagon
             })));
         }
 
+        /// <summary>
+        /// Runs as the hook turns back from an item it cannot pull: a spark and a dent where it
+        /// struck, or, for a bomb, an explosion whose wave takes the items around it.
+        /// </summary>
+        private void OnReturnFromHit(RaycastHit2D rayHit)
+        {
+            var point = new Vector3(rayHit.point.x, rayHit.point.y, 0f);
+            if (rayHit.collider.GetComponent<GrabObject>().Bomb)
+            {
+                Instantiate(_fireExplosion, point, Quaternion.identity);
+                _currentWave = Instantiate(_bombHitWave, rayHit.collider.transform.position, Quaternion.identity);
+                _currentWave.AddEventListener(OnEventHandler);
+                _currentWave.Initialize();
+            }
+            else
+            {
+                Instantiate(_sparkFx, point, Quaternion.identity);
+                Instantiate(_holesPrefebs[UnityEngine.Random.Range(0, _holesPrefebs.Count)], point, Quaternion.identity).transform.parent = rayHit.collider.transform;
+            }
+        }
+
         private void ResumeMove()
         {
             _rBody.isKinematic = false;

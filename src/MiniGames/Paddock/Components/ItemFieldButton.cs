@@ -1,5 +1,4 @@
 using System;
-using Tavern.Core.HighlightingSystem.Enums;
 using Tavern.Core.HighlightingSystem.View3D;
 using UnityEngine;
 using Random = UnityEngine.Random;

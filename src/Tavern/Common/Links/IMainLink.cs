@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using sydaVio.Observer;
+using eSavca.Observer;
 using Tavern.Collections;
 using Tavern.Common.Notifications;
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using sydaVio.Observer.Unity;
+using eSavca.Observer.Unity;
 
 namespace Tavern.Common.Links {
 

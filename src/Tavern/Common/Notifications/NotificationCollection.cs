@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Tavern.Common.STD;
 
 namespace Tavern.Common.Notifications
 {
@@ -53,6 +52,10 @@ namespace Tavern.Common.Notifications
             {NotificationType.CarnivalEnd,"Notifications/EndLevel/EndCarnival"},
             {NotificationType.InfoChest,"Notifications/Info/InfoChest"},
             {NotificationType.InfoMess,"Notifications/Info/InfoMess"},
+            {NotificationType.OnCollectionPiece,"Notifications/Collections/GettingCollectionItem"},
+            {NotificationType.InDevelopingWindow,"Notifications/InDeveloping"},
+            {NotificationType.ShowAllCollections,"Notifications/Collections/AllCollections"},
+            {NotificationType.InfoCollection,"Notifications/Info/InfoCollection"},
         };
     }
 }

@@ -57,5 +57,22 @@ namespace Tavern.Common.Notifications
         CarnivalEnd,
         InfoChest,
         InfoMess,
+
+        // The names callers give some of the windows above.
+        Notification_SelectProfile = ProfileWindow,
+        ProfileManager_Window = ProfileWindow,
+        Notification_CreateProfile = ProfileCreateWindow,
+        ProfileCreator_Window = ProfileCreateWindow,
+        ProfileDestroyer_Window = ProfileDeleteWindow,
+        NotificationNotReady = InDevelopingWindow,
+        NotificationNotPermittedInTrial = AlertWindow,
+        YesMessage = AlertWindow,
+        NewType = AlertWindow,
+        BlockGameForStory = AlertWindow,
+        UnknownProblem = AlertWindow,
+        Pause = MenuLinks,
+        Instruction = InfoHelpMinigames,
+        WardrobeInfo = Wardrobe,
+        SaveWindow = ExitWindow,
     }
 }

@@ -1,6 +1,5 @@
 using Tavern.Common.Links;
 using Tavern.Core.Profiler;
-using Tavern.Core.Statemachine;
 using TavernGame;
 
 namespace Tavern.Core.Cheats

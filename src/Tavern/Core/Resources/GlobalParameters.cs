@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Tavern.Core.Profiler.Data;
-using Tavern.Core.Profiler.Data.User;
+using static Tavern.Core.Profiler.Data.User;
 using Tavern.Core.Resources.Tasks;
 using Tavern.Core.Resources.XmlProtocols;
 using eSavca.Observer;

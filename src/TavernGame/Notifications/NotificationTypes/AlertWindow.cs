@@ -5,7 +5,6 @@ using eSavca.Observer;
 using Tavern.Common.Unity.Utils;
 using Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton;
 using Tavern.Core.Localizator;
-using Tavern.Core.SoundGame;
 using UnityEngine;
 using TavernGame.Notifications;
 using TavernGame.Notifications.NotificationTypes;

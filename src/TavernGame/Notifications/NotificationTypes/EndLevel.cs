@@ -5,7 +5,6 @@ using Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton;
 using Tavern.Core.Localizator;
 using Tavern.Core.Profiler;
 using Tavern.Core.Resources;
-using Tavern.Core.Builder;
 using UnityEngine;
 
 namespace TavernGame.Notifications.NotificationTypes

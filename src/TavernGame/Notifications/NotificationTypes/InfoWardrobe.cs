@@ -3,7 +3,7 @@ using Tavern.Common.Unity.Utils;
 using Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton;
 using Tavern.Core.Localizator;
 using Tavern.Collections;
-using Main;
+using static TavernGame.Main;
 using UnityEngine;
 
 namespace TavernGame.Notifications.NotificationTypes

@@ -6,7 +6,6 @@ using Tavern.Common.Unity.Utils;
 using Tavern.Core;
 using Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton;
 using Tavern.Core.Localizator;
-using Tavern.Core.Observer;
 using Tavern.Core.Profiler;
 using UnityEngine;
 using eSavca.Observer;

@@ -1,4 +1,4 @@
-using Main;
+using static TavernGame.Main;
 using Tavern.Common.Unity.Utils;
 using Tavern.Core.Localizator;
 using Tavern.Core.Profiler;

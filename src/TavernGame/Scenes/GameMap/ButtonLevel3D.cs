@@ -1,6 +1,5 @@
 using UnityEngine;
 using Tavern.Common.Unity.Utils;
-using Tavern.Locator;
 using eSavca.Observer;
 using Tavern.Collections;
 using Tavern.Core.Localizator;

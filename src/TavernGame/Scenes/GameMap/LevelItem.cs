@@ -1,11 +1,10 @@
 using System;
 using System.Collections;
 using System.Linq;
-using Main;
+using static TavernGame.Main;
 using Tavern.Collections;
 using Tavern.Core.Localizator;
 using Tavern.Core.Profiler;
-using Tavern.Core.Utils;
 using TavernGame.Scenes.GameMap.LevelToolTip;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 namespace TavernGame.Scenes.GuiElements {
 	using eSavca.Observer;
-	using Tavern.Collections.Other;
 	using UnityEngine;
 	using Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton;
 	using Tavern.Common.EventSystem.Streams;

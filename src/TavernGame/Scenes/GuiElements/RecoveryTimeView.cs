@@ -1,6 +1,4 @@
 using System;
-using Tavern.Utils;
-using TavernGame.Scenes.Main.TavernRoom.Kitchen;
 using UnityEngine;
 
 namespace TavernGame.Scenes.GuiElements

@@ -5,7 +5,6 @@ using UnityEngine;
 using eSavca.Observer;
 using Tavern.Core.Profiler;
 using Tavern.Collections;
-using Tavern.Core.Music;
 
 namespace TavernGame.Scenes.MainMenu
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using sydaVio.Observer;
+using eSavca.Observer;
 using Tavern.Collections;
 using Tavern.Common.EventSystem;
 using Tavern.Common.EventSystem.Streams;

@@ -34,6 +34,8 @@ namespace TavernGame.Scenes.Shop
         B3Bar,
         B3Window,
         B3Entrance,
-        B3WallDecor
+        B3WallDecor,
+
+        NIL
     }
 }

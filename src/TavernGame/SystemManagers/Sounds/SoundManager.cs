@@ -265,7 +265,7 @@ namespace TavernGame.SystemManagers.Sounds
             _musicPlayer.Pause();
         }
 
-        public void PlayMusic(bool play)
+        public void PlayMusic(bool play = true)
         {
             if (play)
             {

@@ -7,8 +7,6 @@ using Tavern.Common.Links;
 using Tavern.Common.Notifications;
 using Tavern.Common.Unity.Utils.Tutorial;
 using Tavern.Core.Profiler;
-using Tavern.Settings;
-using Tavern.Settings.Main;
 using UnityEngine;
 
 namespace TavernGame.SystemManagers.Tutorial

@@ -4,6 +4,7 @@ using Tavern.Collections;
 using Tavern.Common.Links;
 using Tavern.Common.Unity.Utils;
 
+using eSavca.Observer.Unity;
 using UnityEngine;
 
 namespace MiniGames.Dragons.Components.Gun

@@ -7,7 +7,6 @@ using Tavern.Common.Links;
 using Tavern.Common.Notifications;
 using Tavern.Core.HighlightingSystem.View2D;
 using Tavern.Core.HighlightingSystem.View3D;
-using UI.Panels.Models;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

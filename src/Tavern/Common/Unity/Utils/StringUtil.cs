@@ -139,7 +139,7 @@ namespace Tavern.Common.Unity.Utils
         /// line ends in "\r\n". Half wrap type halves width with integer division, for example 41
         /// gives 20.
         /// </summary>
-        public static string WordWrap(string text, int width)
+        public static string WordWrap(this string text, int width)
         {
             switch (LocalizatorManager.Instance.GetWrapType()) {
                 case WrapType.Half:

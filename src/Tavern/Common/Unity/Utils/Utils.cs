@@ -20,7 +20,7 @@ namespace Tavern.Common.Unity.Utils
             camera.orthographicSize = orthoSizeFull; 
         }
 
-        public static void ClearContainer(Transform container)
+        public static void ClearContainer(this Transform container)
         {
             // Destroy is deferred, so the container still lists these children until the end of
             // the frame.
@@ -92,7 +92,7 @@ namespace Tavern.Common.Unity.Utils
             return keycodes;
         }
 
-        public static void SetStaticRecursively(GameObject go)
+        public static void SetStaticRecursively(this GameObject go)
         {
             if (go == null)
             {
@@ -106,7 +106,7 @@ namespace Tavern.Common.Unity.Utils
             }
         }
 
-        public static void SetLayerRecursively(GameObject go, int layerNumber) {
+        public static void SetLayerRecursively(this GameObject go, int layerNumber) {
             if (go == null) {
                 return;
             }

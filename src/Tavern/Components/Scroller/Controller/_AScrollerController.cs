@@ -7,6 +7,9 @@ namespace Tavern.Components.Scroller.Controller
 {
     public abstract class _AScrollerController : EMonoObject
     {
+        public const string PinValue = "PinValue";
+        public const string PinReleased = "PinReleased";
+
         [SerializeField]
         private Vector2 _pinBorder = Vector2.zero;
         [SerializeField]

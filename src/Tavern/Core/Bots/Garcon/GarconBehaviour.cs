@@ -1,17 +1,12 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using EasyAnim;
 using eSavca.Observer;
 using Tavern.Common.EventSystem.Streams;
-using Tavern.Common.Model;
 using Tavern.Common.Unity.Utils;
 using Tavern.Core.Bots.Generic;
 using Tavern.Core.Bots.Garcon.GarconStates;
 using Tavern.Core.Bots.Peoples.Customers;
-using Tavern.Core.Systems;
-using Tavern.Logic.Model.Common.Room.Const;
-using Tavern.Neuro;
 using UnityEngine;
 
 namespace Tavern.Core.Bots.Garcon
@@ -291,8 +286,10 @@ namespace Tavern.Core.Bots.Garcon
 
         //Свойство хранящее текущее состояние официанта
 
-        public IActions CurrentState { get; private set; }
-        public IActions PreviousState { get; set; }
+        public _AGarconState CurrentState { get; private set; }
+        public _AGarconState PreviousState { get; set; }
+        IActions IBotBehaviour.CurrentState { get { return CurrentState; } }
+        IActions IBotBehaviour.PreviousState { get { return PreviousState; } set { PreviousState = (_AGarconState)value; } }
 
         //Свойства для быстрого обращения к состояниям официанта,  можно было использовать Singleton,
         // но есть мысли, что будет несколько официантов с разными настройками, так и оставим

@@ -3,14 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using eSavca.Observer;
 using eSavca.Observer.Unity;
-using Tavern.Common.Core.Bots.Objects;
 using Tavern.Common.Unity.Utils;
 using UnityEngine;
 using Tavern.Core.Bots.Peoples.Bosses.Rogue;
 using Tavern.Core.Bots.Peoples.Customers;
-using Tavern.Bots.DishMachines.Meat;
 using Tavern.Core;
-using Tavern.Bots.DishMachines.Honey;
 
 namespace Tavern.Core.Bots.Garcon
 {

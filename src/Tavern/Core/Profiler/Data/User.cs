@@ -2,11 +2,8 @@ using System;
 using Tavern.Collections;
 using System.Collections.Generic;
 using Tavern.Common.Links;
-using TavernGame.Profiler;
 using TavernGame.Scenes.Shop;
 using Tavern.Common.Notifications;
-using Tavern.DungeonGeneration;
-using TavernGame.Carnival;
 using Tavern.Core.Localizator;
 
 namespace Tavern.Core.Profiler.Data

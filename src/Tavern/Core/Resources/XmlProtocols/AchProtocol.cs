@@ -13,7 +13,7 @@ namespace Tavern.Core.Resources.XmlProtocols
     {
         [XmlArray("AchObjects")]
         [XmlArrayItem("AchObject", typeof(AchXmlElement))]
-        public AchXmlElement[] Achs { get; private set; }
+        public AchXmlElement[] Achs { get; set; }
         
     }
 
@@ -21,9 +21,9 @@ namespace Tavern.Core.Resources.XmlProtocols
     public class AchXmlElement
     {
         [XmlAttribute("type")]
-        public int Type { get; private set; }
+        public int Type { get; set; }
 
         [XmlAttribute("winValue")]
-        public int WinValue { get; private set; }
+        public int WinValue { get; set; }
     }
 }

@@ -11,36 +11,36 @@ namespace Tavern.Core.Resources.XmlProtocols
     public class CarnivalProtocol : IProtocol
     {
         [XmlAttribute("lifes")]
-        public int Lifes { get; private set; }
+        public int Lifes { get; set; }
 
         [XmlElement("Dish")]
-        public DefaultComponent Dish { get; private set; }
+        public DefaultComponent Dish { get; set; }
 
         [XmlElement("GarbageCollector")]
-        public DefaultComponentWithCoords GarbageCollector { get; private set; }
+        public DefaultComponentWithCoords GarbageCollector { get; set; }
 
         [XmlElement("FoodLeftovers")]
-        public DefaultComponent FoodLeftOvers { get; private set; }
+        public DefaultComponent FoodLeftOvers { get; set; }
 
         [XmlElement("MeatMachine")]
-        public FoodCarnival Meat { get; private set; }
+        public FoodCarnival Meat { get; set; }
 
         [XmlElement("Beer")]
-        public FoodCarnival Beer { get; private set; }
+        public FoodCarnival Beer { get; set; }
 
         [XmlElement("Popcorn")]
-        public FoodCarnival Popcorn { get; private set; }
+        public FoodCarnival Popcorn { get; set; }
 
         [XmlArrayItem("Customer", typeof(CustomerProps))]
         [XmlArray("Customers")]
-        public CustomerProps[] CustomerProps { get; private set; }
+        public CustomerProps[] CustomerProps { get; set; }
 
         [XmlArray("Tables")]
         [XmlArrayItem("Table", typeof(RoomTables))]
-        public RoomTables[] Table { get; private set; }
+        public RoomTables[] Table { get; set; }
 
         [XmlElement("GoldPrize")]
-        public PrizeCarnival GoldPrizeEndLevel { get; private set; }
+        public PrizeCarnival GoldPrizeEndLevel { get; set; }
     }
 
     /// <summary>
@@ -50,13 +50,13 @@ namespace Tavern.Core.Resources.XmlProtocols
     public class PrizeCarnival
     {
         [XmlAttribute("heart1")]
-        public int Heart1Left { get; private set; }
+        public int Heart1Left { get; set; }
 
         [XmlAttribute("heart2")]
-        public int Heart2Left { get; private set; }
+        public int Heart2Left { get; set; }
 
         [XmlAttribute("heart3")]
-        public int Heart3Left { get; private set; }
+        public int Heart3Left { get; set; }
     }
 
     [Serializable]
@@ -66,6 +66,6 @@ namespace Tavern.Core.Resources.XmlProtocols
         /// Read from the timeToCook attribute.
         /// </summary>
         [XmlAttribute("timeToCook")]
-        public float CookTime { get; private set; }
+        public float CookTime { get; set; }
     }
 }

@@ -12,7 +12,7 @@ namespace Tavern.Core.Resources.XmlProtocols
     {
         [XmlArray("Customers")]
         [XmlArrayItem("Customer", typeof(Customer))]
-        public Customer[] Customers { get; private set; }
+        public Customer[] Customers { get; set; }
 
         /// <summary>
         /// Each "Boss" item is read as BossExtended, so the base Boss attributes and the extended
@@ -20,13 +20,13 @@ namespace Tavern.Core.Resources.XmlProtocols
         /// </summary>
         [XmlArray("Bosses")]
         [XmlArrayItem("Boss", typeof(BossExtended))]
-        public BossExtended[] Bosses { get; private set; }
+        public BossExtended[] Bosses { get; set; }
 
         [XmlElement("Musician")]
-        public MusicianParams Musician { get; private set; }
+        public MusicianParams Musician { get; set; }
 
         [XmlElement("Buffs")]
-        public BuffsParam Buffs { get; private set; }
+        public BuffsParam Buffs { get; set; }
     }
 
     /// <summary>
@@ -36,10 +36,10 @@ namespace Tavern.Core.Resources.XmlProtocols
     public class MusicianParams
     {
         [XmlAttribute("playingTime")]
-        public float PlayTime { get; private set; }
+        public float PlayTime { get; set; }
 
         [XmlAttribute("addingLife")]
-        public float AddLifePercent { get; private set; }
+        public float AddLifePercent { get; set; }
     }
 
     /// <summary>
@@ -49,28 +49,28 @@ namespace Tavern.Core.Resources.XmlProtocols
     public class BuffsParam
     {
         [XmlAttribute("childToPeasant")]
-        public float ChildToPeasant { get; private set; }
+        public float ChildToPeasant { get; set; }
 
         [XmlAttribute("knightToPeasant")]
-        public float KnightToPeasant { get; private set; }
+        public float KnightToPeasant { get; set; }
 
         [XmlAttribute("peasantToChild")]
-        public float PeasantToChild { get; private set; }
+        public float PeasantToChild { get; set; }
 
         [XmlAttribute("eliteToChild")]
-        public float EliteToChild { get; private set; }
+        public float EliteToChild { get; set; }
 
         [XmlAttribute("childToElite")]
-        public float ChildToElite { get; private set; }
+        public float ChildToElite { get; set; }
 
         [XmlAttribute("knightToElite")]
-        public float KnightToElite { get; private set; }
+        public float KnightToElite { get; set; }
 
         [XmlAttribute("peasantToKnight")]
-        public float PeasantToKnight { get; private set; }
+        public float PeasantToKnight { get; set; }
 
         [XmlAttribute("eliteToKnight")]
-        public float EliteToKnight { get; private set; }
+        public float EliteToKnight { get; set; }
     }
 
     /// <summary>
@@ -80,34 +80,34 @@ namespace Tavern.Core.Resources.XmlProtocols
     public class Boss
     {
         [XmlAttribute("type")]
-        public int Type { get; private set; }
+        public int Type { get; set; }
 
         [XmlAttribute("bundleLink")]
-        public string BundleLink { get; private set; }
+        public string BundleLink { get; set; }
     }
 
     [Serializable]
     public class BossExtended : Boss
     {
         [XmlAttribute("orderTime")]
-        public int OrderTime { get; private set; }
+        public int OrderTime { get; set; }
 
         [XmlAttribute("eatingTime")]
-        public int EatingTime { get; private set; }
+        public int EatingTime { get; set; }
 
         [XmlAttribute("peaceTime")]
-        public float PeaceTime { get; private set; }
+        public float PeaceTime { get; set; }
 
         [XmlAttribute("poisonFoodFrequency")]
-        public int PoisonFoodFreq { get; private set; }
+        public int PoisonFoodFreq { get; set; }
 
         [XmlAttribute("teleportingFrequency")]
-        public int ThiefTeleportingFrq { get; private set; }
+        public int ThiefTeleportingFrq { get; set; }
 
         [XmlAttribute("waitAndSteal")]
-        public int ThiefDelayBeforeSteal { get; private set; }
+        public int ThiefDelayBeforeSteal { get; set; }
 
         [XmlAttribute("paying")]
-        public int RogueBossPaying { get; private set; }
+        public int RogueBossPaying { get; set; }
     }
 }

@@ -10,9 +10,9 @@ namespace Tavern.Core.Resources.XmlProtocols
     public class Interval
     {
         [XmlAttribute("min")]
-        public float Min { get; private set; }
+        public float Min { get; set; }
 
         [XmlAttribute("max")]
-        public float Max { get; private set; }
+        public float Max { get; set; }
     }
 }

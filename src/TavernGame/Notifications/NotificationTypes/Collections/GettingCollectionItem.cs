@@ -3,13 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using Tavern.Common.Unity.Utils;
 using Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton;
+using ThreeStatesButton = Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton;
 using Tavern.Core.Localizator;
 using Tavern.Core.Profiler;
-using Tavern.Core.Profiler.Data.User;
+using static Tavern.Core.Profiler.Data.User;
 using UnityEngine;
 using eSavca.Observer;
-using TavernGame.Notifications.NotificationTypes.Infrastructure;
-using Tavern.Core.SoundController;
 using Component = UnityEngine.Component;
 
 namespace TavernGame.Notifications.NotificationTypes.Collections

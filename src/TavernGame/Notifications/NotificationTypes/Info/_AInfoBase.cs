@@ -1,9 +1,8 @@
-using Main;
+using static TavernGame.Main;
 using Tavern.Collections;
 using Tavern.Common.Unity.Utils;
 using Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton;
 using Tavern.Core.Localizator;
-using Tavern.Core.Manager;
 using UnityEngine;
 
 namespace TavernGame.Notifications.NotificationTypes.Info

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Main;
+using static TavernGame.Main;
 using Tavern.Collections;
 using Tavern.Common.Unity.Utils;
 using Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton;
 using Tavern.Core.Localizator;
-using Tavern.Core.Manager;
-using TavernGame.Levels;
 using UnityEngine;
 using Utils = Tavern.Common.Unity.Utils.Utils;
 using Object = System.Object;

@@ -2,11 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
-using Main;
+using static TavernGame.Main;
 using Tavern.Collections;
 using Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton;
 using Tavern.Core.Localizator;
-using Tavern.Core.Manager;
 using Tavern.Core.Profiler;
 using UnityEngine;
 

@@ -5,7 +5,6 @@ using Tavern.Core;
 using Tavern.Common.Unity.Utils;
 using Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton;
 using Tavern.Core.Profiler;
-using Tavern.Core.Observer;
 using Tavern.Core.Localizator;
 using UnityEngine;
 

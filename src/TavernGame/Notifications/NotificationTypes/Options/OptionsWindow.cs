@@ -1,5 +1,4 @@
 using System;
-using Assets.Scripts.Notifications;
 using eSavca.Observer;
 using Tavern.Collections;
 using Tavern.Common.Unity.Utils;

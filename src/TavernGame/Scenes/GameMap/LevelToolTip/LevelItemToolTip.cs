@@ -1,4 +1,4 @@
-using Main;
+using static TavernGame.Main;
 
 using Tavern.Collections;
 using Tavern.Core.Localizator;

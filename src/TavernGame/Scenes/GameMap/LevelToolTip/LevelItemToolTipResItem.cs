@@ -1,5 +1,4 @@
 using Tavern.Core.Profiler;
-using Tavern.Core.Utils;
 
 using UnityEngine;
 

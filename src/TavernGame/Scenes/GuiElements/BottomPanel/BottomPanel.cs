@@ -3,7 +3,6 @@ namespace TavernGame.Scenes.GuiElements.BottomPanel {
 	using eSavca.Observer.Unity;
 	using eSavca.Observer;
 	using Pathfinding;
-	using TavernGame.Core.MapSystem;
 
 	/// <summary>
 	/// Empty MonoBehaviour, so it only marks the bottom panel object.

@@ -3,6 +3,7 @@ namespace TavernGame.Scenes.GuiElements.Buttons {
 	using Tavern.Collections;
 	using Tavern.Common.Notifications;
 	using eSavca.Observer;
+	using UnityEngine;
 
 
 	class BagBtn : ThreeStates_Button {

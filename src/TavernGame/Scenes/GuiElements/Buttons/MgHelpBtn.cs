@@ -3,7 +3,6 @@ namespace TavernGame.Scenes.GuiElements.Buttons {
 	using UnityEngine;
 	using Tavern.Collections;
 	using Tavern.Common;
-    using Tavern.Common.Highlighting;
 	using Tavern.Core.Profiler;
 	using Tavern.Common.Notifications;
 	using eSavca.Observer;

@@ -2,6 +2,7 @@ namespace TavernGame.Scenes.GuiElements.Buttons {
 	using Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton;
 	using Tavern.Collections;
 	using eSavca.Observer;
+	using UnityEngine;
 
 
 	class ShopBtn : ThreeStates_Button {

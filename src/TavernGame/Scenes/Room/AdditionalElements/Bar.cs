@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using eSavca.Observer;
 using eSavca.Observer.Unity;
-using RiverTools;
 using Tavern.Collections;
 using Tavern.Common.Unity.Utils;
 using Tavern.Core.Bots.Garcon;

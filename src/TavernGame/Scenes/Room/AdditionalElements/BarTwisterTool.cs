@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using eSavca.Observer;
-using RiverTools;
 using Tavern.Collections;
 using Tavern.Common.EventSystem.Streams;
 using Tavern.Common.Unity.Utils;

@@ -8,7 +8,6 @@ using Tavern.Common.EventSystem.Streams;
 using Tavern.Common.Unity.Utils;
 using Tavern.Core.Bots.Garcon;
 using Tavern.Core.Bots.Garcon.GarconStates;
-using Tavern.Core.Bots.Garcon.StateCommands;
 using Tavern.Core.Bots.Peoples.Customers;
 using Tavern.Core.HighlightingSystem.View3D;
 using Tavern.Core.Profiler;

@@ -7,7 +7,6 @@ using Tavern.Common.EventSystem.Streams;
 using Tavern.Common.Unity.Utils;
 using Tavern.Core.Bots.Garcon;
 using Tavern.Core.Bots.Garcon.GarconStates;
-using Tavern.Core.Bots.Garcon.StateCommands;
 using Tavern.Core.Bots.Pet;
 using Tavern.Core.HighlightingSystem.View3D;
 using Tavern.Core.Profiler;

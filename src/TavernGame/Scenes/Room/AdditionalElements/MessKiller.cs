@@ -1,5 +1,4 @@
 using eSavca.Observer;
-using TavernGame.Scenes.Main;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

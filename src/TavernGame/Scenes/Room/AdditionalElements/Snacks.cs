@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using eSavca.Observer;
 using eSavca.Observer.Unity;
-using TavernGame.Scenes.Main;
 using UnityEngine;
 using Tavern;
 using Tavern.Core;

@@ -1,5 +1,4 @@
 using eSavca.Observer;
-using TavernGame.Scenes.Main;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -111,7 +110,7 @@ namespace TavernGame.Scenes.Room.AdditionalElements {
 					// Raises the MessKiller request count by one per mess.
 					_messKiller.Accessible = true;
 
-					Main.Main.SoundManager.PlaySound(RoomSoundsCollection.TableMess);
+					Main.SoundManager.PlaySound(RoomSoundsCollection.TableMess);
 					break;
 
 				case ("RogueMessTable"):
@@ -140,7 +139,7 @@ namespace TavernGame.Scenes.Room.AdditionalElements {
 						chair.OnChairTurnsFull();
 					}
 
-					Main.Main.SoundManager.PlaySound(RoomSoundsCollection.TableMess);
+					Main.SoundManager.PlaySound(RoomSoundsCollection.TableMess);
 					break;
 
 				// Only the flag and the chairs are reset here. The MessKiller count is dropped
@@ -251,7 +250,7 @@ namespace TavernGame.Scenes.Room.AdditionalElements {
 				int
 					childCount = _tableDishContainers[indexContainer].transform.childCount >= 1 ? 1 : 0;
 
-				if (childCount > 0) Main.Main.SoundManager.PlaySound(RoomSoundsCollection.CustomerHitTable);
+				if (childCount > 0) Main.SoundManager.PlaySound(RoomSoundsCollection.CustomerHitTable);
 
 				// timeRelation grows each loop and is never reset, so later containers bounce
 				// higher and longer. Example: 0.5 can become up to 0.625.

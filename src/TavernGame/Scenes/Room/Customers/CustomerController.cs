@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using eSavca.Observer;
 using eSavca.Observer.Unity;
-using Main;
+using static TavernGame.Main;
 using Tavern.Collections;
 using Tavern.Common.EventSystem.Streams;
 using Tavern.Core.Bots.Garcon;
@@ -314,7 +314,7 @@ namespace TavernGame.Scenes.Room.Customers
                         go.transform.parent = _customerBehaviour.transform;
                         go.transform.position = go.transform.position = CustomerBehaviour.BubbleContainer.transform.position;
                         go.transform.eulerAngles = Vector3.zero;
-                        go.GetComponent<DebufViewer>().Initialize((Pack)result.Data);
+                        go.GetComponent<DebufViewer>().Initialize((Pack)result.Data, true);
                     }
                     else
                         DispatchEvent(result);

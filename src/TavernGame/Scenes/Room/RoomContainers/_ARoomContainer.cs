@@ -1,6 +1,6 @@
 using System;
-using sydaVio.Observer;
-using sydaVio.Observer.Unity;
+using eSavca.Observer;
+using eSavca.Observer.Unity;
 using Tavern.Common;
 using Tavern.Common.EventSystem;
 using Tavern.Common.EventSystem.Streams;
@@ -16,7 +16,7 @@ namespace TavernGame.Scenes.Room.RoomContainers
     /// </summary>
     public abstract class _ARoomContainer : EMonoObject
     {
-        protected RoomContainerTypes Type = RoomContainerTypes.NONE;
+        protected RoomContainerTypes Type = RoomContainerTypes.None;
 
         private void Awake()
         {

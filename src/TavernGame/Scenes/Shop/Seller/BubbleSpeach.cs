@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Globalization;
 using System.Text;
-using Main;
+using static TavernGame.Main;
 using Tavern.Collections;
 using Tavern.Common.Unity.Utils;
 using UnityEngine;

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Tavern.Core.Localizator;
-using Tavern.Core.Localizator.DataCalculator;
 using UnityEngine;
-using Utils;
 
 namespace TavernGame.Scenes.Shop.Seller
 {

@@ -1,5 +1,5 @@
 using eSavca.Observer;
-using Main;
+using static TavernGame.Main;
 using Tavern.Collections;
 using Tavern.Core.HighlightingSystem.View3D;
 

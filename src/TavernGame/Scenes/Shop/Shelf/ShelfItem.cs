@@ -6,10 +6,8 @@ using Tavern.Common.Unity.Utils;
 using Tavern.Core;
 using Tavern.Core.Localizator;
 using Tavern.Core.Localizator.Data;
-using Tavern.Core.NavigationSystems.Notifications;
 using Tavern.Core.Profiler;
 using Tavern.Core.Resources;
-using Tavern.Core.Resources.RendererFilling;
 using Tavern.Core.Resources.XmlProtocols;
 using UnityEngine;
 

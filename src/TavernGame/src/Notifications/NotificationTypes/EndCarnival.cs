@@ -5,7 +5,6 @@ using Tavern.Core.Localizator;
 using Tavern.Core.Profiler;
 using Tavern.Core.Resources;
 using Tavern.Collections;
-using Tavern.Core.Builder;
 using TavernGame.Notifications;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using Tavern.Common.Unity.Scenes.Map.MapObjectsPipeline;
 using UnityEngine;
 using Tavern.Common.Notifications;
 using Tavern.Core.Profiler;
@@ -7,7 +6,6 @@ using Tavern.Core.Resources;
 using Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton;
 using eSavca.Observer;
 using System;
-using Tavern.Core.Music;
 
 namespace TavernGame.src.Scenes.MainMenu
 {

@@ -182,7 +182,7 @@ namespace Tavern.Core.Bots.Garcon.GarconStates
                     Garcon.DispatchEvent(new ERespond("Garcon:OnDishTook", dish.CustomerOrder().Value.CustomerID));
                     Garcon.RHandPlateData = new GarconBehaviour.GarconOnPlateObject()
                     {
-                        ObjectType = dish.PoisonedFood() ? GarconBehaviour.GarconOnPlateObjectTypes.PoisonedFood : GarconBehaviour.GarconOnPlateObjectTypes.CustomerOrderFood,
+                        ObjectType = dish.PoisonedFood() ? GarconBehaviour.GarconOnPlateObjectTypes.CustomerOrderFoodPoisoned : GarconBehaviour.GarconOnPlateObjectTypes.CustomerOrderFood,
                         CustomerOrder = dish.CustomerOrder(),
                         GOInHand = dish.GetGameObject()
                     };

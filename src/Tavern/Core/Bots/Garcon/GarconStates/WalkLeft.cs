@@ -331,7 +331,7 @@ namespace Tavern.Core.Bots.Garcon.GarconStates
                 {
                     // The mark is unsubscribed before the order is sent with AddOrder, and the
                     // left hand is then emptied.
-                    Links.Instance.Main.PlaySound(RoomSoundsCollection.GarconGiveCookOrder, isSoundBlended: true);
+                    Links.Instance.Main.PlaySound(RoomSoundsCollection.GarconGiveCookOrder, breakable: true);
                     //предача заказу до стрижні
                     Garcon.UnsubscribeCustomerMark(Garcon.LHandPlateData.CustomerOrder.Value.Mark);
 

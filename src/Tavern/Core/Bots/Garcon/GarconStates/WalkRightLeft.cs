@@ -380,7 +380,7 @@ namespace Tavern.Core.Bots.Garcon.GarconStates
                 var hasLeftHandGivedOrder = false;
                 if (twisterHasEmptySlot && Garcon.RHandPlateData.ObjectType == GarconBehaviour.GarconOnPlateObjectTypes.CustomerOrderPaper)
                 {
-                    Common.Links.Links.Instance.Main.PlaySound(Collections.RoomSoundsCollection.GarconGiveCookOrder, clickable: true);
+                    Common.Links.Links.Instance.Main.PlaySound(Collections.RoomSoundsCollection.GarconGiveCookOrder, breakable: true);
                     Garcon.UnsubscribeCustomerMark(Garcon.RHandPlateData.CustomerOrder.Value.Mark);
                     Garcon.DispatchEvent(new eSavca.Observer.ERespond("AddOrder", Garcon.RHandPlateData.CustomerOrder));
                     Garcon.RHandPlateData = new GarconBehaviour.GarconOnPlateObject()
@@ -398,7 +398,7 @@ namespace Tavern.Core.Bots.Garcon.GarconStates
                 Garcon.DispatchEvent(new eSavca.Observer.ERespond(obj => twisterHasEmptySlot = (bool)obj, "RequestEmptySlot"));
                 if (twisterHasEmptySlot && Garcon.LHandPlateData.ObjectType == GarconBehaviour.GarconOnPlateObjectTypes.CustomerOrderPaper)
                 {
-                    Common.Links.Links.Instance.Main.PlaySound(Collections.RoomSoundsCollection.GarconGiveCookOrder, clickable: true);
+                    Common.Links.Links.Instance.Main.PlaySound(Collections.RoomSoundsCollection.GarconGiveCookOrder, breakable: true);
                     Garcon.UnsubscribeCustomerMark(Garcon.LHandPlateData.CustomerOrder.Value.Mark);
                     Garcon.DispatchEvent(new eSavca.Observer.ERespond("AddOrder", Garcon.LHandPlateData.CustomerOrder));
                     Garcon.LHandPlateData = new GarconBehaviour.GarconOnPlateObject()

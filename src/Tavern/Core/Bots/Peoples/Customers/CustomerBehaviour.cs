@@ -10,15 +10,10 @@ using Tavern.Common.EventSystem.Streams;
 using Tavern.Common.Links;
 using Tavern.Common.Notifications;
 using Tavern.Common.Unity.AnimationMixer;
-using Tavern.Common.Unity.Timer;
 using Tavern.Common.Unity.Utils;
 using Tavern.Core.Bots.Garcon;
 using Tavern.Core.Bots.Peoples.Customers.CustomerStates;
 using Tavern.Core.Bots.Peoples.Customers.CustomerStates.Intefaces;
-using Tavern.Core.Bots.Peoples.Customers.Tables;
-using Tavern.Core.Bots.Peoples.Customers.Tables.Plates;
-using Tavern.Core.Bots.Peoples.Thieves;
-using Tavern.Core.Bots.Peoples.Thieves.ThiefStates;
 using Tavern.Core.HighlightingSystem.View3D;
 using Tavern.Core.Profiler;
 using Tavern.Core.Profiler.Data;
@@ -127,8 +122,10 @@ namespace Tavern.Core.Bots.Peoples.Customers
         public CustomerStates.ReadyToOrder StateReadyToOrder { get; private set; }
         public CustomerStates.ReadyToPay StateReadyToPay { get; private set; }
 
-        public IActions CurrentState { get; private set; }
-        public IActions PreviousState { get; set; }
+        public CustomerStates.AState CurrentState { get; private set; }
+        public CustomerStates.AState PreviousState { get; set; }
+        IActions IBotBehaviour.CurrentState { get { return CurrentState; } }
+        IActions IBotBehaviour.PreviousState { get { return PreviousState; } set { PreviousState = (CustomerStates.AState)value; } }
         #endregion
 
         #region -->итераторы
@@ -156,7 +153,7 @@ namespace Tavern.Core.Bots.Peoples.Customers
             RegularRoom = roomType != -1 ? true : false;
             // Location 49 counts as the castle level. There payment raises prince impression
             // instead of gold, and hearts FX are enabled.
-            _flag_CastleLevel = (int) GlobalParameters.Instance.Parameters[ParameterId.CurrentLocation] == 49;
+            _flag_CastleLevel = (int) GlobalParameters.Instance.Parameters[GlobalParameter.CurrentLocSceneIndex] == 49;
 
             // With no taverna, both bonus types stay 0. TryToGiveDrinks and ClaimBenchBonus then
             // log an exception but still apply their effect with a 0 percent.

@@ -13,6 +13,16 @@ namespace Tavern.Core.Bots.Peoples.Customers
         public int CustomerID;
 
         public CustomerMark Mark;
+
+        /// <summary>
+        /// The carnival's foods, numbered as its customers expect them and its machines make them.
+        /// </summary>
+        public static class FoodTypes
+        {
+            public const int MEAT = 0;
+            public const int HONEY = 1;
+            public const int POPCORN = 2;
+        }
     }
 
     /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Reflection;
 using Tavern.Core.Bots.Garcon;
 using Tavern.Core.Bots.Garcon.GarconStates;
-using Tavern.Core.Logic.RoomLogic;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

@@ -1,13 +1,12 @@
 using System;
 using eSavca.Observer;
-using TavernGame.Notifications.NotificationTypes.Infrastructure;
 using Tavern.Core.Profiler;
 using System.Linq;
 using System.Collections.Generic;
 using Tavern.Common.Unity.Utils;
 using Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton;
+using ThreeStatesButton = Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton;
 using Tavern.Core.Localizator;
-using Tavern.Core.SoundController;
 using UnityEngine;
 
 namespace TavernGame.Notifications.NotificationTypes.Collections.AllCollectionsWindow

@@ -10,7 +10,6 @@ using Tavern.Common.Unity.Utils;
 using Tavern.Core.Localizator;
 using Tavern.Core.Profiler;
 using Tavern.Core.Resources;
-using Tavern.Collections.Types;
 using UnityEngine;
 using Utils = Tavern.Common.Unity.Utils.Utils;
 

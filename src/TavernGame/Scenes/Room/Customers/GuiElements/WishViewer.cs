@@ -106,7 +106,7 @@ namespace TavernGame.Scenes.Room.Customers.GuiElements
                     // reference to a destroyed object.
                     if (_currentBubble != null)
                     {
-                        iTween.Stop(true, _currentBubble);
+                        iTween.Stop(_currentBubble, true);
                     }
                         
                     

@@ -12,6 +12,7 @@ namespace TavernGame.Scenes.Room.RoomContainers.Bench
         public override void OnMouseButtonDown(){ }
         public override void OnMouseButtonClick() { }
         public override void OnMouseOverObject() { }
+        public override void Init_AButton3D() { }
 
         public override void OnMouseEnterObject() {
             DispatchEvent(new ERespond("A customer has enter the bench by mouse drag", null));

@@ -5,7 +5,7 @@ using Tavern.Collections;
 using Tavern.Common.Unity.Utils;
 using Tavern.Core.Resources;
 using eSavca.Observer;
-using Main;
+using static TavernGame.Main;
 using Tavern.Core.Bots.Peoples;
 using Tavern.Core.Bots.Peoples.Bosses.Thief;
 using TavernGame.Scenes.Room.Customers;

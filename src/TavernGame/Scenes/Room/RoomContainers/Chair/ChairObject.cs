@@ -11,6 +11,7 @@ namespace TavernGame.Scenes.Room.RoomContainers.Chair
         public override void OnMouseButtonDown(){ }
         public override void OnMouseButtonClick() { }
         public override void OnMouseOverObject() { }
+        public override void Init_AButton3D() { }
 
 
         public override void OnMouseEnterObject() {

@@ -9,7 +9,6 @@ using Tavern.Core.Profiler;
 using Tavern.Core.Resources;
 using UnityEngine;
 using Tavern.Collections;
-using Tavern.Root;
 using TavernGame.Notifications;
 using TavernGame.Notifications.NotificationTypes;
 using eSavca.Observer.Unity;

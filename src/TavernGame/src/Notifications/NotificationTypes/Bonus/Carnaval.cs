@@ -6,7 +6,6 @@ using Tavern.Core.Profiler;
 using Tavern.Core.Resources;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Tavern.Root;
 using System.Collections.Generic;
 
 namespace TavernGame.src.Notifications.NotificationTypes.Bonus

@@ -1,5 +1,4 @@
 using eSavca.Observer;
-using eSavca.Observer.Interfaces;
 using eSavca.Observer.Unity;
 using Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton;
 using UnityEngine;

@@ -100,7 +100,7 @@ namespace TavernGame.src.Notifications.NotificationTypes.Bonus
                     // Silences game music and ambient sound while a bonus track plays; "Btn:Stop"
                     // restores both.
                     ProfileManager.Instance.GameConfig.MusicVolume = 0;
-                    global::Main.SoundManager.AmbientSoundPlay(false);
+                    TavernGame.Main.SoundManager.AmbientSoundPlay(false);
                     PlayMusic((MusicCollection)e.Data, false);
                     break;
                 case "Btn:Stop":
@@ -111,7 +111,7 @@ namespace TavernGame.src.Notifications.NotificationTypes.Bonus
                         InitTimerText(_currentSong);
                     }
                     ProfileManager.Instance.GameConfig.MusicVolume = _currentVoume;
-                    global::Main.SoundManager.AmbientSoundPlay(true);
+                    TavernGame.Main.SoundManager.AmbientSoundPlay(true);
                     // Pauses rather than stops, so PlayMusic can resume the same track from that
                     // point.
                     _player.Pause();

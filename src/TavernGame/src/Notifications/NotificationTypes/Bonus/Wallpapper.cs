@@ -1,5 +1,6 @@
 using System;
 using Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton;
+using ThreeStatesButton = Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton;
 using UnityEngine;
 using eSavca.Observer;
 using eSavca.Observer.Unity;

@@ -3,8 +3,8 @@ using eSavca.Observer;
 using eSavca.Observer.Unity;
 using Tavern.Core.Profiler;
 using Tavern.Core.Resources;
-using TavernGame.Main;
 using UnityEngine;
+using static TavernGame.Main;
 
 namespace Assets.Scripts.Tavern.Notifications.NotificationTypes.Bonus
 {

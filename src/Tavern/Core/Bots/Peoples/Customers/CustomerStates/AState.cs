@@ -4,7 +4,6 @@ using eSavca.Observer;
 using Tavern.Core.Bots.Garcon;
 using Tavern.Core.Bots.Peoples.Customers.CustomerStates.Intefaces;
 using Tavern.Core.Bots.Peoples.Cook;
-using Tavern.Core.Bots.Peoples.Cook.OvenConfigs;
 using UnityEngine;
 
 namespace Tavern.Core.Bots.Peoples.Customers.CustomerStates

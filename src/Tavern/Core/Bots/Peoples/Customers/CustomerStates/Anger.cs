@@ -1,12 +1,8 @@
 using System;
 using eSavca.Observer;
-using eSavca.Observer.EvPipes;
-using eSavca.Observer.EvPipes.PipeLine;
 using eSavca.Observer.Unity;
 using Tavern.Collections;
 using Tavern.Common.EventSystem.Streams;
-using Tavern.Common.EventSystem.Streams.GarconPipeEvents.Iterators;
-using Tavern.Common.EventSystem.Streams.GarconPipeEvents.Iterators.SecondaryObjects;
 using Tavern.Common.Links;
 using Tavern.Common.Notifications;
 using Tavern.Core.Resources;

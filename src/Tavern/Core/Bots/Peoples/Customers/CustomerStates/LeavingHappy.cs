@@ -1,8 +1,6 @@
 using eSavca.Observer;
 using Tavern.Collections;
 using Tavern.Common.EventSystem.Streams;
-using Tavern.Common.EventSystem.Streams.GarconPipeEvents.Iterators;
-using Tavern.Common.EventSystem.Streams.GarconPipeEvents.Iterators.SecondaryObjects;
 using Tavern.Common.Links;
 using Tavern.Core.Resources;
 using UnityEngine;

@@ -2,11 +2,8 @@ using System;
 using eSavca.Observer;
 using Tavern.Collections;
 using Tavern.Common.EventSystem.Streams;
-using Tavern.Common.EventSystem.Streams.GarconPipeEvents.Iterators;
-using Tavern.Common.EventSystem.Streams.GarconPipeEvents.Iterators.SecondaryObjects;
 using Tavern.Common.Links;
 using Tavern.Core.Resources;
-using TavernGame.Scenes.Room.Tutorial;
 using UnityEngine;
 
 namespace Tavern.Core.Bots.Peoples.Customers.CustomerStates

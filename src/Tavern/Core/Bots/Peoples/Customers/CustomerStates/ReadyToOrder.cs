@@ -2,8 +2,6 @@ using eSavca.Observer;
 using System;
 using Tavern.Collections;
 using Tavern.Common.EventSystem.Streams;
-using Tavern.Common.EventSystem.Streams.GarconPipeEvents.Iterators;
-using Tavern.Common.EventSystem.Streams.GarconPipeEvents.Iterators.SecondaryObjects;
 using Tavern.Common.Links;
 using Tavern.Core.Bots.Peoples.Customers.CustomerStates.Intefaces;
 using TavernGame.Scenes.Room.Customers;

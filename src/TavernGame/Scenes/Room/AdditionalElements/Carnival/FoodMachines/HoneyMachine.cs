@@ -11,6 +11,7 @@ using Tavern.Core.Bots.Garcon;
 using Tavern.Core.Bots.Peoples.Customers;
 using Tavern.Core.HighlightingSystem.View3D;
 using UnityEngine;
+using eSavca.Observer;
 using Utils = Tavern.Common.Unity.Utils.Utils;
 
 namespace TavernGame.Scenes.Room.AdditionalElements.Carnival.FoodMachines

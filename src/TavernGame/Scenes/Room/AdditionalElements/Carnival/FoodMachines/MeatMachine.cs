@@ -9,6 +9,7 @@ using Tavern.Core.HighlightingSystem.View3D;
 using Tavern.Core.Bots.Garcon;
 using Tavern.Core.Bots;
 using UnityEngine;
+using eSavca.Observer;
 
 namespace TavernGame.Scenes.Room.AdditionalElements.Carnival.FoodMachines
 {

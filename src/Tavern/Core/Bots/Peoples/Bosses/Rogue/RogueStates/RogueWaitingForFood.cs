@@ -2,8 +2,6 @@ using System;
 using Tavern.Common.EventSystem.Streams;
 using Tavern.Core.Bots.Garcon;
 using Tavern.Core.Bots.Peoples.Customers.CustomerStates.Intefaces;
-using Tavern.Core.Bots.Pieces.AObjects;
-using Tavern.Core.Bots.Pieces.AObjects.Storage;
 using Object = UnityEngine.Object;
 
 namespace Tavern.Core.Bots.Peoples.Bosses.Rogue.RogueStates

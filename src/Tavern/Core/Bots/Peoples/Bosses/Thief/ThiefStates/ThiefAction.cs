@@ -57,7 +57,7 @@ namespace Tavern.Core.Bots.Peoples.Bosses.Thief.ThiefStates
                                        "easetype", iTween.EaseType.easeOutBack));
 
             // The clip length is returned through the out value and becomes the state's countdown.
-            Boss.PlayAnimation(ThiefAnimationTypes.Action.ToString(), out _animationTime);
+            Boss.PlayAnimation(ThiefAnimationTypes.Action.ToString(), ref _animationTime);
         }
 
 

@@ -5,7 +5,6 @@ using Tavern.Collections;
 using Tavern.Common.EventSystem;
 using Tavern.Common.Links;
 using Tavern.Core.Bots.Peoples.Customers;
-using Tavern.Core.Scene.Furniture.Tables;
 using eSavca.Observer;
 using UnityEngine;
 

@@ -1,0 +1,6 @@
+namespace Tavern.Core.Bots.Peoples.Bosses.Debauchee.DebaucheeStates
+{
+    public interface IDebaucheeActions : IActions
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Tavern.Core.Bots.Peoples.Bosses.Thief
+{
+    public interface IThiefBehaviour : IBotBehaviour
+    {
+    }
+}

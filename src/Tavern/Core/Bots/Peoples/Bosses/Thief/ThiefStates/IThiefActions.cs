@@ -1,0 +1,6 @@
+namespace Tavern.Core.Bots.Peoples.Bosses.Thief.ThiefStates
+{
+    public interface IThiefActions : IActions
+    {
+    }
+}

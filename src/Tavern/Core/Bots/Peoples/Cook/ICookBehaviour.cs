@@ -1,0 +1,6 @@
+namespace Tavern.Core.Bots.Peoples.Cook
+{
+    public interface ICookBehaviour : IBotBehaviour
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Tavern.Core.Bots.Peoples.Musician
+{
+    public interface IMusicBehaviour : IBotBehaviour
+    {
+    }
+}

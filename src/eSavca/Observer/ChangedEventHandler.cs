@@ -1,0 +1,4 @@
+namespace eSavca.Observer
+{
+    public delegate void ChangedEventHandler(object sender, ERespond e);
+}
