@@ -4,7 +4,9 @@
 // Application.Quit or the frame count given with --frames.
 using System;
 using System.Reflection;
+using Assets.Scripts.Common.Unity.Utils;
 using Assets.Scripts.Tavern;
+using Tavern.Core.HighlightingSystem.View2D;
 using TavernGame;
 using TavernGame.Notifications;
 using TavernGame.Scenes;
@@ -14,7 +16,7 @@ using TavernGame.SystemManagers.CollectionPiece;
 using TavernGame.SystemManagers.Sounds;
 using UnityEngine;
 
-internal static class Program
+public static class Program
 {
     public static readonly string[] Scenes =
     {
@@ -22,7 +24,7 @@ internal static class Program
         "Farm", "Klondike", "Kitchen", "Paddock", "Dragons"
     };
 
-    private static void Main(string[] args)
+    public static void Main(string[] args)
     {
         int frames = int.MaxValue;
         int at = Array.IndexOf(args, "--frames");
@@ -43,11 +45,15 @@ internal static class Program
         root.SetActive(false);
         var main = root.AddComponent<Main>();
         Player.SetField(main, "_scenesManager", Filled(root.AddComponent<ScenesManager>()));
-        Player.SetField(main, "_guiElements", Filled(root.AddComponent<GuiElements>()));
+        var guiElements = Filled(root.AddComponent<GuiElements>());
+        Player.SetField(main, "_guiElements", guiElements);
+        ((Component)Field(guiElements, "_vegetables")).gameObject.AddComponent<Animation>();
         Player.SetField(main, "_notificationManager", Filled(root.AddComponent<NotificationManager>()));
         Player.SetField(main, "_soundManager", Filled(root.AddComponent<SoundManager>()));
         Player.SetField(main, "_achManager", Filled(root.AddComponent<AchManager>()));
-        Player.SetField(main, "_cPieceManager", Filled(root.AddComponent<CollectionPieceManager>()));
+        var cPieceManager = Filled(root.AddComponent<CollectionPieceManager>());
+        Player.SetField(main, "_cPieceManager", cPieceManager);
+        ((TextMesh)Field(cPieceManager, "_descriptionMess")).gameObject.AddComponent<TextBounds>();
         root.AddComponent<GameTick>();
 
         var splash = new GameObject("Splash");
@@ -60,12 +66,18 @@ internal static class Program
         splash.SetActive(true);
     }
 
+    private static object Field(object target, string name)
+    {
+        return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+    }
+
     /// <summary>
     /// Gives every empty serialized component field of the component a child object holding that
     /// component, as the scene's hierarchy would, and fills those children the same way.
     /// </summary>
     private static T Filled<T>(T component) where T : Component
     {
+        if (component is _AButton2D) component.gameObject.AddComponent<CircleCollider2D>();
         for (var type = component.GetType(); type != typeof(MonoBehaviour) && type != null; type = type.BaseType)
         {
             foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
