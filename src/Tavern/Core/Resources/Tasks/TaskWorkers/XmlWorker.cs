@@ -53,9 +53,9 @@ namespace Tavern.Core.Resources.Tasks.TaskWorkers
             }
 			catch (Exception e)
 			{
-				// Rethrown with only the message, so the original stack trace is lost. No "failed"
-				// event is sent, which leaves the task queue stuck on this task.
-				throw new Exception(" XmlWorker: " + e.Message);
+				// Reported as "failed", so the task ends Failed, its caller takes its failure branch
+				// and the queue goes on to the next task.
+				DispatchEvent(new eSavca.Observer.ERespond("failed", " XmlWorker: " + e.Message));
             }
         }
 
