@@ -48,7 +48,10 @@ public static class Program
         var guiElements = Filled(root.AddComponent<GuiElements>());
         Player.SetField(main, "_guiElements", guiElements);
         ((Component)Field(guiElements, "_vegetables")).gameObject.AddComponent<Animation>();
-        Player.SetField(main, "_notificationManager", Filled(root.AddComponent<NotificationManager>()));
+        // The windows' manager sits on its own child: its iTween.Stop(gameObject) must not stop Main's scene fades.
+        var notifications = new GameObject("NotificationManager");
+        notifications.transform.parent = root.transform;
+        Player.SetField(main, "_notificationManager", Filled(notifications.AddComponent<NotificationManager>()));
         Player.SetField(main, "_soundManager", Filled(root.AddComponent<SoundManager>()));
         Player.SetField(main, "_achManager", Filled(root.AddComponent<AchManager>()));
         var cPieceManager = Filled(root.AddComponent<CollectionPieceManager>());

@@ -326,10 +326,40 @@ namespace UnityEngine
 
     public static class Physics
     {
+        // The nearest enabled box collider on an active object in the layer mask, as an axis-aligned box (position, size × scale).
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = default;
-            return false;
+            var n = direction.normalized;
+            float[] o = { origin.x, origin.y, origin.z }, d = { n.x, n.y, n.z };
+            float best = float.PositiveInfinity;
+            foreach (var go in Player.objects)
+            {
+                if (go.destroyed || !go.activeInHierarchy || (layerMask & (1 << go.layer)) == 0) continue;
+                foreach (var c in go.components)
+                {
+                    if (!(c is BoxCollider box) || !box.enabled) continue;
+                    Vector3 at = go.transform.position, size = Vector3.Scale(box.size, go.transform.lossyScale);
+                    float[] p = { at.x, at.y, at.z }, s = { size.x, size.y, size.z };
+                    float near = 0f, far = maxDistance;
+                    for (int i = 0; i < 3 && near <= far; i++)
+                    {
+                        float half = Math.Abs(s[i]) / 2f, lo = p[i] - half - o[i], hi = p[i] + half - o[i];
+                        if (d[i] == 0f)
+                        {
+                            if (lo > 0f || hi < 0f) near = float.PositiveInfinity;
+                            continue;
+                        }
+                        float t1 = lo / d[i], t2 = hi / d[i];
+                        near = Math.Max(near, Math.Min(t1, t2));
+                        far = Math.Min(far, Math.Max(t1, t2));
+                    }
+                    if (near > far || near >= best) continue;
+                    best = near;
+                    hitInfo = new RaycastHit { collider = box, point = origin + n * near };
+                }
+            }
+            return best < float.PositiveInfinity;
         }
     }
 
@@ -352,6 +382,35 @@ namespace UnityEngine
                     }
             }
         }
+
+        static HashSet<(CircleCollider2D, CircleCollider2D)> _touching = new HashSet<(CircleCollider2D, CircleCollider2D)>();
+
+        // The physics step's contacts: two circles that begin to overlap, one of them with a Rigidbody2D, each get OnCollisionEnter2D.
+        internal static void SendContacts()
+        {
+            var circles = new List<(CircleCollider2D collider, Vector2 center, float radius, float z)>(Circles(~0));
+            var now = new HashSet<(CircleCollider2D, CircleCollider2D)>();
+            for (int i = 0; i < circles.Count; i++)
+                for (int j = i + 1; j < circles.Count; j++)
+                {
+                    var (a, b) = (circles[i], circles[j]);
+                    if ((a.center - b.center).magnitude >= a.radius + b.radius) continue;
+                    if (a.collider.GetComponent<Rigidbody2D>() == null && b.collider.GetComponent<Rigidbody2D>() == null) continue;
+                    now.Add((a.collider, b.collider));
+                    if (_touching.Contains((a.collider, b.collider))) continue;
+                    Enter(a.collider.gameObject, b.collider.gameObject);
+                    Enter(b.collider.gameObject, a.collider.gameObject);
+                }
+            _touching = now;
+        }
+
+        static void Enter(GameObject go, GameObject other)
+        {
+            foreach (var c in go.components.ToArray())
+                if (c is MonoBehaviour mb && mb.live) Player.Send(mb, "OnCollisionEnter2D", typeof(Collision2D), new Collision2D { gameObject = other });
+        }
+
+        internal static void Reset() => _touching.Clear();
 
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) => Raycast(origin, direction, distance, DefaultRaycastLayers);
 

@@ -133,7 +133,7 @@ namespace MiniGames.Kitchen
                 case "Timer:0.75":
                     RotateClock();
                     break;
-                case "GameOver":
+                case "TimeOver":
                     Win();
                     break;
             }
