@@ -4,6 +4,8 @@ using HighlightingSystem;
 using Tavern.Common.EventSystem.Streams;
 using Tavern.Core.Bots.Garcon;
 using Tavern.Core.HighlightingSystem.View2D;
+using Tavern.Core.HighlightingSystem.View3D;
+using TavernGame.Scenes.Room.RoomContainers.Bench;
 using Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton;
 using Tavern.Core.Resources;
 using TavernGame.Scenes.Room.AdditionalElements;
@@ -49,6 +51,26 @@ namespace Tavern.Tests
             Click();
 
             Assert.Equal(new object[] { button }, senders);
+        }
+
+        [Fact]
+        public void TheRoomCameraTellsABenchWhenTheMouseComesOverItAndLeaves()
+        {
+            Player.Reset();
+            var camera = new GameObject("Camera");
+            camera.transform.position = new Vector3(0, 0, -10);
+            camera.AddComponent<RayCast3D>();
+            var bench = new GameObject("Bench").AddComponent<BenchObject>();
+            bench.gameObject.AddComponent<BoxCollider>().size = Vector3.one;
+            var events = new List<string>();
+            bench.AddEventListener((sender, e) => events.Add(e.Type));
+
+            Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+            Player.Step();
+            Input.mousePosition = Vector3.zero;
+            Player.Step();
+
+            Assert.Equal(new[] { "A customer has enter the bench by mouse drag", "A customer has leave the bench by mouse drag" }, events);
         }
 
         private static void Click()
