@@ -100,7 +100,7 @@ namespace UnityEngine
         public static AssetBundle LoadFromFile(string path)
         {
             var bundle = new AssetBundle { name = Path.GetFileNameWithoutExtension(path) };
-            bundle.LoadAsset(bundle.name);
+            Player.BundleLoading?.Invoke(bundle.name, (GameObject)bundle.LoadAsset(bundle.name));
             return bundle;
         }
 

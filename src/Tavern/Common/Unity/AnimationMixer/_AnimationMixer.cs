@@ -22,7 +22,8 @@ namespace Tavern.Common.Unity.AnimationMixer
 
         protected void Initialize(List<IAnimationMixer> mixers)
         {
-            AnimationObject = GetComponentInChildren<Animation>();
+            // Inactive children count too: a boss entering later (the thief) is set up while hidden.
+            AnimationObject = GetComponentsInChildren<Animation>(true)[0];
             foreach (var mixer in mixers)
             {
                 string name = mixer.Type.ToString();

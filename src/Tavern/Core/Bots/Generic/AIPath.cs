@@ -9,7 +9,7 @@ namespace Tavern.Core.Bots.Generic
     /// <summary>
     /// Path follower on the animation mixer: while there is a target, asks the Seeker for a path to
     /// it every repathRate seconds; the subclass steers with CalculateVelocity and RotateTowards,
-    /// and OnTargetReached is called once at the path's end.
+    /// and OnTargetReached is called at the path's end (the subclass then clears or changes target).
     /// </summary>
     public abstract class AIPath<T> : _AnimationCollector<T>
     {
@@ -29,7 +29,6 @@ namespace Tavern.Core.Bots.Generic
         private List<Vector3> _path;
         private Transform _pathTarget;
         private int _currentWaypoint;
-        private bool _targetReached;
 
         protected virtual void Start()
         {
@@ -58,7 +57,6 @@ namespace Tavern.Core.Bots.Generic
         private void OnPathComplete(Path path, Transform pathTarget)
         {
             if (path.error) return;
-            if (pathTarget != _pathTarget) _targetReached = false;
             _pathTarget = pathTarget;
             _path = path.vectorPath;
             _currentWaypoint = 0;
@@ -95,11 +93,11 @@ namespace Tavern.Core.Bots.Generic
 
             if (_currentWaypoint == _path.Count - 1 && dir.magnitude <= endReachedDistance)
             {
-                if (!_targetReached)
-                {
-                    _targetReached = true;
-                    OnTargetReached();
-                }
+                // The reached target is forgotten, so the same object given again later (the
+                // customer served, then paid) is searched and reached anew.
+                _pathTarget = null;
+                _path = null;
+                OnTargetReached();
                 return Vector3.zero;
             }
             return dir.normalized * Mathf.Min(speed, dir.magnitude / Time.deltaTime);

@@ -248,6 +248,15 @@ namespace TavernGame.Scenes.Room.Builders
         }
 
         parameters = new object[]
+                       { Settings.AppDataPath + _currentRoom.BarDrinks.BundleLink, new TaskTicket(_ticketID = "Drinks") };
+        TaskManager.Instance.CreateTask(
+          new TaskDescription(TaskType.Bundle, parameters),
+          TaskRespondHandle);
+
+        while (_ticketID != string.Empty)
+          yield return new WaitForEndOfFrame();
+
+        parameters = new object[]
                        { Settings.AppDataPath + _currentRoom.GarbageCollector.BundleLink, new TaskTicket(_ticketID = "GarbageCollector") };
         TaskManager.Instance.CreateTask(
           new TaskDescription(TaskType.Bundle, parameters),

@@ -1,0 +1,531 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Tavern.Common.Unity.Utils;
+using Tavern.Core;
+using Tavern.Core.Bots.Garcon;
+using Tavern.Core.Bots.Peoples.Bosses.Debauchee;
+using Tavern.Core.Bots.Peoples.Bosses.Rogue;
+using Tavern.Core.Bots.Peoples.Bosses.Thief;
+using Tavern.Core.Bots.Peoples.Cook;
+using Tavern.Core.Bots.Peoples.Customers;
+using Tavern.Core.Bots.Peoples.Musician;
+using Tavern.Core.Profiler;
+using Tavern.Core.Resources;
+using Tavern.Core.Resources.Tasks;
+using Tavern.Core.Resources.XmlProtocols;
+using TavernGame.Scenes.GameMap;
+using TavernGame.Scenes.Room;
+using TavernGame.Scenes.Room.AdditionalElements;
+using TavernGame.Scenes.Room.Builders;
+using TavernGame.Scenes.Room.Customers;
+using TavernGame.Scenes.Room.Customers.GuiElements;
+using TavernGame.Scenes.Room.RoomContainers.Chair;
+using TavernGame.Scenes.Room.RoomContainers.Entrance;
+using UnityEngine;
+using Xunit;
+using M = Tavern.Common.Unity.Utils.BundleMarker3D.MarkerTypes;
+
+namespace Tavern.Tests
+{
+    /// <summary>
+    /// The Room scene as the engine would load it: its root objects (builders, cook, waiter, musician,
+    /// waiting zone, stars watcher) with their serialized fields, and the art's markers and children
+    /// that the asset bundles and Resources prefabs would hold. The level is entered from Map.xml
+    /// through ButtonLevel3D, as the map does.
+    /// </summary>
+    internal static class Room
+    {
+        public static RoomBuilder Builder;
+        public static GarconBehaviour Garcon;
+        public static CookBehaviour Cook;
+
+        /// <summary>Starts the game, enters the first map level with the given layout file and runs until the room is built.</summary>
+        public static void Enter(string layout)
+        {
+            Unload();
+            Built = false;
+            Game.Start(300);
+            // A returning player: the config names a profile, and the game starts again with it.
+            ProfileManager.Instance.GameConfig.PlayersName.Add("Tester");
+            ProfileManager.Instance.GameConfig.CurrentPlayerName = "Tester";
+            ProfileManager.Instance.SaveConfig();
+            Unload();
+            Player.Reset();
+            typeof(TavernGame.Main).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            // Objects of the old worlds that never leave the profiles (the GUI's views) are gone.
+            ((List<eSavca.Observer.ChangedEventHandler>)typeof(eSavca.Observer.EObject).GetField("_listeners", BindingFlags.Instance | BindingFlags.NonPublic)
+                .GetValue(ProfileManager.Instance)).RemoveAll(h => h.Target is UnityEngine.Object o && o == null);
+            Player.RegisterScenes(Program.Scenes);
+            Program.BuildInitScene();
+            // The Init scene's art for the GUI parts a room uses: the star counter shows "0"
+            // (StarView parses it), the level progress bar's gold scrolls, the wardrobe counter's
+            // shadow text.
+            var gui = TavernGame.Main.GuiElements.transform.root;
+            foreach (var view in gui.GetComponentsInChildren<TavernGame.Scenes.GuiElements.ResourcePanel.StarView>(true))
+                ((TextMesh)typeof(TavernGame.Scenes.GuiElements.ResourcePanel.StarView).GetField("_textMesh", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).text = "0";
+            foreach (var value in gui.GetComponentsInChildren<TavernGame.Scenes.GuiElements.LevelProgressBar.ItemCountValue>(true))
+                Fill(value);
+            foreach (var wardrobe in gui.GetComponentsInChildren<TavernGame.src.Scenes.GuiElements.Buttons.WardrobeBtn>(true))
+                Child(((TextMesh)typeof(TavernGame.src.Scenes.GuiElements.Buttons.WardrobeBtn).GetField("_textCount", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(wardrobe)).gameObject, "Shadow").AddComponent<TextMesh>();
+            Player.Run(300);
+            // A player past the tutorial who has seen every tip.
+            var profile = ProfileManager.Instance.CurrentProfile;
+            profile.TutorialCurrentIndex = -1;
+            profile.PlayVideoBoss1 = profile.PlayVideoBoss2 = profile.PlayVideoBoss3 = false;
+            foreach (var tip in profile.GetType().GetFields().Where(f => f.Name.StartsWith("Info") && f.FieldType == typeof(bool)))
+                tip.SetValue(profile, true);
+            Assert.NotNull(ProfileManager.Instance.CurrentProfile);
+            Player.BundleLoading = Art;
+            Player.SceneLoading = name => { if (name == "Room") BuildScene(); };
+            ResourcesPrefabs();
+
+            var button = new GameObject("Level").AddComponent<ButtonLevel3D>();
+            LevelProps props = null;
+            int building = 0;
+            var all = Map().Buildings.SelectMany(b => b.Levels.Select(l => (b.Type, l))).ToList();
+            int level = all.FindIndex(l => l.l.XmlLink.EndsWith("/" + layout));
+            (building, props) = all[level];
+            // The map lists the levels up to this one in the profile's stars.
+            for (int l = 0; l <= level; l++)
+                ProfileManager.Instance.CurrentProfile.LevelStarsCollected.Add(l, new List<bool>(3) { false, false, false });
+            button.Initialize(props.XmlLink, 0, 0, 0, 0, 0, 0, level, building, props.StarsRewards);
+            button.OnMouseButtonClick();
+            for (int i = 0; i < 600 && !Built; i++) Player.Step();
+            Assert.True(Built, "the room was not built");
+        }
+
+        public static bool Built;
+
+        /// <summary>
+        /// The world's objects go as quitting would take them, so their OnDestroy leaves the game's
+        /// singletons (profiles, event stream) before the next world starts.
+        /// </summary>
+        private static void Unload()
+        {
+            foreach (var t in UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>().Where(t => t.parent == null))
+                UnityEngine.Object.Destroy(t.gameObject);
+            Player.Step();
+        }
+
+        public static MapProtocol Map()
+        {
+            MapProtocol map = null;
+            TaskManager.Instance.CreateTask(new TaskDescription(TaskType.Xml, Settings.AppDataPath + "GameResources/XMLs/Map.xml", new MapProtocol(), new TaskTicket("map")),
+                (s, e) => map = (MapProtocol)((TaskTicket)((ATask)e.Data).DataHolding).Data);
+            return map;
+        }
+
+        public static void RunSeconds(float seconds)
+        {
+            Player.Run((int)(seconds * 60));
+        }
+
+        // ---- the scene's root objects ----
+
+        private static void BuildScene()
+        {
+            Built = false;
+            Tavern.Common.EventSystem.Streams.GameStream.AddEventListener(Tavern.Common.EventSystem.Streams.GameStreamEvent.InitializeCustomersBuilder, e => Built = true);
+
+            var root = new GameObject("Room");
+            root.SetActive(false);
+
+            var garconGO = Child(root, "Garcon");
+            garconGO.AddComponent<Seeker>();
+            garconGO.AddComponent<CharacterController>();
+            Child(garconGO, "Model").AddComponent<Animation>();
+            Garcon = garconGO.AddComponent<GarconBehaviour>();
+            Garcon.AnimationsList = new List<GarconAnimationCollector>();
+            var mark = Prefab("GarconMark");
+            mark.AddComponent<MeshRenderer>();
+            mark.AddComponent<GarconMark>();
+            Player.SetField(Garcon, "_garconMark", mark);
+            Player.SetField(Garcon, "RPlateContainer", Child(garconGO, "RPlate").transform);
+            Player.SetField(Garcon, "RPlateModel", Child(garconGO, "RPlateModel"));
+            Player.SetField(Garcon, "LPlateContainer", Child(garconGO, "LPlate").transform);
+            Player.SetField(Garcon, "LPlateModel", Child(garconGO, "LPlateModel"));
+            Player.SetField(Garcon, "OrderPaper", Prefab("OrderPaper"));
+
+            var cookGO = Child(root, "Cook");
+            Child(cookGO, "Model").AddComponent<Animation>();
+            Cook = cookGO.AddComponent<CookBehaviour>();
+            Cook.AnimationsList = new List<CookAnimationCollector>();
+            Fill(Cook);
+
+            var musicianGO = Child(root, "Musician");
+            Child(musicianGO, "Model").AddComponent<Animation>();
+            var musician = musicianGO.AddComponent<MusicBehaviour>();
+            musician.AnimationsList = new List<MusicAnimationCollector>();
+            Fill(musician);
+
+            var builderGO = Child(root, "RoomBuilder");
+            Builder = builderGO.AddComponent<RoomBuilder>();
+            Player.SetField(Builder, "_bgContainer", Child(root, "Bg").transform);
+            Player.SetField(Builder, "_cookCharacter", Cook);
+            Player.SetField(Builder, "_garconCharacter", Garcon);
+            Player.SetField(Builder, "_musician", musician);
+            Player.SetField(Builder, "_princePrefab", Prefab("Prince"));
+
+            var customers = Child(root, "CustomersBuilder").AddComponent<CustomersBuilder>();
+            var head = Prefab("CustomerHead");
+            Player.SetField(customers, "_customerHeadPrefab", head.AddComponent<CustomerController>());
+            Player.SetField(customers, "_roomCamera", Child(root, "Camera").AddComponent<Camera>());
+
+            Child(root, "WaitingZone").AddComponent<WaitingZone>();
+            Child(root, "StarsRewardWatcher").AddComponent<StarsRewardWatcher>();
+            root.SetActive(true);
+        }
+
+        // ---- art: what the asset bundles and Resources prefabs hold ----
+
+        private static void Art(string name, GameObject asset)
+        {
+            Assets.Add(asset);
+            if (name != "bg") Child(asset, "Collider").AddComponent<BoxCollider>();
+            switch (name)
+            {
+                case "bg":
+                    foreach (var type in new[] { BundleMarker2D.ContainerTypes.Window, BundleMarker2D.ContainerTypes.Entrance, BundleMarker2D.ContainerTypes.WallDecor })
+                        Child(asset, type.ToString()).AddComponent<BundleMarker2D>().ContainerType = type;
+                    break;
+                case "barcounter":
+                case "barcounter_up":
+                    foreach (var t in new[] { M.BarCookContainer, M.BarDishContainer, M.BarDishContainer, M.BarDishContainer, M.BarDrinksContainer, M.BarSnaksContainer, M.BarSweetmeatsContainer, M.BarTwisterContainer, M.Boss2Container, M.Boss2TeleportToPoint })
+                        Marker(asset, t);
+                    break;
+                case "twister":
+                    Marker(asset, M.BarTwister_Rotator);
+                    Marker(asset, M.BarTwister_PaperContainer);
+                    Marker(asset, M.BarTwister_PaperObject);
+                    break;
+                case "candies":
+                    Marker(asset, M.BasketCandies_Candy);
+                    Marker(asset, M.BasketCandies_Collider);
+                    break;
+                case "snacks":
+                    Marker(asset, M.Snacks_Food);
+                    Marker(asset, M.Snacks_Collider);
+                    break;
+                case "drinks":
+                    Marker(asset, M.Drinks_Object);
+                    Marker(asset, M.Drinks_Collider);
+                    break;
+                case "broom":
+                    Marker(asset, M.MessKiller_Broom);
+                    Marker(asset, M.MessKiller_Bucket);
+                    Marker(asset, M.MessKiller_Collider);
+                    Marker(asset, M.MessKiller_Shadow);
+                    break;
+                case "garbage":
+                    Bot<Tavern.Core.Bots.Pet.PetBehaviour>(Marker(asset, M.GarbagePet));
+                    break;
+                case "dish":
+                    Marker(asset, M.DishCover);
+                    break;
+                case "chair":
+                    Marker(asset, M.ChairAssHolder);
+                    break;
+                case "bench":
+                    var bench = Marker(asset, M.BenchObject);
+                    Marker(bench, M.BenchAssHolder);
+                    Marker(bench, M.BenchAssHolder);
+                    break;
+                case "kidscream":
+                case "debris":
+                case "hearts":
+                case "roguenoise":
+                case "teleport":
+                case "poison":
+                case "appearance":
+                    asset.AddComponent<ParticleSystem>();
+                    break;
+                case "rogue":
+                    Marker(asset, M.CustomerCollider);
+                    Bot<RogueBehaviour>(asset);
+                    break;
+                case "debauchee":
+                    Bot<DebaucheeBehaviour>(asset);
+                    break;
+                case "thief":
+                    Bot<ThiefBehaviour>(asset);
+                    break;
+                default:
+                    if (name.StartsWith("table"))
+                        for (int i = 0; i < 2 + name[5] - '0'; i++) Marker(asset, M.TableChairContainer);
+                    else if (name.EndsWith("_m") || name.EndsWith("_f"))
+                    {
+                        Marker(asset, M.CustomerCollider);
+                        Bot<CustomerBehaviour>(asset);
+                    }
+                    break;
+            }
+        }
+
+        /// <summary>A character of the art: its model with the Animation, and the behaviour with its serialized parts.</summary>
+        public static T Bot<T>(GameObject go) where T : Component
+        {
+            Child(go, "Model").AddComponent<Animation>();
+            var behaviour = go.AddComponent<T>();
+            var list = typeof(T).GetField("AnimationsList");
+            list.SetValue(behaviour, Activator.CreateInstance(list.FieldType));
+            return Fill(behaviour);
+        }
+
+        private static void ResourcesPrefabs()
+        {
+            var life = (GameObject)UnityEngine.Resources.Load("CustomerComponents/LifeViewer");
+            Assets.Add(life);
+            life.AddComponent<MeshCollider>();
+            var viewer = Fill(life.AddComponent<LifeViewer>());
+            viewer.Collider = life.GetComponent<MeshCollider>();
+            var wish = viewer.GetWishViewer();
+            var bubbles = typeof(WishViewer).GetField("_bubblesList", BindingFlags.Instance | BindingFlags.NonPublic);
+            var list = (IList)Activator.CreateInstance(bubbles.FieldType);
+            var itemType = bubbles.FieldType.GetGenericArguments()[0];
+            foreach (BubbleType type in Enum.GetValues(typeof(BubbleType)))
+            {
+                object item = Activator.CreateInstance(itemType);
+                itemType.GetField("BubbleType").SetValue(item, type);
+                var go = Child(wish.gameObject, type.ToString());
+                go.SetActive(false);
+                itemType.GetField("BubbleGO").SetValue(item, go);
+                list.Add(item);
+            }
+            bubbles.SetValue(wish, list);
+            foreach (var (path, type) in new[] { ("CustomerComponents/DebufViewer", typeof(DebufViewer)), ("CustomerComponents/GoldPayViewer", typeof(GoldPayViewer)),
+                ("GameObjectComponents/RecoveryViewer", typeof(TavernGame.Scenes.GuiElements.RecoveryTimeView)) })
+            {
+                var go = (GameObject)UnityEngine.Resources.Load(path);
+                Assets.Add(go);
+                Fill(go.AddComponent(type));
+            }
+        }
+
+        // ---- helpers ----
+
+        /// <summary>A prefab asset of the scene (not in the scene itself).</summary>
+        public static GameObject Prefab(string name)
+        {
+            var go = (GameObject)UnityEngine.Resources.Load("RoomTests/" + ++_assets + "/" + name, typeof(GameObject));
+            go.name = name;
+            Assets.Add(go);
+            return go;
+        }
+
+        private static int _assets;
+        public static readonly HashSet<GameObject> Assets = new HashSet<GameObject>();
+
+        /// <summary>A child object; a part of an asset stays out of the scene with it.</summary>
+        public static GameObject Child(GameObject parent, string name)
+        {
+            var go = Assets.Contains(parent.transform.root.gameObject) ? Prefab(name) : new GameObject(name);
+            go.transform.parent = parent.transform;
+            return go;
+        }
+
+        public static GameObject Marker(GameObject parent, M type)
+        {
+            var go = Child(parent, type.ToString());
+            go.AddComponent<BundleMarker3D>().MarkerType = type;
+            if (type.ToString().EndsWith("Collider")) go.AddComponent<BoxCollider>();
+            return go;
+        }
+
+        /// <summary>Each empty serialized Component or GameObject field gets a child of its own, as the art's hierarchy would.</summary>
+        public static T Fill<T>(T component) where T : Component
+        {
+            for (var type = component.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
+                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    bool serialized = field.IsPublic || field.IsDefined(typeof(SerializeField));
+                    if (!serialized || field.GetValue(component) != null) continue;
+                    if (field.FieldType == typeof(GameObject))
+                        field.SetValue(component, Child(component.gameObject, field.Name.TrimStart('_')));
+                    else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract)
+                    {
+                        var child = Child(component.gameObject, field.Name.TrimStart('_'));
+                        field.SetValue(component, field.FieldType == typeof(Transform) ? child.transform : Fill(child.AddComponent(field.FieldType)));
+                    }
+                }
+            return component;
+        }
+    }
+
+    public class RoomTests
+    {
+        private static T Find<T>() where T : UnityEngine.Object
+        {
+            return UnityEngine.Object.FindObjectOfType<T>();
+        }
+
+        /// <summary>Runs frames until the condition holds (at most the given seconds).</summary>
+        private static bool RunUntil(Func<bool> done, float seconds)
+        {
+            for (int i = 0; i < seconds * 60 && !done(); i++) Player.Step();
+            return done();
+        }
+
+        /// <summary>Customers of the level's data never mess, break chairs, want snacks or sweets.</summary>
+        private static void CalmCustomers()
+        {
+            foreach (var c in GlobalParameters.Instance.CustomersData.Customers)
+                c.MessChance = c.BreakTheChairChance = c.OrderSnaksChance = c.SweetsRequireChance = 0;
+        }
+
+        /// <summary>
+        /// The player drags the first customer onto the first chair: the press and release reach the
+        /// drag as the 3D raycaster sends them, and the customer is moved over the chair as the mouse
+        /// would carry it (the stand-in's floor raycast hits nothing).
+        /// </summary>
+        private static CustomerController SeatCustomer()
+        {
+            Assert.True(RunUntil(() => Find<CustomerController>() != null, 10));
+            var customer = Find<CustomerController>();
+            var drag = customer.GetComponent<DragAndDrop3D>();
+            drag.OnMouseButtonDown();
+            Player.Step();
+            var chair = UnityEngine.Object.FindObjectsOfType(typeof(ChairSittingZone)).Cast<ChairSittingZone>().First(c => c.ID == 0);
+            customer.transform.position = chair.transform.position;
+            Player.Step();
+            drag.OnMouseButtonUp();
+            Player.Step();
+            return customer;
+        }
+
+        /// <summary>Order taken, slip to the bar twister, dish from the cook taken to the customer.</summary>
+        private static void Serve(CustomerController customer)
+        {
+            var behaviour = customer.CustomerBehaviour;
+            Assert.True(RunUntil(() => behaviour.CurrentState == behaviour.StateReadyToOrder, 10));
+            customer.GetComponent<CustomerButton>().OnMouseButtonClick();
+            Assert.True(RunUntil(() => behaviour.CurrentState == behaviour.StateWaitingForFood, 20));
+            Find<BarTwisterTool>().OnMouseButtonClick();
+            Assert.True(RunUntil(() => Find<Dish>() != null, 30), "no dish came from the cook");
+            Find<Dish>().OnMouseButtonClick();
+            Assert.True(RunUntil(() => Room.Garcon.CurrentState == Room.Garcon.StateIdleRight, 20), "the waiter did not take the dish");
+            customer.GetComponent<CustomerButton>().OnMouseButtonClick();
+            Assert.True(RunUntil(() => behaviour.CurrentState == behaviour.StateEating, 30));
+        }
+
+        [Fact]
+        public void TheLevelDataLoadsAndTheBuilderPlacesTablesAndChairs()
+        {
+            Room.Enter("Easy.xml");
+
+            var tables = UnityEngine.Object.FindObjectsOfType(typeof(Table)).Cast<Table>().ToList();
+            Assert.Equal(2, tables.Count);
+            Assert.Equal(new Vector3(-2, 0, 2), tables[0].transform.localPosition);
+            // Table types 0 and 1: two and three chair places in the table art.
+            Assert.Equal(2 + 3, UnityEngine.Object.FindObjectsOfType(typeof(ChairSittingZone)).Length);
+            Assert.NotNull(Find<Drinks>());
+            Assert.NotNull(Find<MessKiller>());
+            Assert.NotNull(Find<GarbageCollector>());
+        }
+
+        [Fact]
+        public void ACustomerIsSeatedServedAndPaysAndTheGoldReachesTheProfile()
+        {
+            Room.Enter("Easy.xml");
+            CalmCustomers();
+            var customer = SeatCustomer();
+            var behaviour = customer.CustomerBehaviour;
+            Assert.Same(behaviour.StateReadingMenu, behaviour.CurrentState);
+            Serve(customer);
+            Assert.True(RunUntil(() => behaviour.CurrentState == behaviour.StateReadyToPay, 20));
+
+            customer.GetComponent<CustomerButton>().OnMouseButtonClick();
+            Assert.True(RunUntil(() => behaviour == null, 20), "the customer did not leave");
+            // The price, with half of it again for quick service (patience above 75%).
+            Assert.Equal(15 + 7, ProfileManager.Instance.CurrentProfile.Gold);
+        }
+
+        [Fact]
+        public void ACustomerDroppedAwayFromEveryChairGoesBackToItsWaitingSpot()
+        {
+            Room.Enter("Easy.xml");
+            Assert.True(RunUntil(() => Find<CustomerController>() != null, 10));
+            var customer = Find<CustomerController>();
+            var spot = customer.transform.position;
+            var drag = customer.GetComponent<DragAndDrop3D>();
+            drag.OnMouseButtonDown();
+            Player.Step();
+            customer.transform.position = new Vector3(20, 0, 20);
+            Player.Step();
+            drag.OnMouseButtonUp();
+            Player.Step();
+
+            Assert.Equal(spot, customer.transform.position);
+            Assert.Equal(TavernGame.Scenes.Room.RoomContainers.RoomContainerTypes.WaitingZone, customer.CurrentWaintgZone);
+            Assert.NotNull(customer.GetComponent<DragAndDrop3D>());
+        }
+
+        [Fact]
+        public void TheWaitersOrderReachesTheCookAndTheDishComesBackToTheBar()
+        {
+            Room.Enter("Easy.xml");
+            CalmCustomers();
+            var customer = SeatCustomer();
+            var behaviour = customer.CustomerBehaviour;
+            Assert.True(RunUntil(() => behaviour.CurrentState == behaviour.StateReadyToOrder, 10));
+            customer.GetComponent<CustomerButton>().OnMouseButtonClick();
+            Assert.True(RunUntil(() => Room.Garcon.CurrentState == Room.Garcon.StateIdleRight, 20), "the waiter holds no order slip");
+
+            Find<BarTwisterTool>().OnMouseButtonClick();
+            Assert.True(RunUntil(() => Room.Cook.CurrentState == Room.Cook.StateWork, 20), "the cook did not start");
+            Assert.Same(Room.Garcon.StateIdleEmpty, Room.Garcon.CurrentState);
+            Assert.True(RunUntil(() => Find<Dish>() != null, 30), "no dish came back");
+            Assert.Same(Room.Cook.StateIdle, Room.Cook.CurrentState);
+        }
+
+        [Fact]
+        public void AMessedTableIsCleanedWithTheBroom()
+        {
+            Room.Enter("Easy.xml");
+            CalmCustomers();
+            GlobalParameters.Instance.CustomersData.Customers[0].MessChance = 100;
+            var customer = SeatCustomer();
+            Serve(customer);
+            Assert.True(RunUntil(() => Find<TableMess>() != null, 20), "the customer left no mess");
+
+            Find<MessKiller>().OnMouseButtonClick();
+            Assert.True(RunUntil(() => Room.Garcon.CurrentState == Room.Garcon.StateIdleBroom, 20), "the waiter did not take the broom");
+            Find<TableMess>().OnMouseButtonClick();
+            Assert.True(RunUntil(() => Find<TableMess>() == null, 20), "the mess was not cleaned");
+        }
+
+        [Theory]
+        [InlineData("Boss1.xml", typeof(RogueBehaviour))]
+        [InlineData("Boss2.xml", typeof(DebaucheeBehaviour))]
+        [InlineData("Boss3.xml", typeof(ThiefBehaviour))]
+        public void EachBossIsCreatedFromItsBossLevelsData(string layout, Type boss)
+        {
+            Room.Enter(layout);
+            // A boss entering later is hidden until its time comes.
+            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType(boss) != null, 20), "the boss did not enter");
+        }
+
+        [Fact]
+        public void TheStarsWatcherGivesAStarForEachGoldThresholdReached()
+        {
+            Room.Enter("Easy.xml");
+            // The level's end window (a Resources prefab) with its texts.
+            var endLevel = (TavernGame.Notifications.NotificationTypes.EndLevel)UnityEngine.Resources.Load(
+                Tavern.Common.Notifications.NotificationCollection.NotificationsDic[Tavern.Common.Notifications.NotificationType.LevelEnd], typeof(TavernGame.Notifications.NotificationTypes.EndLevel));
+            Room.Assets.Add(endLevel.gameObject);
+            Room.Fill(endLevel);
+            foreach (var text in endLevel.GetComponentsInChildren<TextMesh>(true)) text.gameObject.AddComponent<MeshRenderer>();
+            var profile = ProfileManager.Instance.CurrentProfile;
+            var thresholds = Room.Map().Buildings[0].Levels[0].StarsRewards.GoldForTheStar;
+
+            profile.Gold += thresholds.SecondStar;
+            GlobalParameters.Instance.CustomersGenerationDone = 1;
+            GlobalParameters.Instance.CustomerLeaveHappy = true;
+
+            Assert.Equal(new[] { true, true, false }, profile.LevelStarsCollected[0]);
+            Assert.Equal(2, profile.Star);
+        }
+    }
+}
