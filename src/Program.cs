@@ -11,6 +11,7 @@ using TavernGame;
 using TavernGame.Notifications;
 using TavernGame.Scenes;
 using TavernGame.Scenes.GuiElements;
+using TavernGame.SystemManagers;
 using TavernGame.SystemManagers.Ach;
 using TavernGame.SystemManagers.CollectionPiece;
 using TavernGame.SystemManagers.Sounds;
@@ -48,16 +49,26 @@ public static class Program
         var guiElements = Filled(root.AddComponent<GuiElements>());
         Player.SetField(main, "_guiElements", guiElements);
         ((Component)Field(guiElements, "_vegetables")).gameObject.AddComponent<Animation>();
-        // The windows' manager sits on its own child: its iTween.Stop(gameObject) must not stop Main's scene fades.
-        var notifications = new GameObject("NotificationManager");
-        notifications.transform.parent = root.transform;
-        Player.SetField(main, "_notificationManager", Filled(notifications.AddComponent<NotificationManager>()));
-        Player.SetField(main, "_soundManager", Filled(root.AddComponent<SoundManager>()));
-        Player.SetField(main, "_achManager", Filled(root.AddComponent<AchManager>()));
-        var cPieceManager = Filled(root.AddComponent<CollectionPieceManager>());
+        ((TextMesh)Field(Field(guiElements, "_stars"), "_textMesh")).text = "0";
+        var wardrobeCount = ((TextMesh)Field(Field(guiElements, "_wardrobeBtn"), "_textCount")).transform;
+        new GameObject("shadow").AddComponent<TextMesh>().transform.parent = wardrobeCount;
+        // The managers that tween or move their own object stand on children of Main.
+        Player.SetField(main, "_notificationManager", Filled(Part<NotificationManager>(root)));
+        Player.SetField(main, "_soundManager", Filled(Part<SoundManager>(root)));
+        var achManager = Filled(Part<AchManager>(root));
+        Player.SetField(main, "_achManager", achManager);
+        ((TextMesh)Field(achManager, "_description")).gameObject.AddComponent<TextBounds>();
+        ((TextMesh)Field(achManager, "_achTitle")).gameObject.AddComponent<TextBounds>();
+        var achIcons = new System.Collections.Generic.List<GameObject>();
+        for (int i = 0; i < 15; i++) achIcons.Add(new GameObject("Ach" + (i + 1)));
+        achIcons.ForEach(icon => icon.transform.parent = achManager.transform);
+        Player.SetField(achManager, "_achList", achIcons);
+        var cPieceManager = Filled(Part<CollectionPieceManager>(root));
         Player.SetField(main, "_cPieceManager", cPieceManager);
         ((TextMesh)Field(cPieceManager, "_descriptionMess")).gameObject.AddComponent<TextBounds>();
         root.AddComponent<GameTick>();
+        root.AddComponent<FullScreenManager>();
+        root.AddComponent<ExitManager>();
 
         var splash = new GameObject("Splash");
         splash.SetActive(false);
@@ -67,6 +78,13 @@ public static class Program
 
         root.SetActive(true);
         splash.SetActive(true);
+    }
+
+    private static T Part<T>(GameObject root) where T : Component
+    {
+        var part = new GameObject(typeof(T).Name);
+        part.transform.parent = root.transform;
+        return part.AddComponent<T>();
     }
 
     private static object Field(object target, string name)

@@ -81,16 +81,6 @@ namespace Tavern.Tests
             return component;
         }
 
-        private static T Get<T>(object target, string field)
-        {
-            for (var t = target.GetType(); t != null; t = t.BaseType)
-            {
-                var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null) return (T)f.GetValue(target);
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
-        }
-
         /// <summary>
         /// A fresh game with a profile, the parameters the map's building sets (win gold, level
         /// time, sleep time, building, level prizes), and the mini-game scene loaded; build makes
@@ -99,10 +89,6 @@ namespace Tavern.Tests
         private static void Enter(string scene, int building, int levelTime, int[] prizes, Func<GameObject> build)
         {
             Game.Start(300);
-            // What the GUI art holds: the star counter's text is a number, the wardrobe counter
-            // has its shadow text as a child.
-            Get<TextMesh>(Object.FindObjectOfType<TavernGame.Scenes.GuiElements.ResourcePanel.StarView>(), "_textMesh").text = "0";
-            Obj("Shadow", Get<TextMesh>(Object.FindObjectOfType<TavernGame.src.Scenes.GuiElements.Buttons.WardrobeBtn>(), "_textCount")).AddComponent<TextMesh>();
             ProfileManager.Instance.SwitchToProfile("Tester");
             GlobalParameters.Instance.Parameters = new object[] { 100, levelTime, SleepTime, building, prizes };
             Player.SceneLoading = name =>
@@ -134,7 +120,7 @@ namespace Tavern.Tests
             T window = null;
             RunUntil(() => (window = Object.FindObjectOfType<T>()) != null, frames);
             Player.Run(40);
-            Get<Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton.ThreeStates_Button>(window, "_btnOk").OnMouseButtonClick();
+            Game.Get<Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton.ThreeStates_Button>(window, "_btnOk").OnMouseButtonClick();
             RunUntil(() => Application.loadedLevelName == "Map", 60);
             return window;
         }
@@ -217,7 +203,7 @@ namespace Tavern.Tests
 
         private static DragonObject RisenHead()
         {
-            return Object.FindObjectsOfType(typeof(DragonObject)).Cast<DragonObject>().FirstOrDefault(d => Get<float>(d, "_timeLife") > 1f);
+            return Object.FindObjectsOfType(typeof(DragonObject)).Cast<DragonObject>().FirstOrDefault(d => Game.Get<float>(d, "_timeLife") > 1f);
         }
 
         [Fact]
@@ -226,7 +212,7 @@ namespace Tavern.Tests
             Enter("Dragons", DragonsBuilding, 90, null, BuildDragons);
             var window = EndWindowPrefab<MGEnd>(NotificationType.MGEnd);
             int gold = ProfileManager.Instance.CurrentProfile.Gold;
-            var counter = Get<TextMesh>(Object.FindObjectOfType<Dragons>(), "_hitCounter");
+            var counter = Game.Get<TextMesh>(Object.FindObjectOfType<Dragons>(), "_hitCounter");
 
             DragonObject head = null;
             RunUntil(() => (head = RisenHead()) != null, 300);
@@ -234,7 +220,7 @@ namespace Tavern.Tests
 
             Assert.Equal("1", counter.text);
             var shown = CloseEndWindow<MGEnd>(600);
-            Assert.Equal("5", Get<TextMesh>(shown, "_levelPrice").text);
+            Assert.Equal("5", Game.Get<TextMesh>(shown, "_levelPrice").text);
             Assert.Equal(gold + 5, ProfileManager.Instance.CurrentProfile.Gold);
             AssertAsleep(DragonsBuilding);
         }
@@ -243,12 +229,12 @@ namespace Tavern.Tests
         public void DragonsAShotThatStrikesTheSceneryScoresNothingAndItsSplatFades()
         {
             Enter("Dragons", DragonsBuilding, 90, null, BuildDragons);
-            var counter = Get<TextMesh>(Object.FindObjectOfType<Dragons>(), "_hitCounter");
+            var counter = Game.Get<TextMesh>(Object.FindObjectOfType<Dragons>(), "_hitCounter");
 
             Shoot(Hill);
 
             var splat = Object.FindObjectOfType<TomatoSplat>();
-            Assert.Equal(13, Get<SpriteRenderer>(splat, "_sprite").sortingOrder);
+            Assert.Equal(13, Game.Get<SpriteRenderer>(splat, "_sprite").sortingOrder);
             Assert.Equal("0", counter.text);
             Player.Run(60);
             Assert.True(splat == null);
@@ -262,7 +248,7 @@ namespace Tavern.Tests
             var item = Prefab("Item" + id);
             item.AddComponent<BoxCollider>();
             var button = Filled(item.AddComponent<T>(), true);
-            Prefab("Sprite", Get<GameObject>(button, "_graphic").transform).AddComponent<SpriteRenderer>();
+            Prefab("Sprite", Game.Get<GameObject>(button, "_graphic").transform).AddComponent<SpriteRenderer>();
             return item;
         }
 
@@ -273,7 +259,7 @@ namespace Tavern.Tests
             var game = root.AddComponent<TGame>();
             for (int i = 1; i <= 5; i++) Player.SetField(game, "_item" + i, ItemPrefab<TItem>(i));
             Filled(game);
-            for (int i = 1; i <= 5; i++) Get<Component>(game, "_column" + i).transform.position = new Vector3(i * 3f, 0f, 0f);
+            for (int i = 1; i <= 5; i++) Game.Get<Component>(game, "_column" + i).transform.position = new Vector3(i * 3f, 0f, 0f);
             return root;
         }
 
@@ -324,23 +310,23 @@ namespace Tavern.Tests
             Enter("Farm", FarmBuilding, 25, null, () => BuildMatch3<MiniGames.Farm.Farm, FarmItem>("Farm"));
             EndWindowPrefab<MGEndVegetables>(NotificationType.MGEndVegetables);
             var farm = Object.FindObjectOfType<MiniGames.Farm.Farm>();
-            var corn = Get<FarmCollector>(farm, "_cornCollector");
+            var corn = Game.Get<FarmCollector>(farm, "_cornCollector");
             var board = FarmBoard();
 
             // The board's fixed start: corn (2) at column 3 rows 1 and 2, and column 4 row 2.
             Trace(board[(3, 1)], board[(3, 2)], board[(4, 2)]);
 
-            Assert.Equal(3, Get<int>(corn, "_count"));
+            Assert.Equal(3, Game.Get<int>(corn, "_count"));
             Assert.Equal(25, FarmBoard().Count);
             Assert.True(board[(3, 1)] == null);
             // The player goes on until a collector has filled ten and given whole vegetables.
-            for (int move = 0; move < 30 && Get<int>(farm, "_tomato") + Get<int>(farm, "_corn") + Get<int>(farm, "_carrots") == 0; move++)
+            for (int move = 0; move < 30 && Game.Get<int>(farm, "_tomato") + Game.Get<int>(farm, "_corn") + Game.Get<int>(farm, "_carrots") == 0; move++)
                 Trace(LongestTrace(FarmBoard()));
-            int tomato = Get<int>(farm, "_tomato"), cornWon = Get<int>(farm, "_corn"), carrots = Get<int>(farm, "_carrots");
+            int tomato = Game.Get<int>(farm, "_tomato"), cornWon = Game.Get<int>(farm, "_corn"), carrots = Game.Get<int>(farm, "_carrots");
             Assert.True(tomato + cornWon + carrots > 0);
 
             var window = CloseEndWindow<MGEndVegetables>(1800);
-            Assert.Equal(new[] { tomato, cornWon, carrots }, new[] { Get<int>(window, "_v1Value"), Get<int>(window, "_v2Value"), Get<int>(window, "_v3Value") });
+            Assert.Equal(new[] { tomato, cornWon, carrots }, new[] { Game.Get<int>(window, "_v1Value"), Game.Get<int>(window, "_v2Value"), Game.Get<int>(window, "_v3Value") });
             var profile = ProfileManager.Instance.CurrentProfile;
             Assert.Equal(new[] { tomato, cornWon, carrots, 0 }, new[] { profile.Tomato, profile.Corn, profile.Carrots, profile.Egg });
             AssertAsleep(FarmBuilding);
@@ -350,14 +336,14 @@ namespace Tavern.Tests
         public void FarmATraceOfTwoOrOneBrokenByAnotherPieceClearsNothing()
         {
             Enter("Farm", FarmBuilding, 25, null, () => BuildMatch3<MiniGames.Farm.Farm, FarmItem>("Farm"));
-            var corn = Get<FarmCollector>(Object.FindObjectOfType<MiniGames.Farm.Farm>(), "_cornCollector");
+            var corn = Game.Get<FarmCollector>(Object.FindObjectOfType<MiniGames.Farm.Farm>(), "_cornCollector");
             var board = FarmBoard();
 
             // Corn, corn, then a cactus (4) at column 3 row 3: the trace breaks there.
             Trace(board[(3, 1)], board[(3, 2)], board[(3, 3)], board[(4, 2)]);
             Trace(board[(3, 1)], board[(3, 2)]);
 
-            Assert.Equal(0, Get<int>(corn, "_count"));
+            Assert.Equal(0, Game.Get<int>(corn, "_count"));
             Assert.Equal(board.Values, FarmBoard().Values);
         }
 
@@ -412,26 +398,26 @@ namespace Tavern.Tests
             Enter("Paddock", PaddockBuilding, 30, null, () => BuildMatch3<MiniGames.Paddock.Paddock, PaddockItem>("Paddock"));
             EndWindowPrefab<MGEndVegetables>(NotificationType.MGEndVegetables);
             var paddock = Object.FindObjectOfType<MiniGames.Paddock.Paddock>();
-            var cheese = Get<MiniGames.Paddock.Components.FoodCollector>(paddock, "_cheeseCollector");
+            var cheese = Game.Get<MiniGames.Paddock.Components.FoodCollector>(paddock, "_cheeseCollector");
             var board = PaddockBoard();
 
             // The board's fixed start: swapping column 3 row 1 (1) with column 4 row 1 (2) lines
             // up cheese (2) in row 1 over columns 1 to 3.
             Swap(board[(3, 1)], board[(4, 1)]);
 
-            Assert.True(Get<int>(cheese, "_count") >= 3);
+            Assert.True(Game.Get<int>(cheese, "_count") >= 3);
             Assert.True(board[(1, 1)] == null && board[(2, 1)] == null && board[(4, 1)] == null);
             // The player goes on until a collector has filled ten and given whole food.
-            for (int move = 0; move < 30 && Get<int>(paddock, "_egg") + Get<int>(paddock, "_cheese") + Get<int>(paddock, "_meat") == 0; move++)
+            for (int move = 0; move < 30 && Game.Get<int>(paddock, "_egg") + Game.Get<int>(paddock, "_cheese") + Game.Get<int>(paddock, "_meat") == 0; move++)
             {
                 var (a, b) = MatchingSwap(PaddockBoard());
                 Swap(a, b);
             }
-            int egg = Get<int>(paddock, "_egg"), cheeseWon = Get<int>(paddock, "_cheese"), meat = Get<int>(paddock, "_meat");
+            int egg = Game.Get<int>(paddock, "_egg"), cheeseWon = Game.Get<int>(paddock, "_cheese"), meat = Game.Get<int>(paddock, "_meat");
             Assert.True(egg + cheeseWon + meat > 0);
 
             var window = CloseEndWindow<MGEndVegetables>(1800);
-            Assert.Equal(new[] { egg, cheeseWon, meat }, new[] { Get<int>(window, "_v1Value"), Get<int>(window, "_v2Value"), Get<int>(window, "_v3Value") });
+            Assert.Equal(new[] { egg, cheeseWon, meat }, new[] { Game.Get<int>(window, "_v1Value"), Game.Get<int>(window, "_v2Value"), Game.Get<int>(window, "_v3Value") });
             var profile = ProfileManager.Instance.CurrentProfile;
             Assert.Equal(new[] { egg, cheeseWon, meat, 0 }, new[] { profile.Egg, profile.Cheese, profile.Meat, profile.Tomato });
             AssertAsleep(PaddockBuilding);
@@ -449,7 +435,7 @@ namespace Tavern.Tests
 
             Assert.Equal(board, PaddockBoard());
             Assert.All(board, p => Assert.Equal(places[p.Key], p.Value.transform.position));
-            Assert.Equal(2, Get<Dictionary<Vector2, int>>(Object.FindObjectOfType<MiniGames.Paddock.Components.Tracert>(), "_dicItemsIds")[new Vector2(1, 0)]);
+            Assert.Equal(2, Game.Get<Dictionary<Vector2, int>>(Object.FindObjectOfType<MiniGames.Paddock.Components.Tracert>(), "_dicItemsIds")[new Vector2(1, 0)]);
         }
 
         // ---------------------------------------------------------------- Kitchen
@@ -479,7 +465,7 @@ namespace Tavern.Tests
                 return place;
             }).ToArray());
             Filled(kitchen);
-            Get<TextMesh>(kitchen, "_goldView").text = "0";
+            Game.Get<TextMesh>(kitchen, "_goldView").text = "0";
             return root;
         }
 
@@ -507,7 +493,7 @@ namespace Tavern.Tests
 
             foreach (var pair in dishes.GroupBy(d => d.Type()))
             {
-                var food = Get<GameObject[]>(pair.First(), "_components")[pair.Key];
+                var food = Game.Get<GameObject[]>(pair.First(), "_components")[pair.Key];
                 Open(pair.First());
                 Open(pair.Last());
                 Player.Run(70);
@@ -515,11 +501,11 @@ namespace Tavern.Tests
             }
             Player.Run(120);
 
-            Assert.Equal("2", Get<TextMesh>(kitchen, "_levelNum").text);
-            Assert.Equal("50", Get<TextMesh>(kitchen, "_goldView").text);
+            Assert.Equal("2", Game.Get<TextMesh>(kitchen, "_levelNum").text);
+            Assert.Equal("50", Game.Get<TextMesh>(kitchen, "_goldView").text);
             Assert.Equal(8, Dishes().Length);
             var window = CloseEndWindow<MGEnd>(600);
-            Assert.Equal("50", Get<TextMesh>(window, "_levelPrice").text);
+            Assert.Equal("50", Game.Get<TextMesh>(window, "_levelPrice").text);
             Assert.Equal(gold + 50, ProfileManager.Instance.CurrentProfile.Gold);
             AssertAsleep(KitchenBuilding);
         }
@@ -531,7 +517,7 @@ namespace Tavern.Tests
             var dishes = Dishes();
             var a = dishes.First(d => d.Type() == 0);
             var b = dishes.First(d => d.Type() == 1);
-            var capY = new[] { a, b }.ToDictionary(d => d, d => Get<GameObject>(d, "_cap").transform.position.y);
+            var capY = new[] { a, b }.ToDictionary(d => d, d => Game.Get<GameObject>(d, "_cap").transform.position.y);
 
             Open(a);
             Open(b);
@@ -539,11 +525,11 @@ namespace Tavern.Tests
 
             Assert.All(new[] { a, b }, d =>
             {
-                Assert.Equal(capY[d], Get<GameObject>(d, "_cap").transform.position.y);
+                Assert.Equal(capY[d], Game.Get<GameObject>(d, "_cap").transform.position.y);
                 Assert.True(d.GetComponent<Collider>().enabled);
-                Assert.True(Get<GameObject[]>(d, "_components")[d.Type()].activeSelf);
+                Assert.True(Game.Get<GameObject[]>(d, "_components")[d.Type()].activeSelf);
             });
-            Assert.Equal(0, Get<int>(Object.FindObjectOfType<MiniGames.Kitchen.Kitchen>(), "_winCounter"));
+            Assert.Equal(0, Game.Get<int>(Object.FindObjectOfType<MiniGames.Kitchen.Kitchen>(), "_winCounter"));
         }
 
         // ---------------------------------------------------------------- Klondike
@@ -581,12 +567,12 @@ namespace Tavern.Tests
                 Player.SetField(hook, "_bombHitWave", wave.AddComponent<HitWave>());
                 Player.SetField(hook, "_holesPrefebs", new List<GameObject> { Prefab("Hole") });
                 Filled(hook);
-                var head = Get<DistanceJoint2D>(hook, "_dJoin");
+                var head = Game.Get<DistanceJoint2D>(hook, "_dJoin");
                 head.gameObject.AddComponent<Rigidbody2D>();
                 head.transform.position = new Vector3(0f, 4f, 0f);
                 head.connectedAnchor = new Vector2(0f, 5f);
-                Get<Transform>(hook, "_lookAt").position = new Vector3(0f, 5f, 0f);
-                Get<Transform>(hook, "_grabContainer").parent = head.transform;
+                Game.Get<Transform>(hook, "_lookAt").position = new Vector3(0f, 5f, 0f);
+                Game.Get<Transform>(hook, "_grabContainer").parent = head.transform;
                 Player.SetField(klondike, "_hookObject", hook);
                 Filled(klondike);
 
@@ -594,7 +580,7 @@ namespace Tavern.Tests
                 Player.SetField(wagon, "_hook", hook);
                 Player.SetField(wagon, "_minMaxXDist", new Vector2(-8f, 8f));
                 Filled(wagon);
-                Get<Camera>(wagon, "_camera").transform.position = new Vector3(0f, 0f, -10f);
+                Game.Get<Camera>(wagon, "_camera").transform.position = new Vector3(0f, 0f, -10f);
                 Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
 
                 foreach (var (prefab, cells) in lines)
@@ -629,10 +615,10 @@ namespace Tavern.Tests
 
             DropHook();
 
-            Assert.Equal("15", Get<TextMesh>(Object.FindObjectOfType<MiniGames.Klondike.Klondike>(), "_goldTextMesh").text);
+            Assert.Equal("15", Game.Get<TextMesh>(Object.FindObjectOfType<MiniGames.Klondike.Klondike>(), "_goldTextMesh").text);
             Assert.Equal(new[] { 5f }, GrabObjects().Select(g => g.transform.position.x));
             var window = CloseEndWindow<MGEnd>(600);
-            Assert.Equal("15", Get<TextMesh>(window, "_levelPrice").text);
+            Assert.Equal("15", Game.Get<TextMesh>(window, "_levelPrice").text);
             Assert.Equal(gold + 15, ProfileManager.Instance.CurrentProfile.Gold);
             AssertAsleep(KlondikeBuilding);
         }
@@ -648,8 +634,8 @@ namespace Tavern.Tests
 
             Assert.Equal(new[] { 6f }, GrabObjects().Select(g => g.transform.position.x));
             Assert.NotNull(GameObject.Find("fireExplosion(Clone)"));
-            Assert.Equal("0", Get<TextMesh>(Object.FindObjectOfType<MiniGames.Klondike.Klondike>(), "_goldTextMesh").text);
-            Assert.Equal(15, Get<int>(Object.FindObjectOfType<Hook>(), "_logicGold"));
+            Assert.Equal("0", Game.Get<TextMesh>(Object.FindObjectOfType<MiniGames.Klondike.Klondike>(), "_goldTextMesh").text);
+            Assert.Equal(15, Game.Get<int>(Object.FindObjectOfType<Hook>(), "_logicGold"));
         }
     }
 }

@@ -60,16 +60,9 @@ namespace Tavern.Tests
                 .GetValue(ProfileManager.Instance)).RemoveAll(h => h.Target is UnityEngine.Object o && o == null);
             Player.RegisterScenes(Program.Scenes);
             Program.BuildInitScene();
-            // The Init scene's art for the GUI parts a room uses: the star counter shows "0"
-            // (StarView parses it), the level progress bar's gold scrolls, the wardrobe counter's
-            // shadow text.
-            var gui = TavernGame.Main.GuiElements.transform.root;
-            foreach (var view in gui.GetComponentsInChildren<TavernGame.Scenes.GuiElements.ResourcePanel.StarView>(true))
-                ((TextMesh)typeof(TavernGame.Scenes.GuiElements.ResourcePanel.StarView).GetField("_textMesh", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).text = "0";
-            foreach (var value in gui.GetComponentsInChildren<TavernGame.Scenes.GuiElements.LevelProgressBar.ItemCountValue>(true))
+            // The level progress bar's gold scrolls, as the Init scene's art holds them.
+            foreach (var value in TavernGame.Main.GuiElements.transform.root.GetComponentsInChildren<TavernGame.Scenes.GuiElements.LevelProgressBar.ItemCountValue>(true))
                 Fill(value);
-            foreach (var wardrobe in gui.GetComponentsInChildren<TavernGame.src.Scenes.GuiElements.Buttons.WardrobeBtn>(true))
-                Child(((TextMesh)typeof(TavernGame.src.Scenes.GuiElements.Buttons.WardrobeBtn).GetField("_textCount", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(wardrobe)).gameObject, "Shadow").AddComponent<TextMesh>();
             Player.Run(300);
             // A player past the tutorial who has seen every tip.
             var profile = ProfileManager.Instance.CurrentProfile;

@@ -1,3 +1,4 @@
+using Tavern.Common.EventSystem.Streams;
 using Tavern.Core.Resources;
 using UnityEngine;
 
@@ -42,6 +43,7 @@ namespace TavernGame.SystemManagers
                         int height = activeRes[activeRes.Length - 1].height;
                         Screen.SetResolution(width, height, true);
                     }
+                    GameStream.DispatchEvent(GameStreamEvent.OnScreenResize);
 
                     break;
             }

@@ -4,8 +4,8 @@ using UnityEngine;
 namespace Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton
 {
     /// <summary>
-    /// A sprite button with idle, over and down sprites. A press and release over it dispatches
-    /// "Clicked", with the button as sender, unless it is blocked.
+    /// A sprite button with idle, over and down sprites. A press dispatches "ThreeStates:MDown" and
+    /// a press and release over it "Clicked", with the button as sender, unless it is blocked.
     /// </summary>
     public class ThreeStates_Button : _AButton2D
     {
@@ -62,6 +62,7 @@ namespace Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton
         {
             if (Blocked) return;
             ShowState(_stateDown);
+            DispatchEvent(new ERespond("ThreeStates:MDown"));
         }
 
         public override void OnMouseButtonClick()

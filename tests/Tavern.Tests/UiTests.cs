@@ -1,0 +1,514 @@
+using System;
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+using Assets.Scripts.Common.Unity.Utils;
+using eSavca.Observer;
+using Tavern.Common.EventSystem;
+using Tavern.Common.EventSystem.Streams;
+using Tavern.Common.Links;
+using Tavern.Common.Notifications;
+using Tavern.Core.HighlightingSystem.View2D;
+using Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton;
+using Tavern.Core.Profiler;
+using Tavern.Core.Profiler.Data;
+using TavernGame.Scenes.Shop;
+using Tavern.Core.Resources;
+using TavernGame;
+using TavernGame.Notifications;
+using UnityEngine;
+using Xunit;
+
+namespace Tavern.Tests
+{
+    /// <summary>
+    /// The scene objects and prefab contents the engine would load for the windows, scenes and
+    /// managers, built on blank assets.
+    /// </summary>
+    internal static class Ui
+    {
+        const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+        /// <summary>
+        /// A fresh process: the singletons' listeners and Main's cached instance from an earlier
+        /// world are dropped, then the Init scene runs to the main menu; a camera stands in the
+        /// scene and a profile is made current.
+        /// </summary>
+        public static void Start(string profile = "Hero")
+        {
+            Game.Start(300);
+            new GameObject("Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            if (profile != null) ProfileManager.Instance.SwitchToProfile(profile);
+        }
+
+        /// <summary>
+        /// The window prefab NotificationManager loads for the type, with its serialized parts built.
+        /// </summary>
+        public static T Prefab<T>(NotificationType type) where T : Component
+        {
+            return Fill((T)Resources.Load(NotificationCollection.NotificationsDic[type], typeof(T)));
+        }
+
+        /// <summary>
+        /// Gives every empty serialized component or GameObject field a child holding it, as the
+        /// prefab's hierarchy would, and fills those children the same way.
+        /// </summary>
+        public static T Fill<T>(T component) where T : Component
+        {
+            if (component is _AButton2D && component.GetComponent<Collider2D>() == null) component.gameObject.AddComponent<CircleCollider2D>();
+            if (component is Tavern.Core.HighlightingSystem.View3D._AButton3D && component.GetComponent<Collider>() == null)
+            {
+                component.gameObject.AddComponent<BoxCollider>();
+                component.gameObject.AddComponent<SpriteRenderer>();
+            }
+            if (component is TextMesh && component.GetComponent<TextBounds>() == null) component.gameObject.AddComponent<TextBounds>();
+            if (component is Renderer || component is TextMesh) return component;
+            for (var type = component.GetType(); type != typeof(MonoBehaviour) && type != null; type = type.BaseType)
+                foreach (var field in type.GetFields(All))
+                {
+                    bool serialized = field.IsPublic || field.IsDefined(typeof(SerializeField));
+                    var ft = field.FieldType;
+                    if (!serialized || field.GetValue(component) != null || ft.IsAbstract) continue;
+                    if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
+                    var name = field.Name.TrimStart('_');
+                    var child = Game.Get<bool>(component.gameObject, "inScene") ? new GameObject(name) : Asset(name);
+                    child.transform.parent = component.transform;
+                    if (ft == typeof(GameObject)) field.SetValue(component, Blank(child));
+                    else field.SetValue(component, ft == typeof(Transform) ? child.transform : Fill(child.AddComponent(ft)));
+                }
+            return component;
+        }
+
+        /// <summary>An object of a prefab: outside the scene until instantiated.</summary>
+        public static GameObject Asset(string name)
+        {
+            return (GameObject)Activator.CreateInstance(typeof(GameObject), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { name, false }, null);
+        }
+
+        /// <summary>A prefab holding the component, its serialized parts built.</summary>
+        public static T Asset<T>(Transform parent = null) where T : Component
+        {
+            var go = Asset(typeof(T).Name);
+            go.transform.parent = parent;
+            return Fill(go.AddComponent<T>());
+        }
+
+        /// <summary>A blank art object: a sprite.</summary>
+        public static GameObject Blank(GameObject go)
+        {
+            go.AddComponent<SpriteRenderer>();
+            return go;
+        }
+
+        public static System.Collections.Generic.List<_ANotification> Pool => Game.Get<System.Collections.Generic.List<_ANotification>>(Main.Notifications, "_notificationsPool");
+        public static _ANotification Head => Pool.FirstOrDefault();
+
+        /// <summary>Runs frames until the head window has finished appearing.</summary>
+        public static void Settle(int frames = 60) => Player.Run(frames);
+
+        /// <summary>A press and release on a 2-D button, as RayCast2D passes them on.</summary>
+        public static void Click(ThreeStates_Button button)
+        {
+            button.OnMouseButtonDown();
+            button.OnMouseButtonClick();
+            Player.Step();
+        }
+    }
+
+    public class NotificationTests
+    {
+        [Fact]
+        public void OneWindowShowsAtATimeAndTheNextFollowsTheClose()
+        {
+            Ui.Start();
+            Ui.Prefab<TavernGame.Notifications.NotificationTypes.AlertWindow>(NotificationType.AlertWindow);
+            bool closed = false;
+            Main.Notifications.Show(NotificationType.YesMessage, new Pack { Parameters = new object[] { "first" } }, () => closed = true);
+            Main.Notifications.Show(NotificationType.BlockGameForStory, new Pack { Parameters = new object[] { "second" } }, () => { });
+            Ui.Settle();
+            var first = Ui.Head;
+            var windows = Ui.Pool.ToArray();
+
+            Assert.Equal(new[] { true, false }, windows.Select(w => w.isActive));
+            Assert.Equal(new[] { true, false }, windows.Select(w => w.gameObject.activeSelf));
+
+            Ui.Click(Game.Get<ThreeStates_Button>(first, "_btnOk"));
+            Ui.Settle();
+
+            Assert.True(closed);
+            Assert.True(first == null);
+            Assert.True(Ui.Head.isActive && Ui.Head.gameObject.activeSelf);
+            Assert.Equal("second", Game.Get<TextMesh>(Ui.Head, "_descriptionMess").text);
+        }
+    
+        [Fact]
+        public void EveryNotificationTypeResolvesToAWindowAndAResourcePath()
+        {
+            Ui.Start();
+            var preload = new GameObject("Preload").AddComponent<NotificationPreload>();
+            preload._bonusWindow = Ui.Fill((TavernGame.src.Notifications.NotificationTypes.Bonus.BonusContent)Resources.Load("BonusContent", typeof(TavernGame.src.Notifications.NotificationTypes.Bonus.BonusContent)));
+            foreach (NotificationType type in Enum.GetValues(typeof(NotificationType)))
+            {
+                Assert.True(NotificationCollection.NotificationsDic.ContainsKey(type), type + " has no path");
+                var before = UnityEngine.Object.FindObjectsOfType(typeof(_ANotification));
+                try { Main.Notifications.Show(type, new Pack { Parameters = new object[0] }, () => { }); }
+                catch (Exception) { } // the window's Initialize reads the data its callers pass
+                var made = UnityEngine.Object.FindObjectsOfType(typeof(_ANotification)).Except(before).ToArray();
+                Assert.True(made.Length == 1, type + " made no window");
+            }
+        }
+        }
+
+    public class ProfileTests
+    {
+        static ThreeStates_Button Button(string field) => Game.Get<ThreeStates_Button>(Ui.Head, field);
+
+        static void PressProfile(string name)
+        {
+            var container = Game.Get<Tavern.Components.Scroller.ItemsContainer.ItemsContainer>(Game.Get<object>(Ui.Head, "_scrollerObject"), "_itemsContainer");
+            var item = Game.Get<System.Collections.Generic.List<Tavern.Components.Scroller.ItemsContainer._AScrollItem>>(container, "_items").Single(i => i.Name == name);
+            Game.Get<ThreeStates_Button>(item, "_btn").OnMouseButtonDown();
+        }
+
+        [Fact]
+        public void ProfilesAreCreatedSelectedAndDeletedThroughTheirWindows()
+        {
+            Ui.Start("Hero");
+            var profiler = Ui.Prefab<TavernGame.Notifications.NotificationTypes.Profiler.ProfilerWindow>(NotificationType.ProfileWindow);
+            Ui.Prefab<TavernGame.Notifications.NotificationTypes.Profiler.CreateWindow>(NotificationType.ProfileCreateWindow);
+            Ui.Prefab<TavernGame.Notifications.NotificationTypes.Profiler.DeleteWindow>(NotificationType.ProfileDeleteWindow);
+            var items = Game.Get<object>(Game.Get<object>(profiler, "_scrollerObject"), "_itemsContainer");
+            Player.SetField(items, "_itemPrefab", Ui.Asset<TavernGame.Notifications.NotificationTypes.Profiler.ProfileItem>());
+            string save = Environment.GetEnvironmentVariable("HOME") + "/TorlaNix/PrincessOfTavern/";
+
+            Main.Notifications.Show(NotificationType.Notification_SelectProfile, new Pack { Parameters = new object[0] }, () => { });
+            Ui.Settle();
+            Ui.Click(Button("_btnCreate"));
+            Ui.Settle();
+            Input.inputString = "Anna\n";
+            Player.Step();
+            Ui.Settle();
+
+            Assert.Equal("Anna", ProfileManager.Instance.GameConfig.CurrentPlayerName);
+            Assert.True(System.IO.File.Exists(save + "Anna.save"));
+            Assert.IsType<TavernGame.Notifications.NotificationTypes.Profiler.ProfilerWindow>(Ui.Head);
+
+            PressProfile("Hero");
+            Ui.Click(Button("_btnDone"));
+            Ui.Settle();
+
+            Assert.Equal("Hero", ProfileManager.Instance.GameConfig.CurrentPlayerName);
+            Assert.Null(Ui.Head);
+
+            Main.Notifications.Show(NotificationType.ProfileManager_Window, new Pack { Parameters = new object[0] }, () => { });
+            Ui.Settle();
+            PressProfile("Anna");
+            Ui.Click(Button("_btnDelete"));
+            Ui.Settle();
+            Ui.Click(Button("_btnOk"));
+            Ui.Settle();
+
+            Assert.Equal(new[] { "Hero" }, ProfileManager.Instance.GameConfig.PlayersName);
+            Assert.False(System.IO.File.Exists(save + "Anna.save"));
+            Assert.IsType<TavernGame.Notifications.NotificationTypes.Profiler.ProfilerWindow>(Ui.Head);
+        }
+
+        [Fact]
+        public void ANameIsRefusedWhenTooShortOrTaken()
+        {
+            Ui.Start("Hero");
+            Ui.Prefab<TavernGame.Notifications.NotificationTypes.Profiler.CreateWindow>(NotificationType.ProfileCreateWindow);
+            Main.Notifications.Show(NotificationType.ProfileCreator_Window, new Pack { Parameters = new object[] { false } }, () => { });
+            Ui.Settle();
+
+            Input.inputString = "He\n";
+            Player.Step();
+            Input.inputString = "ro";
+            Player.Step();
+            Ui.Click(Button("_btnOk"));
+
+            Assert.False(Button("_btnCancel").gameObject.activeSelf);
+            Assert.Equal(new[] { "Hero" }, ProfileManager.Instance.GameConfig.PlayersName);
+            Assert.NotNull(Ui.Head);
+        }
+    }
+
+    public class OptionsTests
+    {
+        [Fact]
+        public void TheOptionsWindowSetsTheSoundVolumeAndFullScreen()
+        {
+            Ui.Start();
+            var prefab = Ui.Prefab<TavernGame.Notifications.NotificationTypes.Options.OptionsWindow>(NotificationType.OptionsWindow);
+            foreach (var slider in new[] { "_soundController", "_musicController" })
+                Player.SetField(Game.Get<object>(prefab, slider), "_pinBorder", new Vector2(2f, -2f));
+            Ui.Asset<TavernGame.Notifications.NotificationTypes.Options.FullScrCheckBox>(prefab.transform);
+
+            Main.Notifications.Show(NotificationType.OptionsWindow, default(Pack), () => { }, true);
+            Ui.Settle();
+            var window = Ui.Head;
+            var pin = Game.Get<ThreeStates_Button>(Game.Get<object>(window, "_soundController"), "_scrollerPin");
+            Input.mousePosition = Camera.main.WorldToScreenPoint(pin.transform.position);
+            pin.OnMouseButtonDown();
+            Input.mousePosition -= new Vector3(Screen.height / 10f, 0, 0);
+            Player.Step();
+            Input.SetMouseButtonUp(0);
+            Player.Step();
+
+            Assert.Equal(0.75f, ProfileManager.Instance.GameConfig.SoundVolume, 3);
+            Assert.Equal(0.75f, Game.Get<AudioSource>(Main.SoundManager, "_soundPlayer").volume, 3);
+
+            var fullScreen = window.GetComponentInChildren<TavernGame.Notifications.NotificationTypes.Options.FullScrCheckBox>();
+            Ui.Click(Game.Get<ThreeStates_Button>(fullScreen, "_checkBoxBtn"));
+            Player.Step();
+
+            Assert.True(Screen.fullScreen && GlobalParameters.Instance.FullScreenOn);
+            Assert.Equal(Screen.resolutions.Last().width, Screen.width);
+            Assert.True(Game.Get<GameObject>(fullScreen, "_checker").activeSelf);
+
+            Ui.Click(Game.Get<ThreeStates_Button>(fullScreen, "_checkBoxBtn"));
+            Player.Step();
+            Assert.Equal(new[] { 900, 600 }, new[] { Screen.width, Screen.height });
+            Assert.Equal(900f / 600f * 8f + 10f, Main.AchManager.transform.localPosition.x, 3);
+
+            Ui.Click(Game.Get<ThreeStates_Button>(window, "_btnOk"));
+            ProfileManager.Instance.Initialize();
+
+            Assert.Equal(0.75f, ProfileManager.Instance.GameConfig.SoundVolume, 3);
+            Assert.Equal(1f, Time.timeScale);
+        }
+    }
+
+    public class MapTests
+    {
+        /// <summary>The Map scene's root and the prefabs it serializes.</summary>
+        internal static void BuildMap()
+        {
+            var go = new GameObject("Map");
+            go.SetActive(false);
+            var map = Ui.Fill(go.AddComponent<TavernGame.Scenes.GameMap.Map>());
+            foreach (var n in new[] { 1, 2, 3, 4, 5 })
+                Player.SetField(map, "_prefabAddB" + n, Ui.Asset<TavernGame.Scenes.GameMap.AdditionalBuilding>().gameObject);
+            Player.SetField(map, "_prefabSleepTimer", Ui.Asset<TavernGame.Scenes.GameMap.AdditionalBuildingSleepTimer>().gameObject);
+            Player.SetField(map, "_prefabBlockingAddBld", Ui.Asset<TavernGame.Scenes.GameMap.AdditionalBuildingLock>().gameObject);
+            Player.SetField(map, "_wardrobeIconPrefab", Ui.Asset<TavernGame.Scenes.GameMap.AdditionalBuildingLock>().gameObject);
+            Player.SetField(map, "_prefabLevelItem", Ui.Asset<TavernGame.Scenes.GameMap.LevelItem>().gameObject);
+            var chest = Ui.Asset<TavernGame.src.Scenes.GameMap.Chest>();
+            Player.SetField(chest, "_itemTextures", Enumerable.Range(0, 9).Select(i => new Sprite()).ToArray());
+            Player.SetField(map, "_chestPrefab", chest.gameObject);
+            Player.SetField(map, "_animalsPrefabs", new[] { Ui.Blank(Ui.Asset("Animal")) });
+            Player.SetField(map, "_collections", Enumerable.Range(0, 5).Select(i => Ui.Blank(Ui.Asset("Collection"))).ToList());
+            new GameObject("Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            go.SetActive(true);
+        }
+
+        internal static void OpenMap()
+        {
+            Player.SceneLoading = name => { if (name == "Map") BuildMap(); };
+            Main.ScenesManager.LoadScene("Map");
+            Player.Run(240);
+        }
+
+        static TavernGame.Scenes.GameMap.LevelItem Level(int n) => GameObject.Find("Level" + n)?.GetComponent<TavernGame.Scenes.GameMap.LevelItem>();
+
+        [Fact]
+        public void TheLevelButtonRefusesALockedLevelAndEntersAnUnlockedOneForItsVegetables()
+        {
+            Ui.Start();
+            var profile = ProfileManager.Instance.CurrentProfile;
+            profile.LastGameLevel = 3;
+            profile.TutorialCurrentIndex = -1;
+            profile.Tomato = 2;
+            var cost = Ui.Prefab<TavernGame.Notifications.NotificationTypes.LevelEnterCost.LevelCost>(NotificationType.LevelVegetablesCost);
+            Ui.Blank(Game.Get<Component>(cost, "_itemPrefab").gameObject);
+            OpenMap();
+
+            Assert.True(Level(5).Btn3d == null);
+            Assert.Equal("Map", Application.loadedLevelName);
+
+            Level(4).Btn3d.OnMouseButtonClick();
+            Ui.Settle();
+            Ui.Click(Game.Get<ThreeStates_Button>(Ui.Head, "_btnOk"));
+            Player.Run(120);
+
+            Assert.Equal(1, profile.Tomato);
+            Assert.Equal("Room", Application.loadedLevelName);
+            var parameters = GlobalParameters.Instance.Parameters;
+            Assert.Equal(new object[] { "GameResources/XMLs/Levels/Medium.xml", 4, 0 }, parameters.Take(3));
+            Assert.Equal(1, ((Tavern.Core.Resources.XmlProtocols.TypeAttribute)parameters[3]).Type);
+            Assert.Equal(new object[] { 80, 120, 160 }, parameters.Skip(4));
+        }
+
+        [Fact]
+        public void TrialStopsTheMapBeforeLevel16()
+        {
+            Ui.Start();
+            ProfileManager.Instance.CurrentProfile.LastGameLevel = 20;
+            ProfileManager.Instance.CurrentProfile.TutorialCurrentIndex = -1;
+            GlobalParameters.gameType = GameType.Trial;
+            OpenMap();
+
+            Assert.NotNull(Level(15));
+            Assert.Null(Level(16));
+        }
+    }
+
+    public class ManagerTests
+    {
+        [Fact]
+        public void TheTutorialAdvancesFromTheIntroToTheMapSteps()
+        {
+            Ui.Start();
+            ProfileManager.Instance.CurrentProfile.TutorialCurrentIndex = 0;
+            Ui.Prefab<TavernGame.Notifications.NotificationTypes.Tutorial.IntroTutorialWindow>(NotificationType.TutorialInitWindow);
+            Ui.Prefab<TavernGame.Notifications.NotificationTypes.Tutorial.TutorialNonStandardWindow>(NotificationType.TutorialNonStandardWindow);
+            MapTests.OpenMap();
+
+            Assert.IsType<TavernGame.Notifications.NotificationTypes.Tutorial.IntroTutorialWindow>(Ui.Head);
+            Ui.Click(Game.Get<ThreeStates_Button>(Ui.Head, "_btnOk"));
+            Ui.Settle();
+
+            Assert.Equal(1, ProfileManager.Instance.CurrentProfile.TutorialCurrentIndex);
+            Assert.IsType<TavernGame.Notifications.NotificationTypes.Tutorial.TutorialNonStandardWindow>(Ui.Head);
+            GameObject.Find("Level0").GetComponent<TavernGame.Scenes.GameMap.LevelItem>().Btn3d.OnMouseButtonClick();
+            Player.Step();
+
+            Assert.Equal(2, Links.Instance.TutorialManager.GetRealIndex);
+            Assert.Null(Ui.Head);
+        }
+
+        [Fact]
+        public void AnAchievementShowsItsBannerWhenItsValueReachesTheWinValue()
+        {
+            Ui.Start();
+            var profile = ProfileManager.Instance.CurrentProfile;
+            int win = Main.AchManager.GetWinValue(Tavern.Core.Profiler.Data.AchTypes.Ach5);
+            var icons = Game.Get<Transform>(Main.AchManager, "_achContainer");
+
+            profile.Ach5_MoneySpent = win - 1;
+            Player.Step();
+            Assert.Equal(0, icons.childCount);
+
+            profile.Ach5_MoneySpent = win;
+            Player.Run(60);
+            Assert.Equal(1, icons.childCount);
+            Assert.Equal(Tavern.Core.Localizator.LocalizatorManager.Instance.GetString(46), Game.Get<TextMesh>(Main.AchManager, "_achTitle").text);
+            Assert.Equal(5000, win);
+        }
+
+        [Fact]
+        public void ACheatWordTypedFiresItsCheat()
+        {
+            Ui.Start();
+            new GameObject("Cheats").AddComponent<Tavern.Core.Cheats.GoldCheat>();
+            int gold = ProfileManager.Instance.CurrentProfile.Gold;
+            void Type(string word)
+            {
+                foreach (var c in word)
+                {
+                    Input.SetKeyDown((KeyCode)Enum.Parse(typeof(KeyCode), c.ToString().ToUpper()));
+                    Player.Step();
+                }
+            }
+
+            Type("givemethemonxey");
+            Assert.Equal(gold, ProfileManager.Instance.CurrentProfile.Gold);
+
+            Type("givemethemoney");
+            Assert.Equal(gold + 10000, ProfileManager.Instance.CurrentProfile.Gold);
+        }
+    }
+
+    public class ShopTests
+    {
+        /// <summary>The Shop scene's root with its shelves, modules and icon prefabs.</summary>
+        static void BuildShop()
+        {
+            var go = new GameObject("Shop");
+            go.SetActive(false);
+            var shop = Ui.Fill(go.AddComponent<TavernGame.Scenes.Shop.ShopManager>());
+            var structType = typeof(TavernGame.Scenes.Shop.ShopManager).GetNestedType("ItemStruct", BindingFlags.NonPublic);
+            var icons = (IList)Activator.CreateInstance(typeof(System.Collections.Generic.List<>).MakeGenericType(structType));
+            foreach (ItemsShelfType type in Enum.GetValues(typeof(ItemsShelfType)))
+            {
+                var item = Activator.CreateInstance(structType);
+                structType.GetField("Type").SetValue(item, type);
+                structType.GetField("GO").SetValue(item, Ui.Blank(Ui.Asset(type.ToString())));
+                icons.Add(item);
+            }
+            Player.SetField(shop, "_itemShelfPrefabs", icons);
+            Player.SetField(shop, "_leftHardCodePos", Enumerable.Repeat(Vector3.zero, 6).ToList());
+            Player.SetField(shop, "_rightHardCodePos", Enumerable.Repeat(Vector3.zero, 6).ToList());
+            Player.SetField(shop, "_blockStarPrefab", Ui.Asset<Assets.Scripts.Tavern.Scenes.Shop.BlockStar>().gameObject);
+            new GameObject("Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            go.SetActive(true);
+        }
+
+        static void Buy(string item)
+        {
+            GameObject.Find("Item_" + item).GetComponent<TavernGame.Scenes.Shop.Shelf.ShelfItem>().ItemBtn.OnMouseButtonDown();
+            Ui.Click(Game.Get<ThreeStates_Button>(UnityEngine.Object.FindObjectOfType<TavernGame.Scenes.Shop.Modules.BuyingModule>(), "_btnBuy"));
+        }
+
+        [Fact]
+        public void TheShopSellsAnItemAndAnUpgradeForGoldAndRefusesWithoutIt()
+        {
+            Ui.Start();
+            var profile = ProfileManager.Instance.CurrentProfile;
+            profile.LastGameLevel = 10;
+            profile.Star = 5;
+            profile.Gold = 200;
+            Player.SceneLoading = name => { if (name == "Shop") BuildShop(); };
+            Main.ScenesManager.LoadScene("Shop");
+            Player.Run(180);
+
+            Buy("Carrots");
+            Assert.Equal(1, profile.Carrots);
+            Assert.Equal(180, profile.Gold);
+
+            Buy("B1Chair");
+            Assert.True(profile.RoomUpgrades[0][Tavern.Core.Profiler.Data.UpgradableObjects.Chair]);
+            Assert.Equal(30, profile.Gold);
+            Assert.Equal(1, profile.Ach12_BuyUprades);
+
+            Buy("B1Table");
+            Buy("Carrots");
+            Buy("Carrots");
+            Assert.False(profile.RoomUpgrades[0][Tavern.Core.Profiler.Data.UpgradableObjects.Table]);
+            Assert.Equal(2, profile.Carrots);
+            Assert.Equal(10, profile.Gold);
+        }
+    }
+
+    public class CollectionTests
+    {
+        [Fact]
+        public void ANewCollectionPieceIsShownActivatingAmongThoseOwned()
+        {
+            Ui.Start();
+            var window = Ui.Prefab<TavernGame.Notifications.NotificationTypes.Collections.GettingCollectionItem>(NotificationType.OnCollectionPiece);
+            var buildType = window.GetType().GetNestedType("CollectionBuild", BindingFlags.NonPublic);
+            var builds = (IList)Activator.CreateInstance(typeof(System.Collections.Generic.List<>).MakeGenericType(buildType));
+            var build = Activator.CreateInstance(buildType);
+            foreach (var part in new[] { "Composed", "Item1", "Item2", "Item3", "Item4" })
+                buildType.GetField(part).SetValue(build, Ui.Blank(Ui.Asset(part)));
+            builds.Add(build);
+            Player.SetField(window, "_collections", builds);
+            var profile = ProfileManager.Instance.CurrentProfile;
+            profile.Collections.Add(1, new User.CollectionByLevel { CollectionType = 1, PieceNumber = 1 });
+            var piece = new User.CollectionByLevel { CollectionType = 1, PieceNumber = 2 };
+            profile.Collections.Add(2, piece);
+
+            Main.Notifications.Show(NotificationType.OnCollectionPiece, new Pack { Parameters = new object[] { piece } }, () => { });
+            Ui.Settle(90);
+
+            var pieces = Game.Get<GameObject[]>(Game.Get<object>(Ui.Head, "_itemsContainer"), "_pieces");
+            Assert.Equal(new[] { 1f, 1f, 0f, 0f }, pieces.Select(p => p.GetComponent<SpriteRenderer>().color.a));
+            Assert.Equal(0f, Time.timeScale);
+
+            Ui.Click(Game.Get<ThreeStates_Button>(Ui.Head, "_btnOk"));
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Null(Ui.Head);
+        }
+    }
+}
