@@ -483,9 +483,9 @@ namespace Tavern.Tests
     public class CollectionTests
     {
         [Fact]
-        public void ANewCollectionPieceIsShownActivatingAmongThoseOwned()
+        public void TheFirstStarOfACollectionLevelGivesItsPieceAndShowsItAmongThoseOwned()
         {
-            Ui.Start();
+            Room.Enter("Medium.xml");
             var window = Ui.Prefab<TavernGame.Notifications.NotificationTypes.Collections.GettingCollectionItem>(NotificationType.OnCollectionPiece);
             var buildType = window.GetType().GetNestedType("CollectionBuild", BindingFlags.NonPublic);
             var builds = (IList)Activator.CreateInstance(typeof(System.Collections.Generic.List<>).MakeGenericType(buildType));
@@ -495,13 +495,12 @@ namespace Tavern.Tests
             builds.Add(build);
             Player.SetField(window, "_collections", builds);
             var profile = ProfileManager.Instance.CurrentProfile;
-            profile.Collections.Add(1, new User.CollectionByLevel { CollectionType = 1, PieceNumber = 1 });
-            var piece = new User.CollectionByLevel { CollectionType = 1, PieceNumber = 2 };
-            profile.Collections.Add(2, piece);
+            profile.Collections.Add(1, new User.CollectionByLevel { CollectionType = 1, PieceNumber = 0 });
 
-            Main.Notifications.Show(NotificationType.OnCollectionPiece, new Pack { Parameters = new object[] { piece } }, () => { });
+            profile.Gold += Room.Map().Buildings[0].Levels[3].StarsRewards.GoldForTheStar.FirstStar;
             Ui.Settle(90);
 
+            Assert.Equal(1, profile.Collections[3].CollectionType);
             var pieces = Game.Get<GameObject[]>(Game.Get<object>(Ui.Head, "_itemsContainer"), "_pieces");
             Assert.Equal(new[] { 1f, 1f, 0f, 0f }, pieces.Select(p => p.GetComponent<SpriteRenderer>().color.a));
             Assert.Equal(0f, Time.timeScale);

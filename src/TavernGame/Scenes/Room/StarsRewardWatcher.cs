@@ -289,6 +289,11 @@ namespace TavernGame.Scenes.Room
                     break;
 
                 case "Level:CollectionCatch":
+                    // The piece is the player's at once and shown; OnDestroy takes it back unless
+                    // the level ends.
+                    _tempCPieceGive = true;
+                    ProfileManager.Instance.CurrentProfile.Collections.Add(_levelNumber, (Tavern.Core.Profiler.Data.User.CollectionByLevel)e.Data);
+                    Main.Notifications.Show(NotificationType.OnCollectionPiece, new Pack { Parameters = new object[] { e.Data } }, () => { });
                     break;
 
                 case "GoldChange":
