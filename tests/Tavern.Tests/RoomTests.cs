@@ -22,6 +22,8 @@ using TavernGame.Scenes.Room.AdditionalElements;
 using TavernGame.Scenes.Room.Builders;
 using TavernGame.Scenes.Room.Customers;
 using TavernGame.Scenes.Room.Customers.GuiElements;
+using TavernGame.Scenes.Room.RoomContainers;
+using TavernGame.Scenes.Room.RoomContainers.Bench;
 using TavernGame.Scenes.Room.RoomContainers.Chair;
 using TavernGame.Scenes.Room.RoomContainers.Entrance;
 using UnityEngine;
@@ -75,17 +77,28 @@ namespace Tavern.Tests
             Player.SceneLoading = name => { if (name == "Room") BuildScene(); };
             ResourcesPrefabs();
 
-            var button = new GameObject("Level").AddComponent<ButtonLevel3D>();
-            LevelProps props = null;
-            int building = 0;
-            var all = Map().Buildings.SelectMany(b => b.Levels.Select(l => (b.Type, l))).ToList();
-            int level = all.FindIndex(l => l.l.XmlLink.EndsWith("/" + layout));
-            (building, props) = all[level];
-            // The map lists the levels up to this one in the profile's stars.
-            for (int l = 0; l <= level; l++)
-                ProfileManager.Instance.CurrentProfile.LevelStarsCollected.Add(l, new List<bool>(3) { false, false, false });
-            button.Initialize(props.XmlLink, 0, 0, 0, 0, 0, 0, level, building, props.StarsRewards);
-            button.OnMouseButtonClick();
+            if (layout == "Castle.xml")
+            {
+                // The castle: the map's castle building (number 6), entered without its film.
+                profile.PlayVideoEndPart = false;
+                var castle = new GameObject("Castle").AddComponent<ButtonMG3D>();
+                castle.Initialize(0, 0, 0, 0, 6, Map().Castle);
+                castle.OnMouseButtonClick();
+            }
+            else
+            {
+                var button = new GameObject("Level").AddComponent<ButtonLevel3D>();
+                LevelProps props = null;
+                int building = 0;
+                var all = Map().Buildings.SelectMany(b => b.Levels.Select(l => (b.Type, l))).ToList();
+                int level = all.FindIndex(l => l.l.XmlLink.EndsWith("/" + layout));
+                (building, props) = all[level];
+                // The map lists the levels up to this one in the profile's stars.
+                for (int l = 0; l <= level; l++)
+                    profile.LevelStarsCollected.Add(l, new List<bool>(3) { false, false, false });
+                button.Initialize(props.XmlLink, 0, 0, 0, 0, 0, 0, level, building, props.StarsRewards);
+                button.OnMouseButtonClick();
+            }
             for (int i = 0; i < 600 && !Built; i++) Player.Step();
             Assert.True(Built, "the room was not built");
         }
@@ -160,7 +173,14 @@ namespace Tavern.Tests
             Player.SetField(Builder, "_cookCharacter", Cook);
             Player.SetField(Builder, "_garconCharacter", Garcon);
             Player.SetField(Builder, "_musician", musician);
-            Player.SetField(Builder, "_princePrefab", Prefab("Prince"));
+            // The prince prefab holds the castle's impression manager and its bar.
+            var prince = Prefab("Prince");
+            var bar = Child(prince, "ImpressionBar").AddComponent<TavernGame.Scenes.Room.AdditionalElements.Castle.ProgressBar>();
+            var scaler = Child(bar.gameObject, "BarScaler");
+            scaler.AddComponent<MeshRenderer>();
+            Player.SetField(bar, "_barScaller", scaler);
+            Player.SetField(Child(prince, "Impression").AddComponent<TavernGame.Scenes.Room.AdditionalElements.Castle.PrinceImpressionManager>(), "_progressBar", bar);
+            Player.SetField(Builder, "_princePrefab", prince);
 
             var customers = Child(root, "CustomersBuilder").AddComponent<CustomersBuilder>();
             var head = Prefab("CustomerHead");
@@ -274,27 +294,46 @@ namespace Tavern.Tests
             life.AddComponent<MeshCollider>();
             var viewer = Fill(life.AddComponent<LifeViewer>());
             viewer.Collider = life.GetComponent<MeshCollider>();
-            var wish = viewer.GetWishViewer();
-            var bubbles = typeof(WishViewer).GetField("_bubblesList", BindingFlags.Instance | BindingFlags.NonPublic);
-            var list = (IList)Activator.CreateInstance(bubbles.FieldType);
-            var itemType = bubbles.FieldType.GetGenericArguments()[0];
-            foreach (BubbleType type in Enum.GetValues(typeof(BubbleType)))
+            // The wish bubbles, one per bubble type.
+            EachOf<BubbleType>(viewer.GetWishViewer(), "_bubblesList", (item, type, go) =>
             {
-                object item = Activator.CreateInstance(itemType);
-                itemType.GetField("BubbleType").SetValue(item, type);
-                var go = Child(wish.gameObject, type.ToString());
+                item.GetField("BubbleType").SetValue(type.Item, type.Value);
                 go.SetActive(false);
-                itemType.GetField("BubbleGO").SetValue(item, go);
-                list.Add(item);
-            }
-            bubbles.SetValue(wish, list);
+                item.GetField("BubbleGO").SetValue(type.Item, go);
+            });
             foreach (var (path, type) in new[] { ("CustomerComponents/DebufViewer", typeof(DebufViewer)), ("CustomerComponents/GoldPayViewer", typeof(GoldPayViewer)),
                 ("GameObjectComponents/RecoveryViewer", typeof(TavernGame.Scenes.GuiElements.RecoveryTimeView)) })
             {
                 var go = (GameObject)UnityEngine.Resources.Load(path);
                 Assets.Add(go);
-                Fill(go.AddComponent(type));
+                var component = Fill(go.AddComponent(type));
+                // The modifier icons, a plus and a minus one per modifier type.
+                if (component is DebufViewer)
+                    EachOf<DebufTypes>(component, "_listOfDebufs", (item, type, icon) =>
+                    {
+                        item.GetField("Type").SetValue(type.Item, type.Value);
+                        icon.AddComponent<SpriteRenderer>();
+                        var minus = Child(icon, "Minus");
+                        minus.AddComponent<SpriteRenderer>();
+                        item.GetField("DbImgPlus").SetValue(type.Item, icon);
+                        item.GetField("DbImgMinus").SetValue(type.Item, minus);
+                    });
             }
+        }
+
+        /// <summary>A serialized list of the art with one item (and one child object) per value of the enum.</summary>
+        private static void EachOf<E>(Component owner, string field, Action<Type, (object Item, E Value), GameObject> fill) where E : Enum
+        {
+            var info = owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic);
+            var list = (IList)Activator.CreateInstance(info.FieldType);
+            var itemType = info.FieldType.GetGenericArguments()[0];
+            foreach (E value in Enum.GetValues(typeof(E)))
+            {
+                var item = (Item: Activator.CreateInstance(itemType), Value: value);
+                fill(itemType, item, Child(owner.gameObject, value.ToString()));
+                list.Add(item.Item);
+            }
+            info.SetValue(owner, list);
         }
 
         // ---- helpers ----
@@ -373,10 +412,9 @@ namespace Tavern.Tests
         /// drag as the 3D raycaster sends them, and the customer is moved over the chair as the mouse
         /// would carry it (the stand-in's floor raycast hits nothing).
         /// </summary>
-        private static CustomerController SeatCustomer()
+        private static CustomerController SeatCustomer(CustomerController customer = null)
         {
-            Assert.True(RunUntil(() => Find<CustomerController>() != null, 10));
-            var customer = Find<CustomerController>();
+            customer ??= WaitingCustomer();
             var drag = customer.GetComponent<DragAndDrop3D>();
             drag.OnMouseButtonDown();
             Player.Step();
@@ -388,19 +426,56 @@ namespace Tavern.Tests
             return customer;
         }
 
-        /// <summary>Order taken, slip to the bar twister, dish from the cook taken to the customer.</summary>
-        private static void Serve(CustomerController customer)
+        private static CustomerController WaitingCustomer()
+        {
+            Assert.True(RunUntil(() => Find<CustomerController>() != null, 10));
+            return Find<CustomerController>();
+        }
+
+        /// <summary>The level data of the peasant, the first customer of each layout but the castle's.</summary>
+        private static Tavern.Core.Resources.XmlProtocols.Customer Peasant => GlobalParameters.Instance.CustomersData.Customers[0];
+
+        private static bool WaiterIs(object state) => RunUntil(() => Room.Garcon.CurrentState == state, 20);
+
+        /// <summary>Order taken and its slip left on the bar twister.</summary>
+        private static void Order(CustomerController customer)
         {
             var behaviour = customer.CustomerBehaviour;
             Assert.True(RunUntil(() => behaviour.CurrentState == behaviour.StateReadyToOrder, 10));
             customer.GetComponent<CustomerButton>().OnMouseButtonClick();
             Assert.True(RunUntil(() => behaviour.CurrentState == behaviour.StateWaitingForFood, 20));
             Find<BarTwisterTool>().OnMouseButtonClick();
+            Assert.True(WaiterIs(Room.Garcon.StateIdleEmpty), "the slip was not left on the twister");
+        }
+
+        /// <summary>Order taken, slip to the bar twister, dish from the cook taken to the customer.</summary>
+        private static void Serve(CustomerController customer)
+        {
+            var behaviour = customer.CustomerBehaviour;
+            Order(customer);
             Assert.True(RunUntil(() => Find<Dish>() != null, 30), "no dish came from the cook");
             Find<Dish>().OnMouseButtonClick();
             Assert.True(RunUntil(() => Room.Garcon.CurrentState == Room.Garcon.StateIdleRight, 20), "the waiter did not take the dish");
             customer.GetComponent<CustomerButton>().OnMouseButtonClick();
             Assert.True(RunUntil(() => behaviour.CurrentState == behaviour.StateEating, 30));
+        }
+
+        private static void Pay(CustomerController customer)
+        {
+            var behaviour = customer.CustomerBehaviour;
+            Assert.True(RunUntil(() => behaviour.CurrentState == behaviour.StateReadyToPay, 30));
+            customer.GetComponent<CustomerButton>().OnMouseButtonClick();
+            Assert.True(RunUntil(() => behaviour == null, 20), "the customer did not leave");
+        }
+
+        /// <summary>The level's end window (a Resources prefab) with its texts.</summary>
+        private static void EndWindowArt()
+        {
+            var endLevel = (TavernGame.Notifications.NotificationTypes.EndLevel)UnityEngine.Resources.Load(
+                Tavern.Common.Notifications.NotificationCollection.NotificationsDic[Tavern.Common.Notifications.NotificationType.LevelEnd], typeof(TavernGame.Notifications.NotificationTypes.EndLevel));
+            Room.Assets.Add(endLevel.gameObject);
+            Room.Fill(endLevel);
+            foreach (var text in endLevel.GetComponentsInChildren<TextMesh>(true)) text.gameObject.AddComponent<MeshRenderer>();
         }
 
         [Fact]
@@ -504,21 +579,185 @@ namespace Tavern.Tests
         public void TheStarsWatcherGivesAStarForEachGoldThresholdReached()
         {
             Room.Enter("Easy.xml");
-            // The level's end window (a Resources prefab) with its texts.
-            var endLevel = (TavernGame.Notifications.NotificationTypes.EndLevel)UnityEngine.Resources.Load(
-                Tavern.Common.Notifications.NotificationCollection.NotificationsDic[Tavern.Common.Notifications.NotificationType.LevelEnd], typeof(TavernGame.Notifications.NotificationTypes.EndLevel));
-            Room.Assets.Add(endLevel.gameObject);
-            Room.Fill(endLevel);
-            foreach (var text in endLevel.GetComponentsInChildren<TextMesh>(true)) text.gameObject.AddComponent<MeshRenderer>();
+            EndWindowArt();
             var profile = ProfileManager.Instance.CurrentProfile;
             var thresholds = Room.Map().Buildings[0].Levels[0].StarsRewards.GoldForTheStar;
 
-            profile.Gold += thresholds.SecondStar;
+            // Below the first threshold no star is lit; past the second, two are.
+            profile.Gold += thresholds.FirstStar - 1;
+            Assert.Equal(new[] { false, false, false }, Game.Get<bool[]>(Find<StarsRewardWatcher>(), "_starsCurrent"));
+            profile.Gold += thresholds.SecondStar - thresholds.FirstStar + 1;
             GlobalParameters.Instance.CustomersGenerationDone = 1;
             GlobalParameters.Instance.CustomerLeaveHappy = true;
 
             Assert.Equal(new[] { true, true, false }, profile.LevelStarsCollected[0]);
             Assert.Equal(2, profile.Star);
+        }
+    
+        [Fact]
+        public void ACustomerOnTheBenchWaitsWithoutLosingPatienceAndLaterTakesAChair()
+        {
+            Room.Enter("Medium.xml");
+            CalmCustomers();
+            Peasant.PeaceTime = 1;
+            var customer = WaitingCustomer();
+            var drag = customer.GetComponent<DragAndDrop3D>();
+            drag.OnMouseButtonDown();
+            Player.Step();
+            // The drag makes the bench a drop target; the ray caster tells it the customer is over it.
+            Find<BenchObject>().OnMouseEnterObject();
+            drag.OnMouseButtonUp();
+            Player.Step();
+            Assert.Equal(RoomContainerTypes.BenchZone, customer.CurrentWaintgZone);
+            var seat = customer.transform.parent.GetComponent<BenchContainer>();
+            Assert.False(seat.Empty);
+
+            var behaviour = customer.CustomerBehaviour;
+            Assert.True(RunUntil(() => behaviour.CurrentState == behaviour.StateAnger, 5));
+            Room.RunSeconds(3);
+            Assert.Equal(100, behaviour.LifeTimeRemain);
+
+            SeatCustomer(customer);
+            Assert.Equal(RoomContainerTypes.ChairZone, customer.CurrentWaintgZone);
+            Assert.True(seat.Empty);
+            Assert.Same(behaviour.StateReadingMenu, behaviour.CurrentState);
+        }
+
+        [Fact]
+        public void ACustomersWishForSweetsIsServedFromTheBasket()
+        {
+            Room.Enter("Medium.xml");
+            CalmCustomers();
+            Peasant.SweetsRequireChance = 100;
+            Peasant.LoosingPatienceSpeedAngered = 0;
+            var customer = SeatCustomer();
+            var behaviour = customer.CustomerBehaviour;
+            Order(customer);
+            Assert.True(RunUntil(() => behaviour.CurrentState == behaviour.StateWishingCandies, 60), "no wish for sweets");
+
+            Find<BasketWithCandies>().OnMouseButtonClick();
+            Assert.True(WaiterIs(Room.Garcon.StateIdleRight), "the waiter took no candy");
+            customer.GetComponent<CustomerButton>().OnMouseButtonClick();
+            Assert.True(WaiterIs(Room.Garcon.StateIdleEmpty), "the candy was not given");
+            Assert.Same(behaviour.StateWaitingForFood, behaviour.CurrentState);
+        }
+
+        [Fact]
+        public void ACustomersWishForSnacksIsServedFromTheBarAndPaysHalfAgain()
+        {
+            Room.Enter("Hard.xml");
+            CalmCustomers();
+            Peasant.OrderSnaksChance = 100;
+            var customer = SeatCustomer();
+            var behaviour = customer.CustomerBehaviour;
+            Serve(customer);
+            Assert.True(RunUntil(() => behaviour.CurrentState == behaviour.StateWishingSnacks, 20), "no wish for snacks");
+
+            Find<Snacks>().OnMouseButtonClick();
+            Assert.True(WaiterIs(Room.Garcon.StateIdleRight), "the waiter took no snacks");
+            customer.GetComponent<CustomerButton>().OnMouseButtonClick();
+            Assert.True(WaiterIs(Room.Garcon.StateIdleEmpty), "the snacks were not given");
+            Pay(customer);
+            // The price 15, half of it again for the snacks (22), and half of that for quick service.
+            Assert.Equal(22 + 11, ProfileManager.Instance.CurrentProfile.Gold);
+        }
+
+        [Fact]
+        public void ADrinkRestoresPatienceAndTheStationRecoversBeforeTheNext()
+        {
+            Room.Enter("Easy.xml");
+            CalmCustomers();
+            var customer = SeatCustomer();
+            var behaviour = customer.CustomerBehaviour;
+            Order(customer);
+            var drinks = Find<Drinks>();
+            // Still recovering: the waiter goes and comes back empty-handed.
+            drinks.OnMouseButtonClick();
+            Room.RunSeconds(4);
+            Assert.Same(Room.Garcon.StateIdleEmpty, Room.Garcon.CurrentState);
+
+            Assert.True(RunUntil(() => behaviour.LifeTimeRemain < 80 && behaviour.CurrentState == behaviour.StateWaitingForFood, 30), "the customer kept its patience");
+            Assert.True(RunUntil(drinks.Accessibility, 20));
+            drinks.OnMouseButtonClick();
+            Assert.True(WaiterIs(Room.Garcon.StateIdleRight), "the waiter took no drink");
+            float patience = behaviour.LifeTimeRemain;
+            customer.GetComponent<CustomerButton>().OnMouseButtonClick();
+            Assert.True(WaiterIs(Room.Garcon.StateIdleEmpty), "the drink was not given");
+            Assert.Equal(patience * 1.3f, behaviour.LifeTimeRemain, 2);
+            Assert.True(RunUntil(() => !drinks.Accessibility(), 2));
+            Assert.True(RunUntil(drinks.Accessibility, 22), "the station did not recover");
+        }
+
+        [Fact]
+        public void TheMusiciansSongKeepsAngryCustomersPatientUntilItEnds()
+        {
+            Room.Enter("Hard.xml");
+            CalmCustomers();
+            Peasant.PeaceTime = 0.5f;
+            var behaviour = WaitingCustomer().CustomerBehaviour;
+            var musician = Find<MusicBehaviour>();
+            Find<MusBtn>().OnMouseButtonClick();
+            Assert.Same(musician.StatePlay, musician.CurrentState);
+            Assert.True(RunUntil(() => behaviour.CurrentState == behaviour.StateAnger, 2));
+            Room.RunSeconds(5);
+            Assert.Equal(100, behaviour.LifeTimeRemain);
+
+            Assert.True(RunUntil(() => musician == null, 15), "the musician did not finish and leave");
+            Assert.True(RunUntil(() => behaviour.LifeTimeRemain < 100, 10));
+        }
+
+        [Fact]
+        public void TheWaiterThrowsThePaidDishToThePetsHeap()
+        {
+            Room.Enter("Easy.xml");
+            CalmCustomers();
+            var customer = SeatCustomer();
+            Serve(customer);
+            Pay(customer);
+            // The waiter carries the paid customer's dish away.
+            Assert.Equal(GarconBehaviour.GarconOnPlateObjectTypes.Garbage, Room.Garcon.RHandPlateData.ObjectType);
+            var dish = Room.Garcon.RHandPlateData.GOInHand;
+            Find<GarbageCollector>().OnMouseButtonClick();
+            Assert.True(WaiterIs(Room.Garcon.StateIdleEmpty), "the waiter did not throw the garbage away");
+            // In the pet's heap; the pet clears it when its burning clip's "PetDoneBurning" event
+            // arrives, which nothing in the project relays yet (see the report).
+            Assert.Equal("_garbageContainer", dish.transform.parent.name);
+        }
+
+        [Fact]
+        public void ACustomerNotServedInTimeLeavesUnpleasedAndTheLevelEndsWithTheLoss()
+        {
+            Room.Enter("Easy.xml");
+            EndWindowArt();
+            CalmCustomers();
+            Peasant.PeaceTime = 0.5f;
+            Peasant.LoosingPatienceSpeedAngered = 100;
+            var customer = WaitingCustomer();
+            GlobalParameters.Instance.CustomersGenerationDone = 1;
+            Assert.True(RunUntil(() => customer == null, 5), "the customer did not leave");
+            Room.RunSeconds(1);
+
+            var end = UnityEngine.Object.FindObjectsOfType(typeof(TavernGame.Notifications.NotificationTypes.EndLevel)).Cast<Component>().Single(c => c.gameObject.activeInHierarchy);
+            Assert.Contains("1", Game.Get<TextMesh>(end, "_customersLoosedTxt").text);
+            var profile = ProfileManager.Instance.CurrentProfile;
+            Assert.Equal(0, profile.Gold);
+            Assert.Equal(0, profile.Ach11_LevelsNoClientLose);
+        }
+
+        [Fact]
+        public void TheCastleLevelPaysThePrincesImpressionAndEndsWhenHeIsWon()
+        {
+            Room.Enter("Castle.xml");
+            Assert.Null(Find<MusicBehaviour>());
+            Assert.Null(Find<TavernGame.Scenes.Room.RoomContainers.Bench.BenchZone>());
+            CalmCustomers();
+            var elite = GlobalParameters.Instance.CustomersData.Customers[2];
+            GlobalParameters.Instance.PrinceMaxImpress = elite.Paying;
+            var customer = SeatCustomer();
+            Serve(customer);
+            Pay(customer);
+            Assert.Equal(0, ProfileManager.Instance.CurrentProfile.Gold);
+            Assert.True(RunUntil(() => Application.loadedLevelName == "Titres", 5), "the prince's win did not end the game");
         }
     }
 }

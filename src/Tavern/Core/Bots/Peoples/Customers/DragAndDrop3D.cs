@@ -38,6 +38,8 @@ namespace Tavern.Core.Bots.Peoples.Customers
         public override void OnMouseButtonDown()
         {
             _dragging = true;
+            // A new drag follows the mouse again, also after a drop on the bench paused it.
+            FollowMouse = true;
             DispatchEvent(new ERespond("DragStart"));
             Customer.DispatchEvent(new ERespond("OnDragCustomerStart"));
         }
