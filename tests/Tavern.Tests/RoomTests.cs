@@ -750,6 +750,7 @@ namespace Tavern.Tests
             Room.Enter("Castle.xml");
             Assert.Null(Find<MusicBehaviour>());
             Assert.Null(Find<TavernGame.Scenes.Room.RoomContainers.Bench.BenchZone>());
+            Assert.Null(Find<StarsRewardWatcher>());
             CalmCustomers();
             var elite = GlobalParameters.Instance.CustomersData.Customers[2];
             GlobalParameters.Instance.PrinceMaxImpress = elite.Paying;

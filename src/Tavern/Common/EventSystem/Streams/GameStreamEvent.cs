@@ -43,11 +43,11 @@ namespace Tavern.Common.EventSystem.Streams {
 		BossLevelInform,
 		ThiefBossBorn,
 		APathSimpleScan,
-		AFriendInTrouble,
 
 		// The names some callers give the events above.
 		CursorStateChanged = SetCursor,
 		SwitchCursor = SetCursor,
 		LevelBuilded = InitializeStarsRewardWatcher,
+		AFriendInTrouble = KillStarsRewardWatcher,
 	}
 }
