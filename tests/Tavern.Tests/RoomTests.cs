@@ -13,6 +13,7 @@ using Tavern.Core.Bots.Peoples.Cook;
 using Tavern.Core.Bots.Peoples.Customers;
 using Tavern.Core.Bots.Peoples.Musician;
 using Tavern.Core.Profiler;
+using Tavern.Core.Profiler.Data;
 using Tavern.Core.Resources;
 using Tavern.Core.Resources.Tasks;
 using Tavern.Core.Resources.XmlProtocols;
@@ -45,7 +46,7 @@ namespace Tavern.Tests
         public static CookBehaviour Cook;
 
         /// <summary>Starts the game, enters the first map level with the given layout file and runs until the room is built.</summary>
-        public static void Enter(string layout)
+        public static void Enter(string layout, Action<User> prepare = null)
         {
             Unload();
             Built = false;
@@ -76,6 +77,7 @@ namespace Tavern.Tests
             Player.BundleLoading = Art;
             Player.SceneLoading = name => { if (name == "Room") BuildScene(); };
             ResourcesPrefabs();
+            prepare?.Invoke(profile);
 
             if (layout == "Castle.xml")
             {
@@ -412,13 +414,13 @@ namespace Tavern.Tests
         /// drag as the 3D raycaster sends them, and the customer is moved over the chair as the mouse
         /// would carry it (the stand-in's floor raycast hits nothing).
         /// </summary>
-        private static CustomerController SeatCustomer(CustomerController customer = null)
+        private static CustomerController SeatCustomer(CustomerController customer = null, int chairId = 0)
         {
             customer ??= WaitingCustomer();
             var drag = customer.GetComponent<DragAndDrop3D>();
             drag.OnMouseButtonDown();
             Player.Step();
-            var chair = UnityEngine.Object.FindObjectsOfType(typeof(ChairSittingZone)).Cast<ChairSittingZone>().First(c => c.ID == 0);
+            var chair = UnityEngine.Object.FindObjectsOfType(typeof(ChairSittingZone)).Cast<ChairSittingZone>().First(c => c.ID == chairId);
             customer.transform.position = chair.transform.position;
             Player.Step();
             drag.OnMouseButtonUp();
@@ -437,6 +439,9 @@ namespace Tavern.Tests
 
         private static bool WaiterIs(object state) => RunUntil(() => Room.Garcon.CurrentState == state, 20);
 
+        /// <summary>A dish of food, not on the pet's heap (which keeps what is thrown on it, see the README).</summary>
+        private static Dish Food() => UnityEngine.Object.FindObjectsOfType(typeof(Dish)).Cast<Dish>().FirstOrDefault(d => !d.IsGarbageOnTheDish() && d.transform.parent.name != "_garbageContainer");
+
         /// <summary>Order taken and its slip left on the bar twister.</summary>
         private static void Order(CustomerController customer)
         {
@@ -453,8 +458,8 @@ namespace Tavern.Tests
         {
             var behaviour = customer.CustomerBehaviour;
             Order(customer);
-            Assert.True(RunUntil(() => Find<Dish>() != null, 30), "no dish came from the cook");
-            Find<Dish>().OnMouseButtonClick();
+            Assert.True(RunUntil(() => Food() != null, 30), "no dish came from the cook");
+            Food().OnMouseButtonClick();
             Assert.True(RunUntil(() => Room.Garcon.CurrentState == Room.Garcon.StateIdleRight, 20), "the waiter did not take the dish");
             customer.GetComponent<CustomerButton>().OnMouseButtonClick();
             Assert.True(RunUntil(() => behaviour.CurrentState == behaviour.StateEating, 30));
@@ -759,6 +764,146 @@ namespace Tavern.Tests
             Pay(customer);
             Assert.Equal(0, ProfileManager.Instance.CurrentProfile.Gold);
             Assert.True(RunUntil(() => Application.loadedLevelName == "Titres", 5), "the prince's win did not end the game");
+        }
+
+        [Fact]
+        public void TheRoguesNoiseAngersTheSeatedCustomersAndHePaysForEachDishServed()
+        {
+            Room.Enter("Boss1.xml");
+            CalmCustomers();
+            Peasant.PeaceTime = 100;
+            var rogue = Find<RogueBehaviour>();
+            var customer = SeatCustomer().CustomerBehaviour;
+            // Left waiting for his order, the rogue rages, and his noise angers the seated customers.
+            Assert.True(RunUntil(() => rogue.CurrentState == rogue.StateAnger, 20), "the rogue did not rage");
+            Assert.Same(customer.StateAnger, customer.CurrentState);
+
+            // Ordered and served, he eats, and pays his price when the waiter takes his plate.
+            var button = rogue.GetComponent<RogueButton>();
+            button.OnMouseButtonClick();
+            Assert.True(WaiterIs(Room.Garcon.StateIdleRight), "the waiter took no order");
+            Find<BarTwisterTool>().OnMouseButtonClick();
+            Assert.True(RunUntil(() => Food() != null, 30), "no dish came from the cook");
+            Food().OnMouseButtonClick();
+            Assert.True(WaiterIs(Room.Garcon.StateIdleRight), "the waiter did not take the dish");
+            button.OnMouseButtonClick();
+            Assert.True(RunUntil(() => rogue.CurrentState == rogue.StateEating, 20), "the rogue was not served");
+
+            // He messes his table while eating and eats on once it is cleaned.
+            Assert.True(RunUntil(() => rogue.CurrentState == rogue.StateWishingToCleanTheTable, 10), "the rogue left no mess");
+            Find<MessKiller>().OnMouseButtonClick();
+            Assert.True(WaiterIs(Room.Garcon.StateIdleBroom), "the waiter did not take the broom");
+            Find<TableMess>().OnMouseButtonClick();
+            Assert.True(RunUntil(() => rogue.CurrentState == rogue.StateWishingMenu, 20), "the rogue did not finish his dish");
+            button.OnMouseButtonClick();
+            Assert.True(RunUntil(() => rogue.CurrentState == rogue.StateReadingMenu, 20), "the waiter did not take the plate");
+            Assert.Equal(40, ProfileManager.Instance.CurrentProfile.Gold);
+        }
+
+        [Fact]
+        public void TheDebaucheePoisonsADishOnTheBarThatMustGoToTheHeapNotToTheCustomer()
+        {
+            Room.Enter("Boss2.xml");
+            CalmCustomers();
+            Peasant.PeaceTime = 100;
+            GlobalParameters.Instance.CustomersData.Bosses.Single(b => b.Type == 2).PoisonFoodFreq = 1;
+            var customer = SeatCustomer();
+            var behaviour = customer.CustomerBehaviour;
+            Order(customer);
+            Assert.True(RunUntil(() => Food()?.PoisonedFood() == true, 30), "the debauchee poisoned no dish");
+
+            // Thrown on the heap, the poisoned dish takes the order with it: the customer orders again.
+            Food().OnMouseButtonClick();
+            Assert.True(WaiterIs(Room.Garcon.StateIdleRight), "the waiter did not take the dish");
+            Assert.Equal(GarconBehaviour.GarconOnPlateObjectTypes.CustomerOrderFoodPoisoned, Room.Garcon.RHandPlateData.ObjectType);
+            Find<GarbageCollector>().OnMouseButtonClick();
+            Assert.True(WaiterIs(Room.Garcon.StateIdleEmpty), "the dish was not thrown away");
+            Assert.Same(behaviour.StateReadyToOrder, behaviour.CurrentState);
+
+            // Served, the next poisoned dish takes all the customer's patience: he leaves unpleased.
+            Order(customer);
+            Assert.True(RunUntil(() => Food()?.PoisonedFood() == true, 30), "the debauchee poisoned no dish");
+            Food().OnMouseButtonClick();
+            Assert.True(WaiterIs(Room.Garcon.StateIdleRight), "the waiter did not take the dish");
+            customer.GetComponent<CustomerButton>().OnMouseButtonClick();
+            Assert.True(RunUntil(() => behaviour.CurrentState == behaviour.StateEating, 20), "the dish was not served");
+            Assert.True(RunUntil(() => behaviour == null || behaviour.CurrentState == behaviour.StateLeavingUnpleased, 5), "the poison did not anger the customer");
+            Assert.Equal(0, ProfileManager.Instance.CurrentProfile.Gold);
+        }
+
+        [Fact]
+        public void TheThiefRobsACustomerLeftUnpaidAndPayingInTimeStopsHim()
+        {
+            Room.Enter("Boss3.xml");
+            CalmCustomers();
+            foreach (var c in GlobalParameters.Instance.CustomersData.Customers) c.PeaceTime = 100;
+            var customer = SeatCustomer();
+            var behaviour = customer.CustomerBehaviour;
+            Serve(customer);
+            Assert.True(RunUntil(() => Find<ThiefBehaviour>() != null, 20), "the thief did not come");
+            var thief = Find<ThiefBehaviour>();
+            Assert.True(RunUntil(() => behaviour.CurrentState == behaviour.StateReadyToPay, 20));
+            Assert.True(RunUntil(() => thief.CurrentState == thief.StateAction, 6), "the thief robbed no one");
+            Assert.True(RunUntil(() => behaviour == null, 20), "the robbed customer did not leave");
+            Assert.Equal(0, ProfileManager.Instance.CurrentProfile.Gold);
+            // His plate is left as garbage, for the waiter to carry to the heap.
+            Find<Dish>().OnMouseButtonClick();
+            Assert.True(WaiterIs(Room.Garcon.StateIdleRight), "the waiter did not take the plate");
+            Find<GarbageCollector>().OnMouseButtonClick();
+            Assert.True(WaiterIs(Room.Garcon.StateIdleEmpty), "the plate held no garbage");
+
+            // The next customer, at a table free of the thief and of the robbed dish, pays before the delay.
+            var chairs = UnityEngine.Object.FindObjectsOfType(typeof(ChairSittingZone)).Cast<ChairSittingZone>().ToList();
+            customer = SeatCustomer(chairId: chairs.First(c => chairs.Where(o => o.transform.position == c.transform.position).All(o => o.GetComponentInChildren<ChairContainer>().Empty)).ID);
+            Serve(customer);
+            Pay(customer);
+            Assert.Equal(15 + 7, ProfileManager.Instance.CurrentProfile.Gold);
+        }
+
+        [Fact]
+        public void AFullWaitingZoneHoldsTheNextCustomerUntilASpotFrees()
+        {
+            Room.Enter("Hard.xml");
+            CalmCustomers();
+            foreach (var c in GlobalParameters.Instance.CustomersData.Customers) c.PeaceTime = 1000;
+            int Count() => UnityEngine.Object.FindObjectsOfType(typeof(CustomerController)).Length;
+            // Twelve customers, one every 6 s; the ten spots are full after 56 s and the eleventh waits.
+            Room.RunSeconds(75);
+            Assert.Equal(10, Count());
+            var spot = WaitingCustomer().transform.position;
+            SeatCustomer();
+            Assert.True(RunUntil(() => Count() == 11, 2), "the next customer did not come in");
+            Assert.Equal(spot, UnityEngine.Object.FindObjectsOfType(typeof(CustomerController)).Cast<CustomerController>().Last().transform.position);
+        }
+
+        [Fact]
+        public void TheCookPreparesEachFoodInItsTypesTimeLessTheUpgradedBarsShare()
+        {
+            Room.Enter("Easy.xml", user => user.RoomUpgrades[0][UpgradableObjects.Bar] = true);
+            CalmCustomers();
+            var customer = SeatCustomer();
+            Assert.True(RunUntil(() => customer.CustomerBehaviour.CurrentState == customer.CustomerBehaviour.StateReadyToOrder, 10));
+            customer.GetComponent<CustomerButton>().OnMouseButtonClick();
+            Assert.True(WaiterIs(Room.Garcon.StateIdleRight), "the waiter took no order");
+            Find<BarTwisterTool>().OnMouseButtonClick();
+            Assert.True(RunUntil(() => Room.Cook.CurrentState == Room.Cook.StateWork, 20), "the cook did not start");
+            int type = Game.Get<CustomerOrder?>(Room.Cook, "_customerOrder").Value.FoodType, frames = 0;
+            for (; Room.Cook.CurrentState == Room.Cook.StateWork && frames < 900; frames++) Player.Step();
+            // The room type's time for that food, less the upgraded bar counter's 20%.
+            Assert.Equal(GlobalParameters.Instance.RoomTypeContent[0].FoodProps.Single(f => f.Type == type).TimePreparing * 0.8f, frames / 60f, 1);
+        }
+
+        [Fact]
+        public void OnlyTheUpgradesOwnedLengthenTheCustomersPatience()
+        {
+            Room.Enter("Easy.xml");
+            // The windows (3 s) and the entrance (4 s) give the waiting customer's patience; only the windows are bought.
+            ProfileManager.Instance.CurrentProfile.RoomUpgrades[0][UpgradableObjects.Window] = true;
+            var behaviour = WaitingCustomer().CustomerBehaviour;
+            Room.RunSeconds(Peasant.PeaceTime + 3 - 0.1f);
+            Assert.Same(behaviour.StateWaitingNotAtTheTable, behaviour.CurrentState);
+            Room.RunSeconds(0.2f);
+            Assert.Same(behaviour.StateAnger, behaviour.CurrentState);
         }
     }
 }

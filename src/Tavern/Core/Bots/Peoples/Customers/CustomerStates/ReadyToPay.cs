@@ -43,6 +43,7 @@ namespace Tavern.Core.Bots.Peoples.Customers.CustomerStates
             this.Customer.PlayAnimation(CustomerAnimationTypes.SittingAtTheTableCallingGarcon.ToString());
             if (Customer.PreviousState != Customer.StateAnger)
             {
+                Customer.DispatchEvent(new ERespond("Customer:ReadyToPay", null));
                 switch (Customer.CustomerType)
                 {
                     case "Peasant":
