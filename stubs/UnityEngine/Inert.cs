@@ -74,7 +74,6 @@ namespace UnityEngine
         readonly Dictionary<string, Vector4> _vectors = new Dictionary<string, Vector4>();
         public Shader shader { get; set; }
         public void SetVector(string name, Vector4 vector) => _vectors[name] = vector;
-        public Vector4 GetVector(string name) => _vectors.TryGetValue(name, out var v) ? v : default;
     }
 
     public class Shader : Object
@@ -163,7 +162,6 @@ namespace UnityEngine
         public bool loop { get; set; }
         public float pitch { get; set; } = 1f;
         public float volume { get; set; } = 1f;
-        public bool mute { get; set; }
 
         bool Endless => loop || clip == null || clip.length <= 0 || pitch == 0;
         public bool isPlaying => _playing && !_paused && (Endless || Time.unscaledTime < _end);
@@ -268,7 +266,6 @@ namespace UnityEngine
         readonly Dictionary<string, int> _ints = new Dictionary<string, int>();
         readonly HashSet<string> _triggers = new HashSet<string>();
         public void SetInteger(string name, int value) => _ints[name] = value;
-        public int GetInteger(string name) => _ints.TryGetValue(name, out var v) ? v : 0;
         public void SetTrigger(string name) => _triggers.Add(name);
     }
 

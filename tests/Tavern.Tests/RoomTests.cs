@@ -65,7 +65,7 @@ namespace Tavern.Tests
             Program.BuildInitScene();
             // The level progress bar's gold scrolls, as the Init scene's art holds them.
             foreach (var value in TavernGame.Main.GuiElements.transform.root.GetComponentsInChildren<TavernGame.Scenes.GuiElements.LevelProgressBar.ItemCountValue>(true))
-                Fill(value);
+                Ui.Fill(value);
             Player.Run(300);
             // A player past the tutorial who has seen every tip.
             var profile = ProfileManager.Instance.CurrentProfile;
@@ -161,13 +161,13 @@ namespace Tavern.Tests
             Child(cookGO, "Model").AddComponent<Animation>();
             Cook = cookGO.AddComponent<CookBehaviour>();
             Cook.AnimationsList = new List<CookAnimationCollector>();
-            Fill(Cook);
+            Ui.Fill(Cook);
 
             var musicianGO = Child(root, "Musician");
             Child(musicianGO, "Model").AddComponent<Animation>();
             var musician = musicianGO.AddComponent<MusicBehaviour>();
             musician.AnimationsList = new List<MusicAnimationCollector>();
-            Fill(musician);
+            Ui.Fill(musician);
 
             var builderGO = Child(root, "RoomBuilder");
             Builder = builderGO.AddComponent<RoomBuilder>();
@@ -286,7 +286,7 @@ namespace Tavern.Tests
             var behaviour = go.AddComponent<T>();
             var list = typeof(T).GetField("AnimationsList");
             list.SetValue(behaviour, Activator.CreateInstance(list.FieldType));
-            return Fill(behaviour);
+            return Ui.Fill(behaviour);
         }
 
         private static void ResourcesPrefabs()
@@ -294,7 +294,7 @@ namespace Tavern.Tests
             var life = (GameObject)UnityEngine.Resources.Load("CustomerComponents/LifeViewer");
             Assets.Add(life);
             life.AddComponent<MeshCollider>();
-            var viewer = Fill(life.AddComponent<LifeViewer>());
+            var viewer = Ui.Fill(life.AddComponent<LifeViewer>());
             viewer.Collider = life.GetComponent<MeshCollider>();
             // The wish bubbles, one per bubble type.
             EachOf<BubbleType>(viewer.GetWishViewer(), "_bubblesList", (item, type, go) =>
@@ -308,7 +308,7 @@ namespace Tavern.Tests
             {
                 var go = (GameObject)UnityEngine.Resources.Load(path);
                 Assets.Add(go);
-                var component = Fill(go.AddComponent(type));
+                var component = Ui.Fill(go.AddComponent(type));
                 // The modifier icons, a plus and a minus one per modifier type.
                 if (component is DebufViewer)
                     EachOf<DebufTypes>(component, "_listOfDebufs", (item, type, icon) =>
@@ -366,25 +366,6 @@ namespace Tavern.Tests
             go.AddComponent<BundleMarker3D>().MarkerType = type;
             if (type.ToString().EndsWith("Collider")) go.AddComponent<BoxCollider>();
             return go;
-        }
-
-        /// <summary>Each empty serialized Component or GameObject field gets a child of its own, as the art's hierarchy would.</summary>
-        public static T Fill<T>(T component) where T : Component
-        {
-            for (var type = component.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
-                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    bool serialized = field.IsPublic || field.IsDefined(typeof(SerializeField));
-                    if (!serialized || field.GetValue(component) != null) continue;
-                    if (field.FieldType == typeof(GameObject))
-                        field.SetValue(component, Child(component.gameObject, field.Name.TrimStart('_')));
-                    else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract)
-                    {
-                        var child = Child(component.gameObject, field.Name.TrimStart('_'));
-                        field.SetValue(component, field.FieldType == typeof(Transform) ? child.transform : Fill(child.AddComponent(field.FieldType)));
-                    }
-                }
-            return component;
         }
     }
 
@@ -479,7 +460,7 @@ namespace Tavern.Tests
             var endLevel = (TavernGame.Notifications.NotificationTypes.EndLevel)UnityEngine.Resources.Load(
                 Tavern.Common.Notifications.NotificationCollection.NotificationsDic[Tavern.Common.Notifications.NotificationType.LevelEnd], typeof(TavernGame.Notifications.NotificationTypes.EndLevel));
             Room.Assets.Add(endLevel.gameObject);
-            Room.Fill(endLevel);
+            Ui.Fill(endLevel);
             foreach (var text in endLevel.GetComponentsInChildren<TextMesh>(true)) text.gameObject.AddComponent<MeshRenderer>();
         }
 

@@ -15,9 +15,7 @@ namespace HighlightingSystem
         public void Off() { IsOn = false; IsConstant = false; IsFlashing = false; }
         public void ConstantOn(Color color) { CurrentColor = color; IsConstant = true; }
         public void ConstantOnImmediate(Color color) { ConstantOn(color); }
-        public void ConstantOff() { IsConstant = false; }
-        public void ConstantOffImmediate() { ConstantOff(); }
-        public void FlashingOn() { IsFlashing = true; }
+        public void ConstantOffImmediate() { IsConstant = false; }
         public void FlashingOn(float frequency) { FlashingFrequency = frequency; IsFlashing = true; }
         public void FlashingOff() { IsFlashing = false; }
         public void ReinitMaterials() { }

@@ -34,8 +34,6 @@ namespace Tavern.Core.HighlightingSystem
 
         public void Off()
         {
-            HighlighterObject.ConstantOff();
-            HighlighterObject.FlashingOff();
             HighlighterObject.Off();
         }
 

@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 using Pathfinding;
 using Tavern.Common.Unity.AnimationMixer;
@@ -7,8 +6,8 @@ using UnityEngine;
 namespace Tavern.Core.Bots.Generic
 {
     /// <summary>
-    /// Path follower on the animation mixer: while there is a target, asks the Seeker for a path to
-    /// it every repathRate seconds; the subclass steers with CalculateVelocity and RotateTowards,
+    /// Path follower on the animation mixer: asks the Seeker for a path to each new target (and
+    /// again on TrySearchPath); the subclass steers with CalculateVelocity and RotateTowards,
     /// and OnTargetReached is called at the path's end (the subclass then clears or changes target).
     /// </summary>
     public abstract class AIPath<T> : _AnimationCollector<T>
@@ -17,7 +16,6 @@ namespace Tavern.Core.Bots.Generic
         public bool canMove = true;
         public float speed = 3;
         public float turningSpeed = 5;
-        public float repathRate = 0.5f;
         public float pickNextWaypointDist = 1;
         public float endReachedDistance = 0.2f;
 
@@ -35,16 +33,6 @@ namespace Tavern.Core.Bots.Generic
             tr = transform;
             controller = GetComponent<CharacterController>();
             _seeker = GetComponent<Seeker>();
-            StartCoroutine(RepeatTrySearchPath());
-        }
-
-        private IEnumerator RepeatTrySearchPath()
-        {
-            while (true)
-            {
-                TrySearchPath();
-                yield return new WaitForSeconds(repathRate);
-            }
         }
 
         public void TrySearchPath()
