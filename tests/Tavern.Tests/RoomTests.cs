@@ -20,6 +20,10 @@ using Tavern.Core.Resources.XmlProtocols;
 using TavernGame.Scenes.GameMap;
 using TavernGame.Scenes.Room;
 using TavernGame.Scenes.Room.AdditionalElements;
+using TavernGame.Scenes.Room.AdditionalElements.Carnival;
+using TavernGame.Scenes.Room.AdditionalElements.Carnival.Components;
+using TavernGame.Scenes.Room.AdditionalElements.Carnival.FoodMachines;
+using TavernGame.src.Notifications.NotificationTypes.Bonus;
 using TavernGame.Scenes.Room.Builders;
 using TavernGame.Scenes.Room.Customers;
 using TavernGame.Scenes.Room.Customers.GuiElements;
@@ -45,8 +49,8 @@ namespace Tavern.Tests
         public static GarconBehaviour Garcon;
         public static CookBehaviour Cook;
 
-        /// <summary>Starts the game, enters the first map level with the given layout file and runs until the room is built.</summary>
-        public static void Enter(string layout, Action<User> prepare = null)
+        /// <summary>A returning player past the tutorial in a fresh game, with the art of the room's bundles and prefabs.</summary>
+        private static User Begin()
         {
             Unload();
             Built = false;
@@ -75,8 +79,15 @@ namespace Tavern.Tests
                 tip.SetValue(profile, true);
             Assert.NotNull(ProfileManager.Instance.CurrentProfile);
             Player.BundleLoading = Art;
-            Player.SceneLoading = name => { if (name == "Room") BuildScene(); };
             ResourcesPrefabs();
+            return profile;
+        }
+
+        /// <summary>Starts the game, enters the first map level with the given layout file and runs until the room is built.</summary>
+        public static void Enter(string layout, Action<User> prepare = null)
+        {
+            var profile = Begin();
+            Player.SceneLoading = name => { if (name == "Room") BuildScene(); };
             prepare?.Invoke(profile);
 
             if (layout == "Castle.xml")
@@ -140,22 +151,7 @@ namespace Tavern.Tests
 
             var root = new GameObject("Room");
             root.SetActive(false);
-
-            var garconGO = Child(root, "Garcon");
-            garconGO.AddComponent<Seeker>();
-            garconGO.AddComponent<CharacterController>();
-            Child(garconGO, "Model").AddComponent<Animation>();
-            Garcon = garconGO.AddComponent<GarconBehaviour>();
-            Garcon.AnimationsList = new List<GarconAnimationCollector>();
-            var mark = Prefab("GarconMark");
-            mark.AddComponent<MeshRenderer>();
-            mark.AddComponent<GarconMark>();
-            Player.SetField(Garcon, "_garconMark", mark);
-            Player.SetField(Garcon, "RPlateContainer", Child(garconGO, "RPlate").transform);
-            Player.SetField(Garcon, "RPlateModel", Child(garconGO, "RPlateModel"));
-            Player.SetField(Garcon, "LPlateContainer", Child(garconGO, "LPlate").transform);
-            Player.SetField(Garcon, "LPlateModel", Child(garconGO, "LPlateModel"));
-            Player.SetField(Garcon, "OrderPaper", Prefab("OrderPaper"));
+            BuildGarcon(root);
 
             var cookGO = Child(root, "Cook");
             Child(cookGO, "Model").AddComponent<Animation>();
@@ -192,6 +188,84 @@ namespace Tavern.Tests
             Child(root, "WaitingZone").AddComponent<WaitingZone>();
             Child(root, "StarsRewardWatcher").AddComponent<StarsRewardWatcher>();
             root.SetActive(true);
+        }
+
+        /// <summary>
+        /// Starts the game and enters the carnival level through the bonus window's carnival tab, as
+        /// the player does; runs until the carnival is built.
+        /// </summary>
+        public static void EnterCarnival(int level)
+        {
+            var profile = Begin();
+            profile.CarnavalLevelUnlocked = level;
+            Player.SceneLoading = name => { if (name == "Carnival") BuildCarnivalScene(); };
+            var button = Ui.Asset<CarnavalBtn>();
+            Player.SetField(button, "_hearts", new[] { 1, 2, 3 }.Select(i => Ui.Asset<SpriteRenderer>(button.transform)).ToArray());
+            var tab = new GameObject("Carnaval");
+            tab.SetActive(false);
+            Player.SetField(tab.AddComponent<Carnaval>(), "_btnPrefab", button.gameObject);
+            tab.SetActive(true);
+            Player.Step();
+            Ui.Click(tab.GetComponentsInChildren<CarnavalBtn>().Single(b => b._level == level));
+            for (int i = 0; i < 600 && !Built; i++) Player.Step();
+            Assert.True(Built, "the carnival was not built");
+        }
+
+        /// <summary>The Carnival scene: the waiter, the three food machines, the hearts, the builders and the waiting zone.</summary>
+        private static void BuildCarnivalScene()
+        {
+            Built = false;
+            Tavern.Common.EventSystem.Streams.GameStream.AddEventListener(Tavern.Common.EventSystem.Streams.GameStreamEvent.InitializeCarnivalCustomersBuilder, e => Built = true);
+            var root = new GameObject("Carnival");
+            root.SetActive(false);
+            BuildGarcon(root);
+            var builder = Child(root, "CarnivalBuilder").AddComponent<CarnivalBuilder>();
+            Player.SetField(builder, "_garconCharacter", Garcon);
+            foreach (var (field, type) in new[] { ("_meatMachine", typeof(MeatMachine)), ("_honeyMachine", typeof(HoneyMachine)), ("_popcornMachine", typeof(PopcornMachine)) })
+            {
+                var machine = Child(root, type.Name).AddComponent(type);
+                Player.SetField(machine, "_garcon", Garcon);
+                Player.SetField(builder, field, Ui.Fill(machine));
+            }
+            var heart = Prefab("Heart");
+            Ui.Fill(heart.AddComponent<HeartLife>());
+            var end = Child(root, "Hearts").AddComponent<CarnivalLevelEndManager>();
+            Player.SetField(end, "_heartPrefab", heart);
+            Player.SetField(builder, "_endManager", end);
+            // The carnival's table prefab holds its chairs.
+            var table = (GameObject)UnityEngine.Resources.Load("CarnivalPrefabs/Table");
+            Assets.Add(table);
+            for (int i = 0; i < 2; i++)
+            {
+                var chair = Child(table, "Chair");
+                Child(chair, "Collider").AddComponent<BoxCollider>();
+                Marker(chair, M.ChairAssHolder);
+                chair.AddComponent<ChairSittingZone>();
+            }
+            var customers = Child(root, "CustomersBuilder").AddComponent<CarnivalCustomersBuilder>();
+            Player.SetField(customers, "_customerHeadPrefab", Prefab("CustomerHead").AddComponent<CustomerController>());
+            Player.SetField(customers, "_roomCamera", Child(root, "Camera").AddComponent<Camera>());
+            Child(root, "WaitingZone").AddComponent<WaitingZone>();
+            root.SetActive(true);
+        }
+
+        private static void BuildGarcon(GameObject root)
+        {
+            var garconGO = Child(root, "Garcon");
+            garconGO.AddComponent<Seeker>();
+            garconGO.AddComponent<CharacterController>();
+            Child(garconGO, "Model").AddComponent<Animation>();
+            Garcon = garconGO.AddComponent<GarconBehaviour>();
+            Garcon.AnimationsList = new List<GarconAnimationCollector>();
+            var mark = Prefab("GarconMark");
+            mark.AddComponent<MeshRenderer>();
+            mark.AddComponent<GarconMark>();
+            Player.SetField(Garcon, "_garconMark", mark);
+            Player.SetField(Garcon, "RPlateContainer", Child(garconGO, "RPlate").transform);
+            Player.SetField(Garcon, "RPlateModel", Child(garconGO, "RPlateModel"));
+            Player.SetField(Garcon, "LPlateContainer", Child(garconGO, "LPlate").transform);
+            Player.SetField(Garcon, "LPlateModel", Child(garconGO, "LPlateModel"));
+            Player.SetField(Garcon, "OrderPaper", Prefab("OrderPaper"));
         }
 
         // ---- art: what the asset bundles and Resources prefabs hold ----
@@ -371,6 +445,8 @@ namespace Tavern.Tests
 
     public class RoomTests
     {
+        private static UnityEngine.Object Find(Type type) => UnityEngine.Object.FindObjectOfType(type);
+
         private static T Find<T>() where T : UnityEngine.Object
         {
             return UnityEngine.Object.FindObjectOfType<T>();
@@ -411,8 +487,8 @@ namespace Tavern.Tests
 
         private static CustomerController WaitingCustomer()
         {
-            Assert.True(RunUntil(() => Find<CustomerController>() != null, 10));
-            return Find<CustomerController>();
+            Assert.True(RunUntil(() => Find<DragAndDrop3D>() != null, 10));
+            return Find<DragAndDrop3D>().GetComponent<CustomerController>();
         }
 
         /// <summary>The level data of the peasant, the first customer of each layout but the castle's.</summary>
@@ -885,6 +961,74 @@ namespace Tavern.Tests
             Assert.Same(behaviour.StateWaitingNotAtTheTable, behaviour.CurrentState);
             Room.RunSeconds(0.2f);
             Assert.Same(behaviour.StateAnger, behaviour.CurrentState);
+        }
+    
+        /// <summary>The carnival's end window (a Resources prefab) with its hearts and texts.</summary>
+        private static void CarnivalEndArt()
+        {
+            var end = Ui.Prefab<TavernGame.src.Notifications.NotificationTypes.EndCarnival>(Tavern.Common.Notifications.NotificationType.CarnivalEnd);
+            Room.Assets.Add(end.gameObject);
+            Player.SetField(end, "_hearts", new[] { 1, 2, 3 }.Select(i => Ui.Asset<Transform>(end.transform)).ToArray());
+            Player.SetField(end, "_heartsTxt", new[] { 1, 2, 3 }.Select(i => Ui.Asset<TextMesh>(end.transform)).ToArray());
+            foreach (var text in end.GetComponentsInChildren<TextMesh>(true)) text.gameObject.AddComponent<MeshRenderer>();
+        }
+
+        /// <summary>The carnival's end window once it has appeared; its OK closes it.</summary>
+        private static void CloseCarnivalEnd()
+        {
+            Assert.True(RunUntil(() => Ui.Head is TavernGame.src.Notifications.NotificationTypes.EndCarnival, 5), "the carnival's end did not show");
+            Room.RunSeconds(3);
+            Ui.Click(Game.Get<Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton.ThreeStates_Button>(Ui.Head, "_btnOk"));
+            Assert.True(RunUntil(() => Application.loadedLevelName == "MainMenu", 5), "the carnival did not go back to the main menu");
+        }
+
+        [Fact]
+        public void ACarnivalServedToTheLastGuestPaysItsThreeHeartsAndUnlocksTheNextLevel()
+        {
+            Room.EnterCarnival(1);
+            CarnivalEndArt();
+            // Patient guests, so that they can be served one after another.
+            foreach (var c in GlobalParameters.Instance.CustomersData.Customers) c.PeaceTime = 1000;
+            for (int i = 0; i < 10; i++)
+            {
+                // Each guest is seated, wants one of the three foods, and the waiter brings it from its machine.
+                var customer = SeatCustomer();
+                var behaviour = customer.CustomerBehaviour;
+                Assert.True(RunUntil(() => behaviour.CurrentState == behaviour.StateWaitingForFood, 20));
+                var machine = (Tavern.Core.HighlightingSystem.View3D._AButton3D)Find(new[] { typeof(MeatMachine), typeof(HoneyMachine), typeof(PopcornMachine) }[behaviour.FoodTypeExpected]);
+                machine.OnMouseButtonClick();
+                Assert.True(RunUntil(() => Room.Garcon.CurrentState == Room.Garcon.StateIdleEmpty && ((dynamic)machine).IsFoodDone(), 20), "the food was not cooked");
+                machine.OnMouseButtonClick();
+                Assert.True(RunUntil(() => Room.Garcon.CurrentState == Room.Garcon.StateIdleRight, 20), "the waiter did not take the food");
+                customer.GetComponent<CustomerButton>().OnMouseButtonClick();
+                Pay(customer);
+                // The waiter throws the leftovers away.
+                Find<GarbageCollector>().OnMouseButtonClick();
+                Assert.True(WaiterIs(Room.Garcon.StateIdleEmpty), "the waiter did not throw the leftovers away");
+            }
+            Assert.Equal(10, GlobalParameters.Instance.CarnivalClientsServed);
+            var profile = ProfileManager.Instance.CurrentProfile;
+            CloseCarnivalEnd();
+            Assert.Equal(3, profile.CarnavalLevelHearts[1]);
+            Assert.Equal(2, profile.CarnavalLevelUnlocked);
+            Assert.Equal(75 + 150 + 225, profile.Gold);
+        }
+
+        [Fact]
+        public void EachCarnivalGuestLeftUnservedBreaksAHeartAndTheThirdEndsTheLevelWithNone()
+        {
+            Room.EnterCarnival(1);
+            CarnivalEndArt();
+            Peasant.PeaceTime = 0.5f;
+            var hearts = UnityEngine.Object.FindObjectsOfType(typeof(HeartLife)).Cast<HeartLife>().ToList();
+            Assert.Equal(3, hearts.Count);
+            Assert.True(RunUntil(() => hearts.Count(h => Game.Get<SpriteRenderer>(h, "_empty").enabled) == 1, 30), "an unserved guest broke no heart");
+            Assert.True(RunUntil(() => hearts.All(h => Game.Get<SpriteRenderer>(h, "_empty").enabled), 60), "three unserved guests did not break the three hearts");
+            var profile = ProfileManager.Instance.CurrentProfile;
+            CloseCarnivalEnd();
+            Assert.Equal(0, profile.CarnavalLevelHearts[1]);
+            Assert.Equal(1, profile.CarnavalLevelUnlocked);
+            Assert.Equal(0, profile.Gold);
         }
     }
 }
