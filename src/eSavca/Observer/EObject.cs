@@ -10,9 +10,12 @@ namespace eSavca.Observer
     {
         private readonly List<ChangedEventHandler> _listeners = new List<ChangedEventHandler>();
 
+        /// <summary>
+        /// A listener already added is not added again.
+        /// </summary>
         public void AddEventListener(ChangedEventHandler handler)
         {
-            _listeners.Add(handler);
+            if (!_listeners.Contains(handler)) _listeners.Add(handler);
         }
 
         public void RemoveEventListener(ChangedEventHandler handler)

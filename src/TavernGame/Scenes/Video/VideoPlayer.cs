@@ -168,7 +168,7 @@ namespace TavernGame.Scenes.Video
 		{
 			switch (e.Type)
 			{
-				case "OnMouseButtonClick":
+				case ERespond.Clicked:
 					StartCoroutine(OnSkip());
 					break;
 			}
