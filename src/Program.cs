@@ -6,6 +6,7 @@ using System;
 using System.Reflection;
 using Assets.Scripts.Common.Unity.Utils;
 using Assets.Scripts.Tavern;
+using Tavern.Core.HighlightingSystem.Cursors;
 using Tavern.Core.HighlightingSystem.View2D;
 using TavernGame;
 using TavernGame.Notifications;
@@ -66,6 +67,23 @@ public static class Program
         var cPieceManager = Filled(Part<CollectionPieceManager>(root));
         Player.SetField(main, "_cPieceManager", cPieceManager);
         ((TextMesh)Field(cPieceManager, "_descriptionMess")).gameObject.AddComponent<TextBounds>();
+        // The game's cursor: one pointer object per CursorType and the label beside it.
+        var cursors = Part<CursorManager>(root);
+        Player.SetField(cursors, "_labelManager", cursors.gameObject.AddComponent<LabelManager>());
+        var entry = typeof(CursorManager).GetNestedType("CursorCollection", BindingFlags.NonPublic);
+        var pointers = (System.Collections.IList)Activator.CreateInstance(typeof(System.Collections.Generic.List<>).MakeGenericType(entry));
+        foreach (CursorType type in Enum.GetValues(typeof(CursorType)))
+        {
+            object item = Activator.CreateInstance(entry);
+            entry.GetField("CursorType").SetValue(item, type);
+            var pointer = new GameObject(type.ToString());
+            pointer.transform.parent = cursors.transform;
+            pointer.AddComponent<SpriteRenderer>();
+            pointer.SetActive(false);
+            entry.GetField("CursorGameObject").SetValue(item, pointer);
+            pointers.Add(item);
+        }
+        Player.SetField(cursors, "_cursorsList", pointers);
         root.AddComponent<GameTick>();
         root.AddComponent<FullScreenManager>();
         root.AddComponent<ExitManager>();
