@@ -636,6 +636,24 @@ namespace TavernGame.Scenes.Room.Builders
           }, false);
         }
 
+        if (_showInfoBoss1)
+        {
+          Main.Notifications.Show(NotificationType.InfoBoss1, new Pack(), () =>
+          {
+            ProfileManager.Instance.CurrentProfile.InfoBoss1 = true;
+            ProfileManager.Instance.SaveProfile();
+          }, false);
+        }
+
+        if (_showInfoBoss3)
+        {
+          Main.Notifications.Show(NotificationType.InfoBoss3, new Pack(), () =>
+          {
+            ProfileManager.Instance.CurrentProfile.InfoBoss3 = true;
+            ProfileManager.Instance.SaveProfile();
+          }, false);
+        }
+
         if (_showInfoMusician)
         {
           Main.Notifications.Show(NotificationType.InfoMusician, new Pack(), () =>
