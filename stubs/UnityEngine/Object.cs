@@ -125,12 +125,13 @@ namespace UnityEngine
                 {
                     var value = f.GetValue(target);
                     if (value == null) continue;
-                    var mapped = Remap(value, map);
+                    var mapped = Remap(value, map, f.IsPublic || f.IsDefined(typeof(SerializeField), false));
                     if (!ReferenceEquals(mapped, value)) f.SetValue(target, mapped);
                 }
         }
 
-        static object Remap(object value, Dictionary<object, object> map)
+        // A serialized field's [Serializable] class or struct values are copied with the object, as the engine copies them.
+        static object Remap(object value, Dictionary<object, object> map, bool serialized)
         {
             switch (value)
             {
@@ -139,11 +140,11 @@ namespace UnityEngine
                 case Array a when a.Rank == 1:
                     var array = (Array)a.Clone();
                     for (int i = 0; i < array.Length; i++)
-                        if (array.GetValue(i) is Object item) array.SetValue(Remap(item, map), i);
+                        if (array.GetValue(i) is object item) array.SetValue(Remap(item, map, serialized), i);
                     return array;
                 case IList list when value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>):
                     var listCopy = (IList)Activator.CreateInstance(value.GetType());
-                    foreach (var item in list) listCopy.Add(item is Object ? Remap(item, map) : item);
+                    foreach (var item in list) listCopy.Add(item == null ? null : Remap(item, map, serialized));
                     return listCopy;
                 case IEnumerable when value.GetType().IsGenericType
                         && (value.GetType().GetGenericTypeDefinition() == typeof(Dictionary<,>) || value.GetType().GetGenericTypeDefinition() == typeof(HashSet<>)):
@@ -161,6 +162,11 @@ namespace UnityEngine
                         result = Delegate.Combine(result, p);
                     }
                     return result;
+                case object plain when serialized && !plain.GetType().IsEnum && plain.GetType().Assembly != typeof(object).Assembly
+                        && plain.GetType().IsDefined(typeof(SerializableAttribute), false):
+                    var plainCopy = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(plain, null);
+                    RemapFields(plainCopy, map);
+                    return plainCopy;
                 default:
                     return value;
             }
