@@ -135,6 +135,8 @@ namespace UnityEngine
         public LightShadows shadows { get; set; }
     }
 
+    // The engine gives a particle system its renderer.
+    [RequireComponent(typeof(Renderer))]
     public class ParticleSystem : Component
     {
         public bool enableEmission { get; set; } = true;
