@@ -49,6 +49,8 @@ public static class Program
         Player.SetField(main, "_scenesManager", Filled(root.AddComponent<ScenesManager>()));
         var guiElements = Filled(root.AddComponent<GuiElements>());
         Player.SetField(main, "_guiElements", guiElements);
+        // The tutorial's shop step finds the shop button by its name in the scene.
+        ((Component)Field(guiElements, "_shopBtn")).name = "ShopBtn";
         ((Component)Field(guiElements, "_vegetables")).gameObject.AddComponent<Animation>();
         ((TextMesh)Field(Field(guiElements, "_stars"), "_textMesh")).text = "0";
         var wardrobeCount = ((TextMesh)Field(Field(guiElements, "_wardrobeBtn"), "_textCount")).transform;

@@ -453,7 +453,7 @@ namespace Tavern.Tests
         }
 
         /// <summary>Runs frames until the condition holds (at most the given seconds).</summary>
-        private static bool RunUntil(Func<bool> done, float seconds)
+        internal static bool RunUntil(Func<bool> done, float seconds)
         {
             for (int i = 0; i < seconds * 60 && !done(); i++) Player.Step();
             return done();

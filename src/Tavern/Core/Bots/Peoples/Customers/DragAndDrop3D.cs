@@ -49,6 +49,9 @@ namespace Tavern.Core.Bots.Peoples.Customers
             if (!_dragging) return;
             _dragging = false;
             _chairId = -1;
+            // The drop is the drag's click: the tutorial's pointer on the drag ends on it, before
+            // DragStop checks the step the drop leaves.
+            DispatchEvent(new ERespond("OnMouseButtonClick"));
             Customer.DispatchEvent(new ERespond("OnDragCustomerStop"));
             DispatchEvent(new ERespond("DragStop"));
         }
