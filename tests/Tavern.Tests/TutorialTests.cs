@@ -5,7 +5,15 @@ using Tavern.Common.Notifications;
 using Tavern.Common.Unity.Utils.Tutorial;
 using Tavern.Core.Bots.Peoples.Cook;
 using Tavern.Core.Bots.Peoples.Customers;
+using Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton;
 using Tavern.Core.Profiler;
+using Tavern.Core.Profiler.Data;
+using TavernGame;
+using TavernGame.Scenes.GuiElements.Buttons;
+using TavernGame.Scenes.Shop;
+using TavernGame.Scenes.Shop.Modules;
+using TavernGame.Scenes.Shop.Shelf;
+using TavernGame.Notifications.NotificationTypes.Info;
 using TavernGame.Notifications.NotificationTypes.Tutorial;
 using TavernGame.Scenes.Room.AdditionalElements;
 using TavernGame.Scenes.Room.Customers;
@@ -130,6 +138,100 @@ namespace Tavern.Tests
             MapTests.OpenMap();
             Pointed(shop, () => Ui.Click(shop));
             Assert.Equal(14, Step);
+        }
+
+        static ShopBtn ShopButton => GameObject.Find("ShopBtn").GetComponent<ShopBtn>();
+
+        /// <summary>
+        /// A player back on the map after the first level (step 13), with the map, the shop (its
+        /// buttons named as the scene names them) and the tutorial windows, follows the pointer to
+        /// the shop.
+        /// </summary>
+        static User EnterTheShop()
+        {
+            Ui.Start();
+            var profile = ProfileManager.Instance.CurrentProfile;
+            profile.TutorialCurrentIndex = 13;
+            profile.Gold = 200;
+            profile.Star = 1;
+            profile.LastGameLevel = 0;
+            for (int l = 0; l < 2; l++) profile.LevelStarsCollected.Add(l, new System.Collections.Generic.List<bool> { true, false, false });
+            Ui.Prefab<TutorialNonStandardWindow>(NotificationType.TutorialNonStandardWindow);
+            Ui.Prefab<TutorialStandardWindow>(NotificationType.TutorialStandardWindow);
+            Player.SceneLoading = name =>
+            {
+                if (name == "Map") MapTests.BuildMap();
+                if (name != "Shop") return;
+                ShopTests.BuildShop();
+                var buying = Find<BuyingModule>();
+                Game.Get<ThreeStates_Button>(buying, "_btnPlus").name = "Btn+";
+                Game.Get<ThreeStates_Button>(buying, "_btnBuy").name = "Btn_buy";
+                Game.Get<ThreeStates_Button>(Find<ShopManager>(), "_backBtn").name = "Btn_back";
+            };
+            Main.ScenesManager.LoadScene("Map");
+            Pointed(ShopButton, () => Ui.Click(ShopButton));
+            return profile;
+        }
+
+        static ThreeStates_Button Named(string name) => GameObject.Find(name).GetComponent<ThreeStates_Button>();
+
+        [Fact]
+        public void TheShopStepsAdvanceAsThePlayerBuysAndTheTutorialEndsBackOnTheMap()
+        {
+            var profile = EnterTheShop();
+            ClickAway();
+            Assert.Equal(15, Step);
+
+            // Tomatoes are chosen, one more is added, bought, and the player goes back.
+            var tomato = GameObject.Find("Item_Tomato").GetComponent<ShelfItem>().ItemBtn;
+            Pointed(tomato, tomato.OnMouseButtonDown);
+            foreach (var name in new[] { "Btn+", "Btn_buy", "Btn_back" })
+            {
+                var button = Named(name);
+                Pointed(button, () => Ui.Click(button));
+            }
+            Assert.Equal(2, profile.Tomato);
+            Assert.Equal(19, profile.TutorialCurrentIndex);
+            Player.Run(240);
+            Assert.Null(Ui.Head);
+
+            // The second level won, the map points at the shop again, and the shop at the chair.
+            profile.LastGameLevel = 1;
+            Main.ScenesManager.LoadScene("Map");
+            Pointed(ShopButton, () => Ui.Click(ShopButton));
+            ClickAway();
+            Assert.Equal(21, profile.TutorialCurrentIndex);
+            ShopTests.Buy("B1Chair");
+            Assert.True(profile.RoomUpgrades[0][UpgradableObjects.Chair]);
+            Ui.Click(Named("Btn_back"));
+            ClickAway();
+            Assert.Equal(-1, profile.TutorialCurrentIndex);
+
+            // The chest notice the pointed shop step put off shows on the next level won.
+            Ui.Prefab<InfoChest>(NotificationType.InfoChest);
+            profile.LastGameLevel = 2;
+            profile.LevelStarsCollected[2][0] = true;
+            Main.ScenesManager.LoadScene("Map");
+            Assert.True(RunUntil(() => Ui.Head is InfoChest, 10), "no chest notice");
+        }
+
+        [Fact]
+        public void TheSkipBoxTickedInAHintKeepsItOpenAndItsCloseEndsTheTutorial()
+        {
+            var profile = EnterTheShop();
+            Assert.True(RunUntil(() => Ui.Head is TutorialStandardWindow, 10), "no shop hint");
+            var hint = Ui.Head;
+            Player.Run(70);
+            Input.SetMouseButtonUp(0);
+            Ui.Click(Game.Get<ThreeStates_Button>(Game.Get<SkipTutorCheckBox>(hint, "_checkBox"), "_checkBoxBtn"));
+            Player.Run(2);
+            Assert.Same(hint, Ui.Head);
+
+            ClickAway();
+            Assert.Equal(-1, profile.TutorialCurrentIndex);
+            Player.Run(120);
+            Assert.Null(Ui.Head);
+            Assert.Null(GameObject.Find("Item_Tomato").GetComponent<ShelfItem>().ItemBtn.GetComponent<TutorialPointer>());
         }
 
         [Fact]

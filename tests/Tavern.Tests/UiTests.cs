@@ -422,14 +422,14 @@ namespace Tavern.Tests
     public class ShopTests
     {
         /// <summary>The Shop scene's root with its shelves, modules and icon prefabs.</summary>
-        static void BuildShop()
+        internal static void BuildShop()
         {
             var go = new GameObject("Shop");
             go.SetActive(false);
             var shop = Ui.Fill(go.AddComponent<TavernGame.Scenes.Shop.ShopManager>());
             var structType = typeof(TavernGame.Scenes.Shop.ShopManager).GetNestedType("ItemStruct", BindingFlags.NonPublic);
             var icons = (IList)Activator.CreateInstance(typeof(System.Collections.Generic.List<>).MakeGenericType(structType));
-            foreach (ItemsShelfType type in Enum.GetValues(typeof(ItemsShelfType)))
+            foreach (var type in Enum.GetValues(typeof(ItemsShelfType)).Cast<ItemsShelfType>().Distinct())
             {
                 var item = Activator.CreateInstance(structType);
                 structType.GetField("Type").SetValue(item, type);
@@ -444,7 +444,7 @@ namespace Tavern.Tests
             go.SetActive(true);
         }
 
-        static void Buy(string item)
+        internal static void Buy(string item)
         {
             GameObject.Find("Item_" + item).GetComponent<TavernGame.Scenes.Shop.Shelf.ShelfItem>().ItemBtn.OnMouseButtonDown();
             Ui.Click(Game.Get<ThreeStates_Button>(UnityEngine.Object.FindObjectOfType<TavernGame.Scenes.Shop.Modules.BuyingModule>(), "_btnBuy"));

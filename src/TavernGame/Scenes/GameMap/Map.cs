@@ -718,12 +718,12 @@ namespace TavernGame.Scenes.GameMap
                     _chestInfoFlag = false;
                 }
                 _blockCollider.enabled = false;
-                ProfileManager.Instance.CurrentProfile._tutorUpgradeFlag = false;
 
             }
             else
             {
                 _blockCollider.enabled = false;
+                ProfileManager.Instance.CurrentProfile._tutorUpgradeFlag = false;
                 Links.Instance.TutorialManager.ShowNext();
             }
         }

@@ -36,6 +36,9 @@ namespace TavernGame.Scenes.Shop
         B3Entrance,
         B3WallDecor,
 
-        NIL
+        /// <summary>
+        /// The shop's lists of ingredients write NIL where Tomato stands.
+        /// </summary>
+        NIL = Tomato
     }
 }

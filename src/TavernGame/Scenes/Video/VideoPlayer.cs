@@ -168,7 +168,7 @@ namespace TavernGame.Scenes.Video
 		{
 			switch (e.Type)
 			{
-				case ERespond.Clicked:
+				case "OnMouseButtonClick":
 					StartCoroutine(OnSkip());
 					break;
 			}

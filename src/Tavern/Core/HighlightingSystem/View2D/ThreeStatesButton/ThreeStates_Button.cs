@@ -5,7 +5,8 @@ namespace Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton
 {
     /// <summary>
     /// A sprite button with idle, over and down sprites. A press dispatches "ThreeStates:MDown" and
-    /// a press and release over it "Clicked", with the button as sender, unless it is blocked.
+    /// a press and release over it "Clicked", then "OnMouseButtonClick" (as a TutorialPointer on it
+    /// hears), with the button as sender, unless it is blocked.
     /// </summary>
     public class ThreeStates_Button : _AButton2D
     {
@@ -70,6 +71,7 @@ namespace Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton
             if (Blocked) return;
             ShowState(_stateOver);
             DispatchEvent(new ERespond(ERespond.Clicked));
+            DispatchEvent(new ERespond("OnMouseButtonClick"));
         }
 
         public override void OnMouseEnterObject()
