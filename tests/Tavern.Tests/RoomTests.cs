@@ -34,6 +34,7 @@ using TavernGame.Scenes.Room.RoomContainers.Entrance;
 using UnityEngine;
 using Xunit;
 using M = Tavern.Common.Unity.Utils.BundleMarker3D.MarkerTypes;
+using Button2D = Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton.ThreeStates_Button;
 
 namespace Tavern.Tests
 {
@@ -656,6 +657,100 @@ namespace Tavern.Tests
             Assert.Equal(2, profile.Star);
         }
     
+        /// <summary>Ends the level with the gold given, closes its end window with OK and runs until the map is built.</summary>
+        private static void EndLevelToMap(int gold)
+        {
+            EndWindowArt();
+            ProfileManager.Instance.CurrentProfile.Gold += gold;
+            GlobalParameters.Instance.CustomersGenerationDone = 1;
+            GlobalParameters.Instance.CustomerLeaveHappy = true;
+            Assert.True(RunUntil(() => Ui.Head is TavernGame.Notifications.NotificationTypes.EndLevel, 5), "the level's end did not show");
+            var end = (TavernGame.Notifications.NotificationTypes.EndLevel)Ui.Head;
+            Room.RunSeconds(3);
+            Player.SceneLoading = name => { if (name == "Map") MapTests.BuildMap(); };
+            Ui.Click(Game.Get<Button2D>(end, "_btnOk"));
+            Assert.True(RunUntil(() => Application.loadedLevelName == "Map", 5), "the level's end did not go back to the map");
+            Room.RunSeconds(4);
+        }
+
+        private static TavernGame.Scenes.GameMap.LevelItem MapLevel(int n) => GameObject.Find("Level" + n)?.GetComponent<TavernGame.Scenes.GameMap.LevelItem>();
+
+        [Fact]
+        public void AWonLevelsEndWindowGoesBackToTheMapWithTheNextLevelOpen()
+        {
+            // The first building was opened on the player's first visit to the map.
+            Room.Enter("Easy.xml", user => user.BuildingsUnlocked.Add(true));
+            var profile = ProfileManager.Instance.CurrentProfile;
+            EndLevelToMap(Room.Map().Buildings[0].Levels[0].StarsRewards.GoldForTheStar.FirstStar);
+
+            Assert.Equal(new[] { true, false, false }, profile.LevelStarsCollected[0]);
+            Assert.Equal((0, 1, 1), (profile.LastGameLevel, profile.CurrentUnlockedLevel, profile.Star));
+            Assert.NotNull(MapLevel(0).Btn3d);
+            Assert.NotNull(MapLevel(1).Btn3d);
+            Assert.True(MapLevel(2).Btn3d == null);
+            // The marker has moved on to the next level, and the map takes clicks again.
+            var map = TavernGame.Scenes.GameMap.Map.Instance();
+            Assert.Equal(MapLevel(1).transform.position + new Vector3(0, 0.87f, 0), Game.Get<GameObject>(map, "_markerLevel").transform.position);
+            Assert.False(Game.Get<Collider>(map, "_blockCollider").enabled);
+        }
+
+        [Fact]
+        public void ALostLevelsEndWindowOffersOnlyTheMapWhereNothingNewIsOpen()
+        {
+            // Levels 0 to 2 won, the fourth entered with 500 gold.
+            Room.Enter("Medium.xml", user => { user.LastGameLevel = 2; user.BuildingsUnlocked.Add(true); user.Gold = 500; });
+            var profile = ProfileManager.Instance.CurrentProfile;
+            for (int l = 0; l < 3; l++) profile.LevelStarsCollected[l][0] = true;
+            EndLevelToMap(Room.Map().Buildings[0].Levels[3].StarsRewards.GoldForTheStar.FirstStar - 1);
+
+            Assert.Equal(new[] { false, false, false }, profile.LevelStarsCollected[3]);
+            Assert.Equal((2, 3, 0), (profile.LastGameLevel, profile.CurrentUnlockedLevel, profile.Star));
+            Assert.NotNull(MapLevel(3).Btn3d);
+            Assert.True(MapLevel(4).Btn3d == null);
+            // The gold held back at the level's start comes back with what the level earned.
+            Assert.Equal(500 + Room.Map().Buildings[0].Levels[3].StarsRewards.GoldForTheStar.FirstStar - 1, profile.Gold);
+        }
+
+        [Fact]
+        public void TheRoomsPauseMenuContinuesOpensTheOptionsAndLeavesForTheMapEachTimeRestoringTheSpeed()
+        {
+            Room.Enter("Easy.xml", user => user.Gold = 500);
+            new GameObject("Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            Ui.Prefab<TavernGame.Notifications.NotificationTypes.MenuLinks>(Tavern.Common.Notifications.NotificationType.MenuLinks);
+            Ui.Prefab<TavernGame.Notifications.NotificationTypes.Options.OptionsWindow>(Tavern.Common.Notifications.NotificationType.OptionsWindow);
+            ProfileManager.Instance.CurrentProfile.Gold += 7;
+            void Menu(string pause, string choice)
+            {
+                Ui.Click(Game.Get<Button2D>(TavernGame.Main.GuiElements, pause));
+                Ui.Settle();
+                Assert.IsType<TavernGame.Notifications.NotificationTypes.MenuLinks>(Ui.Head);
+                Assert.Equal(0f, Time.timeScale);
+                Ui.Click(Game.Get<Button2D>(Ui.Head, choice));
+            }
+
+            Menu("_pauseBtn", "_btnContinue");
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Null(Ui.Head);
+            // The options window pauses in its turn, and its OK gives the speed back.
+            Menu("_menuRoomBtn", "_btnOptions");
+            Ui.Settle();
+            Assert.IsType<TavernGame.Notifications.NotificationTypes.Options.OptionsWindow>(Ui.Head);
+            Ui.Click(Game.Get<Button2D>(Ui.Head, "_btnOk"));
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Null(Ui.Head);
+
+            // Its fourth button leaves the room for the map: the gold held back at the start comes back with the level's.
+            Player.SceneLoading = name => { if (name == "Map") MapTests.BuildMap(); };
+            Menu("_pauseBtn", "_btnMainMenu");
+            Assert.True(RunUntil(() => Application.loadedLevelName == "Map", 5), "the pause menu did not go to the map");
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Equal(507, ProfileManager.Instance.CurrentProfile.Gold);
+            // On the map the same button leads to the main menu.
+            Room.RunSeconds(3);
+            Menu("_pauseBtn", "_btnMainMenu");
+            Assert.True(RunUntil(() => Application.loadedLevelName == "MainMenu", 5), "the map's pause menu did not go to the main menu");
+        }
+
         [Fact]
         public void ACustomerOnTheBenchWaitsWithoutLosingPatienceAndLaterTakesAChair()
         {
