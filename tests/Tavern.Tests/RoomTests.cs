@@ -1057,6 +1057,98 @@ namespace Tavern.Tests
             Room.RunSeconds(0.2f);
             Assert.Same(behaviour.StateAnger, behaviour.CurrentState);
         }
+
+        private static Dish DishOf(CustomerController c) => UnityEngine.Object.FindObjectsOfType(typeof(Dish)).Cast<Dish>().FirstOrDefault(d => !d.IsGarbageOnTheDish() && d.transform.parent.name != "_garbageContainer" && d.CustomerOrder()?.CustomerID == c.CustomerBehaviour.ID);
+
+        private static void Click(Component c) => ((Tavern.Core.HighlightingSystem.View3D._AButton3D)c).OnMouseButtonClick();
+
+        /// <summary>Patient customers seated at two tables (a table's chairs stand at its place in the blank art).</summary>
+        private static (CustomerController, CustomerController) SeatTwo()
+        {
+            CalmCustomers();
+            foreach (var c in GlobalParameters.Instance.CustomersData.Customers) c.PeaceTime = 1000;
+            var a = SeatCustomer();
+            var chairs = UnityEngine.Object.FindObjectsOfType(typeof(ChairSittingZone)).Cast<ChairSittingZone>();
+            return (a, SeatCustomer(chairId: chairs.First(c => c.transform.position != a.transform.position).ID));
+        }
+
+        /// <summary>Both orders taken in one walk: a's slip in the right hand, b's in the left; the twister (one slot in the art) takes the right one.</summary>
+        private static (CustomerController, CustomerController) TwoSlipsOneOnTheTwister()
+        {
+            var (a, b) = SeatTwo();
+            var g = Room.Garcon;
+            Assert.True(RunUntil(() => a.CustomerBehaviour.CurrentState == a.CustomerBehaviour.StateReadyToOrder && b.CustomerBehaviour.CurrentState == b.CustomerBehaviour.StateReadyToOrder, 20));
+            Click(a.GetComponent<CustomerButton>());
+            Click(b.GetComponent<CustomerButton>());
+            Assert.True(WaiterIs(g.StateIdleRightLeft), "the waiter holds no two slips");
+            Assert.Equal((a.CustomerBehaviour.ID, b.CustomerBehaviour.ID), (g.RHandPlateData.CustomerOrder.Value.CustomerID, g.LHandPlateData.CustomerOrder.Value.CustomerID));
+            Click(Find<BarTwisterTool>());
+            Assert.True(WaiterIs(g.StateIdleLeft), "the right slip was not left on the twister");
+            return (a, b);
+        }
+
+        [Fact]
+        public void TheWaiterCarriesTwoOrdersAndTwoDishesAtOnceAndEachReachesItsOwnCustomer()
+        {
+            Room.Enter("Easy.xml");
+            var g = Room.Garcon;
+            var (a, b) = TwoSlipsOneOnTheTwister();
+            // The left slip goes once the cook has taken the first.
+            Assert.True(RunUntil(() => Room.Cook.CurrentState == Room.Cook.StateWork, 20), "the cook did not start");
+            Click(Find<BarTwisterTool>());
+            Assert.True(WaiterIs(g.StateIdleEmpty), "the left slip was not left on the twister");
+            // Both dishes taken from the bar, b's in the right hand and a's in the left, then given in one walk.
+            Assert.True(RunUntil(() => DishOf(a) != null && DishOf(b) != null, 60), "the cook did not make both dishes");
+            Click(DishOf(b));
+            Click(DishOf(a));
+            Assert.True(WaiterIs(g.StateIdleRightLeft), "the waiter does not hold two dishes");
+            Click(b.GetComponent<CustomerButton>());
+            Click(a.GetComponent<CustomerButton>());
+            Assert.True(RunUntil(() => a.CustomerBehaviour.CurrentState == a.CustomerBehaviour.StateEating && b.CustomerBehaviour.CurrentState == b.CustomerBehaviour.StateEating, 30), "a dish did not reach its customer");
+            Assert.Same(g.StateIdleEmpty, g.CurrentState);
+        }
+
+        [Fact]
+        public void AWaiterWithOnlyHisLeftHandFullStillHoldsItWhenHisTargetHasNothingForHimOrLeaves()
+        {
+            // The rogue reads his menu all along.
+            Room.Enter("Boss1.xml", _ => GlobalParameters.Instance.CustomersData.Bosses.Single(b => b.Type == 1).OrderTime = 1000);
+            var g = Room.Garcon;
+            var (a, _) = TwoSlipsOneOnTheTwister();
+            // On his way to a, a's patience ends in a noise (as the rogue's rage makes one) and he leaves.
+            Click(a.GetComponent<CustomerButton>());
+            a.CustomerBehaviour.LifeTimeProp = 0;
+            Tavern.Common.EventSystem.Streams.GameStream.DispatchEvent(Tavern.Common.EventSystem.Streams.GameStreamEvent.GreatNoise, null);
+            Assert.True(RunUntil(() => a == null, 1), "a did not leave");
+            Assert.Same(g.StateIdleLeft, g.CurrentState);
+            Click(Find<RogueBehaviour>().GetComponent<RogueButton>());
+            Assert.True(WaiterIs(g.StateIdleLeft), "back from the rogue, the waiter does not hold the left slip");
+            // a's slip is gone from the twister, which takes the left one.
+            Click(Find<BarTwisterTool>());
+            Assert.True(WaiterIs(g.StateIdleEmpty), "the left slip was not left on the twister");
+        }
+
+        [Fact]
+        public void TheWaiterThrowsAPaidPlateAwayWhileHoldingADishAndServesItAfter()
+        {
+            Room.Enter("Easy.xml");
+            var g = Room.Garcon;
+            var (a, b) = SeatTwo();
+            Serve(a);
+            Order(b);
+            Assert.True(RunUntil(() => DishOf(b) != null && a.CustomerBehaviour.CurrentState == a.CustomerBehaviour.StateReadyToPay, 60));
+            // b's dish in the right hand, a's plate in the left once he has paid.
+            Click(DishOf(b));
+            Click(a.GetComponent<CustomerButton>());
+            Assert.True(WaiterIs(g.StateIdleRightLeft), "the waiter does not hold the dish and the plate");
+            Assert.Equal(GarconBehaviour.GarconOnPlateObjectTypes.Garbage, g.LHandPlateData.ObjectType);
+            // Only the plate goes to the heap; the dish stays in hand for b.
+            Click(Find<GarbageCollector>());
+            Assert.True(WaiterIs(g.StateIdleRight), "the plate was not thrown away");
+            Assert.Equal(GarconBehaviour.GarconOnPlateObjectTypes.CustomerOrderFood, g.RHandPlateData.ObjectType);
+            Click(b.GetComponent<CustomerButton>());
+            Assert.True(RunUntil(() => b.CustomerBehaviour.CurrentState == b.CustomerBehaviour.StateEating, 20), "the dish did not reach b");
+        }
     
         /// <summary>The carnival's end window (a Resources prefab) with its hearts and texts.</summary>
         private static void CarnivalEndArt()

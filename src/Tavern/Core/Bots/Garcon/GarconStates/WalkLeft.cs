@@ -37,6 +37,11 @@ namespace Tavern.Core.Bots.Garcon.GarconStates
 
         }
 
+        public override void Idle()
+        {
+            Garcon.SetState(Garcon.StateIdleLeft);
+        }
+
         /// <summary>
         /// Drops the order held in the left hand and removes all of the waiter's marks.
         /// </summary>
@@ -311,7 +316,7 @@ namespace Tavern.Core.Bots.Garcon.GarconStates
                     rogue.ReleaseDish();
                     return;
                 }
-                Garcon.SetState(Garcon.StateIdleRight);
+                Garcon.SetState(Garcon.StateIdleLeft);
                 return;
             }
             if (target is IGBarTwisterIterator)
