@@ -4,7 +4,12 @@ using System.Linq;
 using System.Reflection;
 using Tavern.Common.Notifications;
 using Tavern.Core.Profiler;
+using Assets.Scripts.Tavern.Notifications.NotificationTypes.Bonus;
+using Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton;
+using Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton.Radio;
 using TavernGame;
+using TavernGame.Notifications;
+using TavernGame.src.Notifications.NotificationTypes.Bonus;
 using TavernGame.Scenes.MainMenu;
 using TavernGame.Scenes.Video;
 using TavernGame.src.Notifications.NotificationTypes.Wardrobe;
@@ -91,6 +96,73 @@ namespace Tavern.Tests
             Assert.Equal(tickets + 1, profile.Ach2_WardrobeTicket);
             Assert.Equal("02/13", Game.Get<TextMesh>(Game.Get<object>(Main.GuiElements, "_wardrobeBtn"), "_textCount").text);
             Assert.IsType<WardrobeWindow>(Assert.Single(Ui.Pool));
+        }
+        /// <summary>
+        /// The bonus window's prefab as NotificationPreload holds it: five tabs and their pages, the
+        /// concept art, one song, and the mini-game tab with its button prefab and sprites.
+        /// </summary>
+        static BonusContent BonusWindow()
+        {
+            var window = (BonusContent)Resources.Load("BonusContent", typeof(BonusContent));
+            var tabs = Ui.Asset("Tabs");
+            tabs.transform.parent = window.transform;
+            var ids = new[] { "Concept", "Wallpappers", "Music", "Carnaval", "MiniGames" };
+            Player.SetField(window, "_tabButtons", ids.Select(id => { var b = Ui.Asset<ThreeStates_RadioButton>(tabs.transform); b.IdName = id; return b; }).ToArray());
+            var concept = Ui.Asset<Concept>(window.transform);
+            Player.SetField(concept, "_sprites", new[] { new Sprite(), new Sprite(), new Sprite() });
+            var music = Ui.Asset<Music>(window.transform);
+            music.gameObject.AddComponent<AudioSource>();
+            var song = Ui.Asset<Song>(music.transform);
+            song._audioClip = new AudioClip { length = 90f };
+            Player.SetField(song, "_audio", Tavern.Collections.MusicCollection.Tavern);
+            Player.SetField(music, "_songs", new[] { song });
+            var button = Ui.Asset<MgBtn>();
+            foreach (var state in new[] { "_stateIdle", "_stateOver", "_stateDown" }) Player.SetField(button, state, Enumerable.Range(0, 5).Select(i => new Sprite()).ToArray());
+            var mg = Ui.Asset("MiniGames");
+            mg.transform.parent = window.transform;
+            Player.SetField(mg.AddComponent<MgTab>(), "_btnPrefab", button.gameObject);
+            Player.SetField(window, "_mgTab", mg.GetComponent<MgTab>());
+            Ui.Fill(window);
+            Player.SetField(window, "_content", new[] { concept.gameObject, Ui.Asset("Wallpappers"), music.gameObject, Game.Get<Component>(window, "_carnaval").gameObject, mg });
+            return window;
+        }
+
+        [Fact]
+        public void TheBonusWindowTurnsTheConceptPagesPlaysASongOverTheGameMusicAndStartsAMiniGame()
+        {
+            Ui.Start();
+            ProfileManager.Instance.CurrentProfile.InfoBonus = true;
+            var prefab = BonusWindow();
+            Player.SceneLoading = name => { if (name == "MainMenu") { MenuTests.BuildMenu(); new GameObject("Preload").AddComponent<NotificationPreload>()._bonusWindow = prefab; } };
+            Main.ScenesManager.LoadScene("MainMenu");
+            Player.Run(120);
+            Ui.Click((ThreeStates_Button)UnityEngine.Object.FindObjectOfType(typeof(TavernGame.src.Scenes.MainMenu.BonusButton)));
+            Ui.Settle();
+            var window = Assert.IsType<BonusContent>(Ui.Head);
+            void Tab(string id) { window.GetComponentsInChildren<ThreeStates_RadioButton>().Single(t => t.IdName == id).OnMouseButtonDown(); Player.Step(); }
+            void Press(Component part, string button) => Ui.Click(Game.Get<ThreeStates_Button>(part, button));
+
+            var concept = window.GetComponentInChildren<Concept>();
+            foreach (var button in new[] { "_btnRight", "_btnRight", "_btnRight", "_btnLeft" }) Press(concept, button);
+            Assert.Equal("2/3", Game.Get<TextMesh>(concept, "_counter").text);
+
+            Tab("Music");
+            var music = window.GetComponentInChildren<Music>().GetComponent<AudioSource>();
+            var song = music.GetComponentInChildren<Song>();
+            var gameMusic = Game.Get<AudioSource>(Main.SoundManager, "_musicPlayer");
+            float volume = gameMusic.volume;
+            Press(song, "_btnPlay");
+            Assert.True(music.isPlaying && music.clip == song._audioClip);
+            Assert.Equal(0f, gameMusic.volume);
+            Press(song, "_btnStop");
+            Assert.False(music.isPlaying);
+            Assert.Equal(volume, gameMusic.volume);
+
+            Tab("MiniGames");
+            Ui.Click(window.GetComponentsInChildren<MgBtn>().Single(b => b._levelName == "Klondike"));
+            Player.Run(120);
+            Assert.True(ProfileManager.Instance.CurrentProfile.BonusMiniGameTrigger);
+            Assert.Equal("Klondike", Application.loadedLevelName);
         }
     }
 }
