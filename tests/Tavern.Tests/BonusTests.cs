@@ -59,6 +59,36 @@ namespace Tavern.Tests
         }
 
         [Fact]
+        public void WinningTheCastlePlaysTheEndFilmWithItsSubtitlesThenTheCreditsAndTheLastAward()
+        {
+            Room.Enter("Castle.xml");
+            var profile = ProfileManager.Instance.CurrentProfile;
+            profile.PlayVideoEndPart = true;
+            var cache = (IDictionary)typeof(Resources).GetField("cache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            cache["Video/EndMovie|UnityEngine.Object"] = new MovieTexture { duration = 7f };
+            Player.SceneLoading = name =>
+            {
+                if (name == "VideoPlayer") Root<VideoPlayer>();
+                if (name == "Titres") Root<TavernGame.Scenes.Titres.Titres>();
+            };
+            Tavern.Common.EventSystem.Streams.GameStream.DispatchEvent(Tavern.Common.EventSystem.Streams.GameStreamEvent.PrinceImpressionIncreaseBy, Tavern.Core.Resources.GlobalParameters.Instance.PrinceMaxImpress);
+            Assert.True(RoomTests.RunUntil(() => Application.loadedLevelName == "VideoPlayer", 5), "no end film");
+            Assert.False(profile.PlayVideoEndPart);
+            var subtitles = Game.Get<TextMesh>(((VideoPlayer)UnityEngine.Object.FindObjectOfType(typeof(VideoPlayer))).VideoTitres, "_titresMesh");
+            string Line(int id) => Tavern.Core.Localizator.LocalizatorManager.Instance.GetString(id);
+
+            Player.Run(60);
+            Assert.Equal(Line(252), subtitles.text.TrimEnd());
+            Player.Run(270);
+            Assert.Equal(Line(253), subtitles.text.TrimEnd());
+            Assert.False(profile.Ach3_Done);
+
+            Assert.True(RoomTests.RunUntil(() => Application.loadedLevelName == "Titres", 5), "the film did not lead to the credits");
+            Player.Run(150);
+            Assert.True(profile.Ach3_Done);
+        }
+
+        [Fact]
         public void AMapChestGivesItsWardrobeItemAndShowsItOnce()
         {
             Ui.Start();
@@ -70,6 +100,22 @@ namespace Tavern.Tests
             foreach (var k in profile.MGEnterTrigger.Keys.ToList()) profile.MGEnterTrigger[k] = true;
             profile.Ach2_TicketParts = 1;
             int tickets = profile.Ach2_WardrobeTicket;
+            WardrobePrefab();
+            MapTests.OpenMap();
+
+            var chest = UnityEngine.Object.FindObjectsOfType(typeof(Chest)).Cast<Chest>().Single(c => Game.Get<int>(c, "_collectionType") == 1);
+            chest.OnMouseButtonClick();
+            Player.Run(200);
+
+            Assert.True(profile.WardrobeCollection[1]);
+            Assert.Equal(tickets + 1, profile.Ach2_WardrobeTicket);
+            Assert.Equal("02/13", Game.Get<TextMesh>(Game.Get<object>(Main.GuiElements, "_wardrobeBtn"), "_textCount").text);
+            Assert.IsType<WardrobeWindow>(Assert.Single(Ui.Pool));
+        }
+
+        /// <summary>The wardrobe window's prefab: the ticket's four sprites and the nine item buttons.</summary>
+        static WardrobeWindow WardrobePrefab()
+        {
             var wardrobe = Ui.Prefab<WardrobeWindow>(NotificationType.Wardrobe);
             var ticket = Game.Get<TicketButton>(wardrobe, "_ticketButton");
             ticket.gameObject.AddComponent<CircleCollider2D>();
@@ -86,16 +132,34 @@ namespace Tavern.Tests
                 objs.Add(o);
             }
             Player.SetField(wardrobe, "_wObjects", objs);
-            MapTests.OpenMap();
+            return wardrobe;
+        }
 
-            var chest = UnityEngine.Object.FindObjectsOfType(typeof(Chest)).Cast<Chest>().Single(c => Game.Get<int>(c, "_collectionType") == 1);
-            chest.OnMouseButtonClick();
-            Player.Run(200);
+        [Fact]
+        public void TheWardrobesTextBarShowsTheHoveredItemAndThenTheCountAgain()
+        {
+            Ui.Start();
+            var profile = ProfileManager.Instance.CurrentProfile;
+            profile.InfoWardrobe = true;
+            profile.Ach2_TicketParts = 1;
+            profile.WardrobeCollection[2] = true;
+            WardrobePrefab();
+            string Text(int id) => Tavern.Core.Localizator.LocalizatorManager.Instance.GetString(id);
+            Ui.Click(Game.Get<ThreeStates_Button>(Main.GuiElements, "_wardrobeBtn"));
+            Player.Run(150);
+            var bar = Game.Get<WardrobeTextBar>(Ui.Head, "_descBar");
+            string[] Shown() => new[] { Game.Get<TextMesh>(bar, "_title").text, Game.Get<TextMesh>(bar, "_description").text.TrimEnd() };
+            Assert.Equal(new[] { Text(400), Text(419) + " 2 " + Text(420) }, Shown());
 
-            Assert.True(profile.WardrobeCollection[1]);
-            Assert.Equal(tickets + 1, profile.Ach2_WardrobeTicket);
-            Assert.Equal("02/13", Game.Get<TextMesh>(Game.Get<object>(Main.GuiElements, "_wardrobeBtn"), "_textCount").text);
-            Assert.IsType<WardrobeWindow>(Assert.Single(Ui.Pool));
+            var cloak = Ui.Head.GetComponentsInChildren<ItemObjButton>().Single(b => b.ItemType == 2);
+            cloak.SendMessage("OnMouseEnter");
+            Player.Run(120);
+            Assert.Equal(new[] { Text(402), Text(411) }, Shown());
+            Assert.Equal(1f, Game.Get<SpriteRenderer>(cloak, "_item").color.a);
+
+            cloak.SendMessage("OnMouseExit");
+            Player.Run(120);
+            Assert.Equal(new[] { Text(400), Text(419) + " 2 " + Text(420) }, Shown());
         }
         /// <summary>
         /// The bonus window's prefab as NotificationPreload holds it: five tabs and their pages, the

@@ -182,6 +182,42 @@ namespace Tavern.Tests
         }
 
         [Fact]
+        public void AMiniGamesHelpShowsOnItsFirstEntryAndFromThePauseMenusHelp()
+        {
+            Ui.Start();
+            Ui.Prefab<TavernGame.Notifications.NotificationTypes.InfoHelp.InfoHelpMinigames>(NotificationType.InfoHelpMinigames);
+            Ui.Prefab<TavernGame.Notifications.NotificationTypes.MenuLinks>(NotificationType.MenuLinks);
+            Player.SceneLoading = name =>
+            {
+                var help = Ui.Fill(new GameObject("Help").AddComponent<TavernGame.Scenes.GuiElements.Buttons.MgHelpBtn>());
+                help.TitleLocalizatorID = 360;
+                help.DescriptionLocalizatorID = 365;
+                help.Type = 1;
+                new GameObject("Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            };
+            string Title() => Game.Get<TextMesh>(Ui.Head, "_pageTitle").text;
+            void Close() { Ui.Click(Game.Get<ThreeStates_Button>(Ui.Head, "_btnClose")); Ui.Settle(); }
+            Main.ScenesManager.LoadScene("Farm");
+            Player.Run(180);
+
+            Assert.IsType<TavernGame.Notifications.NotificationTypes.InfoHelp.InfoHelpMinigames>(Ui.Head);
+            Assert.Equal("Farm", Title());
+            Close();
+            Assert.Null(Ui.Head);
+            Main.ScenesManager.LoadScene("Farm");
+            Player.Run(180);
+            Assert.Null(Ui.Head);
+
+            Ui.Click(Game.Get<ThreeStates_Button>(Main.GuiElements, "_pauseBtn"));
+            Ui.Settle();
+            Ui.Click(Game.Get<ThreeStates_Button>(Ui.Head, "_btnHelp"));
+            Ui.Settle();
+            Assert.IsType<TavernGame.Notifications.NotificationTypes.InfoHelp.InfoHelpMinigames>(Ui.Head);
+            Assert.Equal("Farm", Title());
+            Assert.Single(Ui.Pool);
+        }
+
+        [Fact]
         public void QuittingAsksFirstAndCancelKeepsTheGameAndLosingFocusOnTheMapOffersTheSaveWindow()
         {
             Ui.Start();

@@ -340,6 +340,34 @@ namespace Tavern.Tests
         }
 
         [Fact]
+        public void HoveringALevelShowsItsNameAndCostsUntilTheMouseLeaves()
+        {
+            Ui.Start();
+            var profile = ProfileManager.Instance.CurrentProfile;
+            profile.LastGameLevel = 3;
+            profile.TutorialCurrentIndex = -1;
+            profile.Tomato = 0;
+            OpenMap();
+            var button = Level(4).Btn3d;
+            var tip = Ui.Asset<TavernGame.Scenes.GameMap.LevelToolTip.LevelItemToolTip>();
+            Player.SetField(tip, "_itemPrefab", Ui.Asset<TavernGame.Scenes.GameMap.LevelToolTip.LevelItemToolTipResItem>().gameObject);
+            Player.SetField(button, "_toolTipPrefab", tip.gameObject);
+
+            for (int frame = 0; frame < 40; frame++) { button.OverObject(button.transform.position); Player.Step(); }
+            var shown = UnityEngine.Object.FindObjectOfType<TavernGame.Scenes.GameMap.LevelToolTip.LevelItemToolTip>();
+            var cost = shown.GetComponentInChildren<TavernGame.Scenes.GameMap.LevelToolTip.LevelItemToolTipResItem>();
+            Assert.Equal(Tavern.Core.Localizator.LocalizatorManager.Instance.GetString(124) + " 5", Game.Get<TextMesh>(shown, "_levelName").text);
+            Assert.True(Game.Get<TextMesh>(shown, "_freeEnterText") == null);
+            Assert.Equal("1", Game.Get<TextMesh>(cost, "_info").text);
+            Assert.True(Game.Get<GameObject>(cost, "_greenBg") == null && Game.Get<GameObject>(cost, "_redBg") != null);
+            Assert.Equal("tomatoPrefab(Clone)", Game.Get<Transform>(cost, "_container").GetChild(0).name);
+            Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(TavernGame.Scenes.GameMap.LevelToolTip.LevelItemToolTip)));
+
+            Player.Run(2);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<TavernGame.Scenes.GameMap.LevelToolTip.LevelItemToolTip>());
+        }
+
+        [Fact]
         public void TrialStopsTheMapBeforeLevel16()
         {
             Ui.Start();
@@ -508,6 +536,46 @@ namespace Tavern.Tests
             Ui.Click(Game.Get<ThreeStates_Button>(Ui.Head, "_btnOk"));
             Assert.Equal(1f, Time.timeScale);
             Assert.Null(Ui.Head);
+        }
+
+        [Fact]
+        public void TheBagShowsACollectionsOwnedPiecesAndPagesToAFinishedOne()
+        {
+            Ui.Start();
+            var profile = ProfileManager.Instance.CurrentProfile;
+            profile.TutorialCurrentIndex = -1;
+            // One piece of the first collection, all four of the second.
+            for (int level = 1; level < 6; level++) profile.Collections.Add(level, new User.CollectionByLevel { CollectionType = level == 1 ? 1 : 2 });
+            var window = Ui.Prefab<TavernGame.Notifications.NotificationTypes.Collections.AllCollectionsWindow.AllCollections>(NotificationType.ShowAllCollections);
+            var buildType = window.GetType().GetNestedType("CollectionBuild", BindingFlags.NonPublic);
+            var builds = (IList)Activator.CreateInstance(typeof(System.Collections.Generic.List<>).MakeGenericType(buildType));
+            for (int c = 1; c <= 11; c++)
+            {
+                var build = Activator.CreateInstance(buildType);
+                foreach (var part in new[] { "Composed", "Item1", "Item2", "Item3", "Item4" })
+                    buildType.GetField(part).SetValue(build, Ui.Blank(Ui.Asset(c + part)));
+                builds.Add(build);
+            }
+            Player.SetField(window, "_collections", builds);
+            // The map's scene holds the HUD's settings: there the bag is shown.
+            Player.SceneLoading = name => { MapTests.BuildMap(); new GameObject("Hud").AddComponent<TavernGame.Scenes.GuiElements.GuiElementsHideManager>().HideBagBtn = false; };
+            Main.ScenesManager.LoadScene("Map");
+            Player.Run(240);
+            var bag = Game.Get<ThreeStates_Button>(Main.GuiElements, "_bagBtn");
+            Assert.True(bag.GetComponent<Collider2D>().enabled);
+
+            Ui.Click(bag);
+            Ui.Settle();
+            var partial = Game.Get<Component>(Ui.Head, "_itemsContainer");
+            string[] Shown(Component holder, params string[] parts) => parts.Select(part => Game.Get<Transform>(holder, part).Cast<Transform>().Single().name).ToArray();
+            Assert.Equal(new[] { "1Item1(Clone)", "noItemPrefab(Clone)", "noItemPrefab(Clone)", "noItemPrefab(Clone)", "1Composed(Clone)" }, Shown(partial, "_container1", "_container2", "_container3", "_container4", "_mainContainer"));
+            Assert.StartsWith("1: ", Game.Get<TextMesh>(Ui.Head, "_descriptionMess").text);
+
+            Ui.Click(Game.Get<ThreeStates_Button>(Ui.Head, "_btnLeft"));
+            Ui.Click(Game.Get<ThreeStates_Button>(Ui.Head, "_btnRight"));
+            Assert.False(partial.gameObject.activeSelf);
+            Assert.Equal(new[] { "2Composed(Clone)" }, Shown(Ui.Head, "_mainContainer"));
+            Assert.StartsWith("2: ", Game.Get<TextMesh>(Ui.Head, "_descriptionMess").text);
         }
     }
 }
