@@ -1150,6 +1150,80 @@ namespace Tavern.Tests
             Assert.True(RunUntil(() => b.CustomerBehaviour.CurrentState == b.CustomerBehaviour.StateEating, 20), "the dish did not reach b");
         }
     
+        /// <summary>The window of a collection piece won (a Resources prefab) with the eleven collections' art.</summary>
+        private static void CollectionWindowArt()
+        {
+            var window = Ui.Prefab<TavernGame.Notifications.NotificationTypes.Collections.GettingCollectionItem>(Tavern.Common.Notifications.NotificationType.OnCollectionPiece);
+            var buildType = window.GetType().GetNestedType("CollectionBuild", BindingFlags.NonPublic);
+            var builds = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(buildType));
+            for (int c = 1; c <= 11; c++)
+            {
+                var build = Activator.CreateInstance(buildType);
+                foreach (var part in new[] { "Composed", "Item1", "Item2", "Item3", "Item4" })
+                    buildType.GetField(part).SetValue(build, Ui.Blank(Ui.Asset(c + part)));
+                builds.Add(build);
+            }
+            Player.SetField(window, "_collections", builds);
+        }
+
+        [Fact]
+        public void ABossLevelWonWithNoLossCountsItsStarsAndTheBossAndTheCheatWinsEveryStarWithThePiece()
+        {
+            // Boss1.xml is the sixth level: its three stars, no customer lost, a boss beaten.
+            Room.Enter("Boss1.xml", user => user.BuildingsUnlocked.Add(true));
+            var profile = ProfileManager.Instance.CurrentProfile;
+            CollectionWindowArt();
+            profile.Gold += Room.Map().Buildings[0].Levels[5].StarsRewards.GoldForTheStar.ThirdStar;
+            Ui.Settle(90);
+            Ui.Click(Game.Get<Button2D>(Ui.Head, "_btnOk"));
+            EndLevelToMap(0);
+            Assert.Equal(new[] { true, true, true }, profile.LevelStarsCollected[5]);
+            Assert.Equal((5, 3, 3, 1, 1), (profile.LastGameLevel, profile.Star, profile.Ach6_Stars, profile.Ach1_Bosses, profile.Ach11_LevelsNoClientLose));
+
+            // The cheat wins a level's three stars, and a collection level's piece, which stays the player's.
+            foreach (var (layout, level) in new[] { ("Easy.xml", 0), ("Medium.xml", 3) })
+            {
+                Room.Enter(layout);
+                profile = ProfileManager.Instance.CurrentProfile;
+                CollectionWindowArt();
+                Player.SceneLoading = name => { if (name == "Map") MapTests.BuildMap(); };
+                Tavern.Common.EventSystem.Streams.GameStream.DispatchEvent(Tavern.Common.EventSystem.Streams.GameStreamEvent.Cheats_WinLevel);
+                // The piece's window stops the time, and the way to the map with it, until its OK.
+                Ui.Settle(90);
+                if (level > 0) Ui.Click(Game.Get<Button2D>(Ui.Head, "_btnOk"));
+                Assert.True(RunUntil(() => Application.loadedLevelName == "Map", 5), "the cheat did not go to the map");
+                Assert.Equal(new[] { true, true, true }, profile.LevelStarsCollected[level]);
+                Assert.Equal((level, 3), (profile.LastGameLevel, profile.Star));
+                Assert.Equal(level > 0 ? new[] { 1 } : new int[0], profile.Collections.Values.Select(c => c.CollectionType));
+            }
+        }
+
+        [Fact]
+        public void ACustomerJoiningATableGivesTheOthersThereTheBuffOrDebuffOfTheirTypesRuleAndItsViewerShowsIt()
+        {
+            // Peasant, elite and child, in the order they come, at the second table's three chairs.
+            Room.Enter("Hard.xml");
+            CalmCustomers();
+            foreach (var c in GlobalParameters.Instance.CustomersData.Customers) c.PeaceTime = 1000;
+            // The art sets a table's chairs apart: the blank one has them all at its place.
+            foreach (var chair in UnityEngine.Object.FindObjectsOfType(typeof(ChairSittingZone)).Cast<ChairSittingZone>().Where(c => c.ID == 3 || c.ID == 4))
+                chair.transform.parent.position += new Vector3(0, 0, 1.5f * (chair.ID - 2));
+            var (p, e) = (SeatCustomer(chairId: 2), SeatCustomer(chairId: 3));
+            var (peasant, elite) = (p.CustomerBehaviour, e.CustomerBehaviour);
+            // A peasant has no rule for an elite.
+            Assert.Null(Find<DebufViewer>());
+            float peace = Game.Get<float>(elite.StateReadyToOrder, "_timeOfPeace");
+            var child = SeatCustomer(chairId: 4);
+            Assert.Equal((0, 2, 1), (p.CustomerType, e.CustomerType, child.CustomerType));
+
+            var buffs = GlobalParameters.Instance.CustomersData.Buffs;
+            Assert.Equal(buffs.ChildToPeasant, Game.Get<float>(peasant, "_aditionalMoneyPercent"));
+            Assert.Equal(peace * (1 + buffs.ChildToElite / 100), Game.Get<float>(elite.StateReadyToOrder, "_timeOfPeace"), 3);
+            // Each viewer shows its sign: a plus of the money for the peasant, a minus for the elite.
+            Assert.Equal(new[] { "Minus(Clone)", "MoneyForFood(Clone)" }, UnityEngine.Object.FindObjectsOfType(typeof(DebufViewer)).Cast<DebufViewer>()
+                .Select(v => v.transform.Cast<Transform>().Last().name).OrderBy(n => n));
+        }
+
         /// <summary>The carnival's end window (a Resources prefab) with its hearts and texts.</summary>
         private static void CarnivalEndArt()
         {

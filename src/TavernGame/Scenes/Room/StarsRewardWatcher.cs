@@ -129,10 +129,11 @@ namespace TavernGame.Scenes.Room
 
                 case GameStreamEvent.Cheats_WinLevel:
 
-                    if (!ProfileManager.Instance.CurrentProfile.Collections.ContainsKey(_levelNumber))
+                    if (_collectionLevelType > 0 && !ProfileManager.Instance.CurrentProfile.Collections.ContainsKey(_levelNumber))
                     {
                         GlobalParameters.Instance.CollectionPieceCatch = true; //Catch a collection piece AND give the star, even when cheats!
                     }
+                    _tempCPieceGive = false;
 
                     // Counts only stars not saved before, e.g. one saved star out of three gives
                     // 2; this is added to the profile star total.
