@@ -173,7 +173,7 @@ namespace Tavern.Tests
         [Fact]
         public void ProfilesAreCreatedSelectedAndDeletedThroughTheirWindows()
         {
-            Ui.Start("Hero");
+            Ui.Start("Tavern"); // a name that also stands in the save folder's path
             var profiler = Ui.Prefab<TavernGame.Notifications.NotificationTypes.Profiler.ProfilerWindow>(NotificationType.ProfileWindow);
             Ui.Prefab<TavernGame.Notifications.NotificationTypes.Profiler.CreateWindow>(NotificationType.ProfileCreateWindow);
             Ui.Prefab<TavernGame.Notifications.NotificationTypes.Profiler.DeleteWindow>(NotificationType.ProfileDeleteWindow);
@@ -193,11 +193,11 @@ namespace Tavern.Tests
             Assert.True(System.IO.File.Exists(save + "Anna.save"));
             Assert.IsType<TavernGame.Notifications.NotificationTypes.Profiler.ProfilerWindow>(Ui.Head);
 
-            PressProfile("Hero");
+            PressProfile("Tavern");
             Ui.Click(Button("_btnDone"));
             Ui.Settle();
 
-            Assert.Equal("Hero", ProfileManager.Instance.GameConfig.CurrentPlayerName);
+            Assert.Equal("Tavern", ProfileManager.Instance.GameConfig.CurrentPlayerName);
             Assert.Null(Ui.Head);
 
             Main.Notifications.Show(NotificationType.ProfileManager_Window, new Pack { Parameters = new object[0] }, () => { });
@@ -208,7 +208,7 @@ namespace Tavern.Tests
             Ui.Click(Button("_btnOk"));
             Ui.Settle();
 
-            Assert.Equal(new[] { "Hero" }, ProfileManager.Instance.GameConfig.PlayersName);
+            Assert.Equal(new[] { "Tavern" }, ProfileManager.Instance.GameConfig.PlayersName);
             Assert.False(System.IO.File.Exists(save + "Anna.save"));
             Assert.IsType<TavernGame.Notifications.NotificationTypes.Profiler.ProfilerWindow>(Ui.Head);
         }
@@ -230,6 +230,73 @@ namespace Tavern.Tests
             Assert.False(Button("_btnCancel").gameObject.activeSelf);
             Assert.Equal(new[] { "Hero" }, ProfileManager.Instance.GameConfig.PlayersName);
             Assert.NotNull(Ui.Head);
+        }
+
+        /// <summary>
+        /// A new process on the same home folder: a fresh world, then the Init scene runs to the
+        /// menu after the given scene parts are made.
+        /// </summary>
+        static void Restart(string home, Action sceneParts = null)
+        {
+            Game.Start(0);
+            Environment.SetEnvironmentVariable("HOME", home);
+            sceneParts?.Invoke();
+            Player.Run(300);
+        }
+
+        [Fact]
+        public void ARestartReadsBackTheCurrentProfilesProgressAndTheSettings()
+        {
+            Ui.Start("Anna");
+            ProfileManager.Instance.SwitchToProfile("Hero");
+            ProfileManager.Instance.GameConfig.MusicVolume = 0.25f;
+            ProfileManager.Instance.GameConfig.SystemCursor = true;
+            ProfileManager.Instance.SaveConfig();
+            var profile = ProfileManager.Instance.CurrentProfile;
+            profile.LastGameLevel = 4;
+            profile.GoldReserv = 30; // quit inside a level, its gold parked
+            ProfileManager.Instance.SaveProfile();
+
+            Restart(Environment.GetEnvironmentVariable("HOME"));
+
+            profile = ProfileManager.Instance.CurrentProfile;
+            Assert.Equal("Hero", ProfileManager.Instance.GameConfig.CurrentPlayerName);
+            Assert.Equal(new[] { "Anna", "Hero" }, ProfileManager.Instance.GameConfig.PlayersName);
+            Assert.Equal(new[] { 4, 30, 0 }, new[] { profile.LastGameLevel, profile.Gold, profile.GoldReserv });
+            Assert.Equal(0.25f, Game.Get<AudioSource>(Main.SoundManager, "_musicPlayer").volume);
+            Assert.False(UnityEngine.Object.FindObjectOfType<Tavern.Core.HighlightingSystem.Cursors.CursorManager>().transform.Find("Default").gameObject.activeSelf);
+        }
+
+        /// <summary>The shown window's text, unwrapped.</summary>
+        static string Message() => string.Join(" ", Game.Get<TextMesh>(Ui.Head, "_descriptionMess").text.Split((char[])null, StringSplitOptions.RemoveEmptyEntries));
+
+        [Fact]
+        public void ACorruptedSaveIsMadeAfreshAndTheMenuOrTheSwitchSaysSo()
+        {
+            Ui.Start("Anna");
+            ProfileManager.Instance.SwitchToProfile("Hero");
+            ProfileManager.Instance.CurrentProfile.LastGameLevel = 4;
+            ProfileManager.Instance.SaveProfile();
+            string save = Environment.GetEnvironmentVariable("HOME") + "/TorlaNix/PrincessOfTavern/";
+            System.IO.File.WriteAllText(save + "Hero.save", "damaged");
+            System.IO.File.WriteAllText(save + "Anna.save", "damaged");
+
+            Restart(Environment.GetEnvironmentVariable("HOME"), () =>
+            {
+                Player.SceneLoading = name => { if (name == "MainMenu") MenuTests.BuildMenu(); };
+                Ui.Prefab<TavernGame.Notifications.NotificationTypes.AlertWindow>(NotificationType.AlertWindow);
+            });
+
+            Assert.Equal(-1, ProfileManager.Instance.CurrentProfile.LastGameLevel);
+            Assert.Equal(new[] { "Anna", "Hero" }, ProfileManager.Instance.GameConfig.PlayersName);
+            Assert.Equal(Tavern.Core.Localizator.LocalizatorManager.Instance.GetString(367), Message());
+            Ui.Click(Button("_btnOk"));
+            Ui.Settle();
+
+            ProfileManager.Instance.SwitchToProfile("Anna");
+            Ui.Settle();
+            Assert.Equal(Tavern.Core.Localizator.LocalizatorManager.Instance.GetString(366), Message());
+            Assert.Equal(DeserializeResultType.Success, BinarySerializer.Deserialize(save + "Anna.save").Type);
         }
     }
 

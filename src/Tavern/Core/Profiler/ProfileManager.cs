@@ -110,10 +110,9 @@ namespace Tavern.Core.Profiler
         {
             if (GameConfig.PlayersName.Contains(profileName))
             {
-                // The path is built for the current player and that name is then swapped for the
-                // target one. Replace changes every occurrence of the name in the path, including
-                // any in the save folder part.
-                StringBuilder deletePath = ProfilePath.Replace(GameConfig.CurrentPlayerName, profileName);
+                // The path is built for the current player and its file name is then swapped for
+                // the target one's, so a name that also occurs in the save folder part is kept.
+                StringBuilder deletePath = ProfilePath.Replace(GameConfig.CurrentPlayerName + ".save", profileName + ".save");
                 File.Delete(deletePath.ToString());
                 GameConfig.PlayersName.Remove(profileName);
                 _usersCount--;
