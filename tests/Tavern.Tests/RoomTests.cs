@@ -1291,5 +1291,80 @@ namespace Tavern.Tests
             Assert.Equal(1, profile.CarnavalLevelUnlocked);
             Assert.Equal(0, profile.Gold);
         }
+
+        [Fact]
+        public void AnAngryCustomerIsServedAndGoesBackToWhatHeWasDoing()
+        {
+            Room.Enter("Easy.xml");
+            CalmCustomers();
+            Peasant.PeaceTime = 1;
+            Peasant.LoosingPatienceSpeedAngered = 0;
+            var customer = SeatCustomer();
+            var b = customer.CustomerBehaviour;
+            Order(customer);
+            // Out of patience while waiting, angry for a while, then waiting again.
+            Assert.True(RunUntil(() => b.CurrentState == b.StateAnger, 5));
+            Assert.True(RunUntil(() => b.CurrentState != b.StateAnger, 8));
+            Assert.Same(b.StateWaitingForFood, b.CurrentState);
+            // Given his dish while angry, he eats; a noise angers him and he eats on after it.
+            Assert.True(RunUntil(() => Food() != null, 30), "no dish came from the cook");
+            Click(Food());
+            Assert.True(WaiterIs(Room.Garcon.StateIdleRight));
+            Assert.True(RunUntil(() => b.CurrentState == b.StateAnger, 5));
+            Click(customer.GetComponent<CustomerButton>());
+            Assert.True(RunUntil(() => b.CurrentState == b.StateEating, 5), "the angry customer was not served");
+            Tavern.Common.EventSystem.Streams.GameStream.DispatchEvent(Tavern.Common.EventSystem.Streams.GameStreamEvent.GreatNoise, null);
+            Assert.Same(b.StateAnger, b.CurrentState);
+            Assert.True(RunUntil(() => b.CurrentState != b.StateAnger, 8));
+            Assert.Same(b.StateEating, b.CurrentState);
+        }
+
+        [Fact]
+        public void ACustomerServedAtAMessedTableWaitsForTheBroomEvenWhenAngryAndThenEats()
+        {
+            Room.Enter("Easy.xml");
+            CalmCustomers();
+            foreach (var c in GlobalParameters.Instance.CustomersData.Customers) { c.PeaceTime = 2; c.LoosingPatienceSpeedAngered = 0; }
+            Peasant.MessChance = 100;
+            // a and b at one table: a messes it while eating, then b is given his dish.
+            var a = SeatCustomer();
+            // The table's other chair stands aside, as in its art (in the blank art every chair stands at the table's place).
+            var chair = UnityEngine.Object.FindObjectsOfType(typeof(ChairSittingZone)).Cast<ChairSittingZone>().First(c => c.ID != 0 && c.transform.position == a.transform.position);
+            chair.transform.position += new Vector3(0.6f, 0, 0);
+            var b = SeatCustomer(chairId: chair.ID);
+            var bb = b.CustomerBehaviour;
+            Serve(a);
+            Order(b);
+            Assert.True(RunUntil(() => Find<TableMess>() != null && DishOf(b) != null, 60), "no mess or no dish for b");
+            Click(DishOf(b));
+            Assert.True(WaiterIs(Room.Garcon.StateIdleRight));
+            Click(b.GetComponent<CustomerButton>());
+            Assert.True(RunUntil(() => bb.CurrentState == bb.StateWishingToCleanTheTable, 10), "b ate at the messed table");
+            // Out of patience, angry for a while, then wishing again.
+            Assert.True(RunUntil(() => bb.CurrentState == bb.StateWishingToCleanTheTable && bb.PreviousState == bb.StateAnger, 12));
+            Click(Find<MessKiller>());
+            Assert.True(WaiterIs(Room.Garcon.StateIdleBroom), "the waiter did not take the broom");
+            Click(Find<TableMess>());
+            Assert.True(RunUntil(() => bb.CurrentState == bb.StateEating && a.CustomerBehaviour.CurrentState == a.CustomerBehaviour.StateEating, 20), "the cleaned table's customers do not eat");
+        }
+
+        [Fact]
+        public void AnotherCustomersDishIsRefusedAndTheWaiterKeepsItForItsOwner()
+        {
+            Room.Enter("Easy.xml");
+            var g = Room.Garcon;
+            var (a, b) = SeatTwo();
+            Order(a);
+            Assert.True(RunUntil(() => DishOf(a) != null, 30), "no dish came from the cook");
+            Order(b);
+            Click(DishOf(a));
+            Assert.True(WaiterIs(g.StateIdleRight));
+            Click(b.GetComponent<CustomerButton>());
+            Assert.True(RunUntil(() => g.CurrentState == g.StateWalkRight, 1) && WaiterIs(g.StateIdleRight));
+            Assert.Same(b.CustomerBehaviour.StateWaitingForFood, b.CustomerBehaviour.CurrentState);
+            Assert.Equal(a.CustomerBehaviour.ID, g.RHandPlateData.CustomerOrder.Value.CustomerID);
+            Click(a.GetComponent<CustomerButton>());
+            Assert.True(RunUntil(() => a.CustomerBehaviour.CurrentState == a.CustomerBehaviour.StateEating, 20), "the dish did not reach its owner");
+        }
     }
 }

@@ -65,7 +65,7 @@ namespace Tavern.Core.Bots.Peoples.Customers.CustomerStates
 						Links.Instance.Main.PlaySound(RoomSoundsCollection.EliteAnger);
 						break;
 					case "Knight":
-						Links.Instance.Main.PlaySound(RoomSoundsCollection.KidAnger);
+						Links.Instance.Main.PlaySound(RoomSoundsCollection.KnightAnger);
 						break;
 				}
 			}
