@@ -478,7 +478,7 @@ namespace Tavern.Tests
             var drag = customer.GetComponent<DragAndDrop3D>();
             drag.OnMouseButtonDown();
             Player.Step();
-            var chair = UnityEngine.Object.FindObjectsOfType(typeof(ChairSittingZone)).Cast<ChairSittingZone>().First(c => c.ID == chairId);
+            var chair = UnityEngine.Object.FindObjectsOfType(typeof(ChairSittingZone)).Cast<ChairSittingZone>().First(c => c.ID == chairId && !c.AgreeToHoldRogueBoss);
             customer.transform.position = chair.transform.position;
             Player.Step();
             drag.OnMouseButtonUp();
@@ -950,6 +950,65 @@ namespace Tavern.Tests
             button.OnMouseButtonClick();
             Assert.True(RunUntil(() => rogue.CurrentState == rogue.StateReadingMenu, 20), "the waiter did not take the plate");
             Assert.Equal(40, ProfileManager.Instance.CurrentProfile.Gold);
+        }
+
+        [Fact]
+        public void ACustomersMessAtTheRoguesTableIsCleanedWhileHeWaitsForHisDishAndBothGoOn()
+        {
+            Room.Enter("Boss1.xml");
+            CalmCustomers();
+            Peasant.PeaceTime = 1000;
+            Peasant.MessChance = 100;
+            var rogue = Find<RogueBehaviour>();
+            // Chair 0 is the other chair at the rogue's table (his own chair is none of the customers').
+            var customer = SeatCustomer();
+            var b = customer.CustomerBehaviour;
+            Assert.True(RunUntil(() => rogue.CurrentState == rogue.StateReadyToOrder, 20));
+            Click(rogue.GetComponent<RogueButton>());
+            Assert.True(WaiterIs(Room.Garcon.StateIdleRight), "the waiter took no order");
+            Click(Find<BarTwisterTool>());
+            Order(customer);
+            Assert.True(RunUntil(() => DishOf(customer) != null, 60), "no dish came from the cook");
+            Click(DishOf(customer));
+            Assert.True(WaiterIs(Room.Garcon.StateIdleRight));
+            Click(customer.GetComponent<CustomerButton>());
+            Assert.True(RunUntil(() => Find<TableMess>() != null, 30), "the customer left no mess");
+
+            // The mess is cleaned while the rogue still waits for his dish: he waits on, his neighbour eats on.
+            Click(Find<MessKiller>());
+            Assert.True(WaiterIs(Room.Garcon.StateIdleBroom), "the waiter did not take the broom");
+            Click(Find<TableMess>());
+            Assert.True(RunUntil(() => b.CurrentState == b.StateEating, 20), "the customer does not eat on");
+            Assert.Same(rogue.StateWaitingForFood, rogue.CurrentState == rogue.StateAnger ? rogue.PreviousState : rogue.CurrentState);
+        }
+
+        [Fact]
+        public void TheBroomTakenToTheRogueAngryAtHisMessCleansHisTableAndHeEatsOn()
+        {
+            Room.Enter("Boss1.xml");
+            var g = Room.Garcon;
+            var rogue = Find<RogueBehaviour>();
+            var button = rogue.GetComponent<RogueButton>();
+            Assert.True(RunUntil(() => rogue.CurrentState == rogue.StateReadyToOrder, 20));
+            Click(button);
+            Assert.True(WaiterIs(g.StateIdleRight), "the waiter took no order");
+            Click(Find<BarTwisterTool>());
+            Assert.True(RunUntil(() => Food() != null, 30), "no dish came from the cook");
+            Click(Food());
+            Assert.True(WaiterIs(g.StateIdleRight), "the waiter did not take the dish");
+            Click(button);
+            Assert.True(RunUntil(() => rogue.CurrentState == rogue.StateWishingToCleanTheTable, 20), "the rogue left no mess");
+            Click(Find<MessKiller>());
+            Assert.True(WaiterIs(g.StateIdleBroom), "the waiter did not take the broom");
+
+            // Left too long he rages; the broom brought to him cleans his table, and he eats on.
+            Assert.True(RunUntil(() => rogue.CurrentState == rogue.StateAnger, 20), "the rogue did not rage");
+            Click(button);
+            Assert.True(RunUntil(() => rogue.CurrentState == rogue.StateEating, 7), "the rogue's table was not cleaned");
+            Assert.Same(rogue.StateAnger, rogue.PreviousState);
+            Assert.Null(Find<TableMess>());
+            Assert.True(WaiterIs(g.StateIdleEmpty), "the waiter kept the broom");
+            Assert.True(RunUntil(() => rogue.CurrentState == rogue.StateWishingMenu, 10), "the rogue did not finish his dish");
         }
 
         [Fact]

@@ -68,6 +68,10 @@ namespace Tavern.Core.Bots.Peoples.Bosses.Rogue.RogueStates
     {
 
     }
+
+    public override void OnTableClear()
+    {
+    }
     #endregion
   }
 }

@@ -68,5 +68,9 @@ namespace Tavern.Core.Bots.Peoples.Bosses.Rogue.RogueStates
         public override void RequestCleanTable()
         {
         }
+
+        public override void OnTableClear()
+        {
+        }
     }
 }
