@@ -83,14 +83,16 @@ namespace Tavern.Tests
 
         /// <summary>
         /// A fresh game with a profile, the parameters the map's building sets (win gold, level
-        /// time, sleep time, building, level prizes), and the mini-game scene loaded; build makes
-        /// the scene's root (inactive) and the scene load wakes it.
+        /// time, sleep time, building, level prizes), or for a bonus run what the bonus window's
+        /// mini-games tab sets (its flag and { 0, 120, 0, 0 }), and the mini-game scene loaded;
+        /// build makes the scene's root (inactive) and the scene load wakes it.
         /// </summary>
-        private static void Enter(string scene, int building, int levelTime, int[] prizes, Func<GameObject> build)
+        private static void Enter(string scene, int building, int levelTime, int[] prizes, Func<GameObject> build, bool bonus = false)
         {
             Game.Start(300);
             ProfileManager.Instance.SwitchToProfile("Tester");
-            GlobalParameters.Instance.Parameters = new object[] { 100, levelTime, SleepTime, building, prizes };
+            ProfileManager.Instance.CurrentProfile.BonusMiniGameTrigger = bonus;
+            GlobalParameters.Instance.Parameters = bonus ? new object[] { 0, 120, 0, 0 } : new object[] { 100, levelTime, SleepTime, building, prizes };
             Player.SceneLoading = name =>
             {
                 if (name == scene) build().SetActive(true);
@@ -114,14 +116,14 @@ namespace Tavern.Tests
             return Filled((T)Resources.Load(NotificationCollection.NotificationsDic[type], typeof(T)), true);
         }
 
-        /// <summary>Waits for the end window, presses its OK and follows the game back to the map.</summary>
-        private static T CloseEndWindow<T>(int frames) where T : Component
+        /// <summary>Waits for the end window, presses its OK and follows the game back to the map (or the given scene).</summary>
+        private static T CloseEndWindow<T>(int frames, string scene = "Map") where T : Component
         {
             T window = null;
             RunUntil(() => (window = Object.FindObjectOfType<T>()) != null, frames);
             Player.Run(40);
             Game.Get<Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton.ThreeStates_Button>(window, "_btnOk").OnMouseButtonClick();
-            RunUntil(() => Application.loadedLevelName == "Map", 60);
+            RunUntil(() => Application.loadedLevelName == scene, 60);
             return window;
         }
 
@@ -238,6 +240,26 @@ namespace Tavern.Tests
             Assert.Equal("0", counter.text);
             Player.Run(60);
             Assert.True(splat == null);
+        }
+
+        [Fact]
+        public void DragonsTheBackButtonMidGameLeavesForTheMapAndSavesNothing()
+        {
+            Enter("Dragons", DragonsBuilding, 90, null, BuildDragons);
+            EndWindowPrefab<MGEnd>(NotificationType.MGEnd);
+            var dragons = Object.FindObjectOfType<Dragons>();
+            DragonObject head = null;
+            RunUntil(() => (head = RisenHead()) != null, 300);
+            Shoot(head.transform.position);
+            Assert.Equal("1", Game.Get<TextMesh>(dragons, "_hitCounter").text);
+
+            Game.Get<Tavern.Core.HighlightingSystem.View2D.ThreeStatesButton.ThreeStates_Button>(dragons, "_btnBack").OnMouseButtonClick();
+            RunUntil(() => Application.loadedLevelName == "Map", 60);
+            Player.Run(900); // past the round's ten seconds
+
+            Assert.True(Object.FindObjectOfType<MGEnd>() == null);
+            Assert.Equal(0, ProfileManager.Instance.CurrentProfile.Gold);
+            Assert.Equal(0, ProfileManager.Instance.CurrentProfile.AdditionalBuildingsSleepTime[DragonsBuilding]);
         }
 
         // ---------------------------------------------------------------- Farm and Paddock
@@ -530,6 +552,30 @@ namespace Tavern.Tests
                 Assert.True(Game.Get<GameObject[]>(d, "_components")[d.Type()].activeSelf);
             });
             Assert.Equal(0, Game.Get<int>(Object.FindObjectOfType<MiniGames.Kitchen.Kitchen>(), "_winCounter"));
+        }
+
+        [Fact]
+        public void KitchenABonusRunKeepsItsOwnPrizesAndEndsAtTheMainMenuPayingNothing()
+        {
+            Enter("Kitchen", 0, 0, null, BuildKitchen, bonus: true);
+            EndWindowPrefab<AlertWindow>(NotificationType.AlertWindow);
+            var kitchen = Object.FindObjectOfType<MiniGames.Kitchen.Kitchen>();
+            var profile = ProfileManager.Instance.CurrentProfile;
+            var sleep = new Dictionary<int, int>(profile.AdditionalBuildingsSleepTime);
+
+            foreach (var pair in Dishes().GroupBy(d => d.Type()))
+            {
+                Open(pair.First());
+                Open(pair.Last());
+                Player.Run(70); // the food flies to the bowl
+            }
+            Player.Run(120);
+            Assert.Equal("100", Game.Get<TextMesh>(kitchen, "_goldView").text); // the tab gives no prizes: the kitchen's own
+
+            CloseEndWindow<AlertWindow>(7500, "MainMenu");
+            Assert.True(Object.FindObjectOfType<MGEnd>() == null);
+            Assert.Equal(new[] { 0, 0, 0, 0, 0, 0, 0 }, new[] { profile.Gold, profile.Tomato, profile.Corn, profile.Carrots, profile.Egg, profile.Cheese, profile.Meat });
+            Assert.Equal(sleep, profile.AdditionalBuildingsSleepTime);
         }
 
         // ---------------------------------------------------------------- Klondike
