@@ -344,6 +344,24 @@ namespace Tavern.Tests
             Assert.Equal(0.75f, ProfileManager.Instance.GameConfig.SoundVolume, 3);
             Assert.Equal(1f, Time.timeScale);
         }
+
+        /// <summary>The music player's clip and volume, and the sounds playing under the sound player.</summary>
+        static (string, float, string) Audio() => (Game.Get<AudioSource>(Main.SoundManager, "_musicPlayer").clip.name, Game.Get<AudioSource>(Main.SoundManager, "_musicPlayer").volume,
+            string.Join(",", Game.Get<AudioSource>(Main.SoundManager, "_soundPlayer").GetComponentsInChildren<AudioSource>().Skip(1).Select(a => a.clip.name + "@" + a.volume)));
+
+        [Fact]
+        public void EachScenePlaysItsMusicAndOnlyItsOwnAmbientLoopAtTheOptionsVolumes()
+        {
+            Ui.Start();
+            MapTests.OpenMap();
+            ProfileManager.Instance.GameConfig.SoundVolume = 0.25f;
+            ProfileManager.Instance.GameConfig.MusicVolume = 0.5f;
+            Assert.Equal(("main_theme", 0.5f, "map_back@0.25"), Audio());
+
+            Room.Enter("Castle.xml");
+            Player.Run(120);
+            Assert.Equal(("theme_04", 0.75f, ""), Audio());
+        }
     }
 
     public class MapTests
