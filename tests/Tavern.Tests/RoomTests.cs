@@ -68,9 +68,13 @@ namespace Tavern.Tests
                 .GetValue(ProfileManager.Instance)).RemoveAll(h => h.Target is UnityEngine.Object o && o == null);
             Player.RegisterScenes(Program.Scenes);
             Program.BuildInitScene();
-            // The level progress bar's gold scrolls, as the Init scene's art holds them.
+            // The level progress bar's gold scrolls, as the Init scene's art holds them: beside their
+            // containers, which clear their own children when they are filled.
             foreach (var value in TavernGame.Main.GuiElements.transform.root.GetComponentsInChildren<TavernGame.Scenes.GuiElements.LevelProgressBar.ItemCountValue>(true))
+            {
                 Ui.Fill(value);
+                value.transform.parent = value.transform.parent.parent;
+            }
             Player.Run(300);
             // A player past the tutorial who has seen every tip.
             var profile = ProfileManager.Instance.CurrentProfile;
@@ -337,6 +341,7 @@ namespace Tavern.Tests
                     Bot<RogueBehaviour>(asset);
                     break;
                 case "debauchee":
+                    asset.AddComponent<BoxCollider>();
                     Bot<DebaucheeBehaviour>(asset);
                     break;
                 case "thief":
@@ -657,6 +662,47 @@ namespace Tavern.Tests
             Assert.Equal(2, profile.Star);
         }
     
+        [Fact]
+        public void TheLevelBarFillsTowardEachThresholdTurnsEachBagReachedIntoAStarAndShowsTheLevelsGold()
+        {
+            Room.Enter("Easy.xml", p => p.Gold = 500);
+            var profile = ProfileManager.Instance.CurrentProfile;
+            var bar = TavernGame.Main.GuiElements.GetLevelProgressBar;
+            object Container(int n) => Game.Get<object>(bar, "_container" + n);
+            TextMesh Scroll(int n) => Game.Get<TextMesh>(Game.Get<object>(Container(n), "_amountGoldViewer"), "_goldAmount");
+            // Each bag shows its own threshold (50, 80, 110); the profile's gold is parked for the level.
+            Assert.Equal(new[] { "50", "80", "110" }, new[] { 1, 2, 3 }.Select(n => Scroll(n).text));
+            Assert.Equal(500, profile.GoldReserv);
+
+            // Between the first and second thresholds: the second stretch half filled, the first bag a star.
+            profile.Gold = 65;
+            Room.RunSeconds(2);
+            Assert.Equal(0.33f + 0.26f / 2, Game.Get<Transform>(bar, "_greenBar").localScale.x, 3);
+            Assert.Equal("65", Game.Get<TextMesh>(Game.Get<object>(TavernGame.Main.GuiElements, "_golds"), "_textMesh").text);
+            Assert.Equal(new[] { false, true, true }, new[] { 1, 2, 3 }.Select(n => Scroll(n).gameObject.activeSelf));
+            Assert.Equal(new[] { Vector3.zero, Vector3.one }, ((Component)Container(1)).transform.Cast<Transform>().Select(t => t.localScale));
+            profile.Gold = 110;
+            Assert.Equal(Vector3.one, Game.Get<Transform>(bar, "_greenBar").localScale);
+        }
+
+        [Fact]
+        public void TheDebaucheeStandsBesideTheDishHePoisonsGoesBackToHisPlaceAndLeavesWhenHisTimeIsUp()
+        {
+            Room.Enter("Boss2.xml");
+            CalmCustomers();
+            Peasant.PeaceTime = 100;
+            GlobalParameters.Instance.CustomersData.Bosses.Single(b => b.Type == 2).PoisonFoodFreq = 1;
+            Game.Get<RoomProtocol>(Room.Builder, "_room").Boss.ExitParam = 20;
+            Order(SeatCustomer());
+            Assert.True(RunUntil(() => Find<DebaucheeBehaviour>()?.CurrentState is Tavern.Core.Bots.Peoples.Bosses.Debauchee.DebaucheeStates.DebaucheeAction, 30), "the debauchee went to no dish");
+            var debauchee = Find<DebaucheeBehaviour>();
+            Assert.True(Food().PoisonedFood());
+            Assert.True(Vector3.Distance(Food().transform.position + new Vector3(1.4494f, -2.4f, -1.430964f), debauchee.transform.position) < 0.001f, "he is not beside the dish");
+            Assert.True(RunUntil(() => debauchee.CurrentState == debauchee.StateIdle, 5), "the debauchee did not come back");
+            Assert.Equal(Vector3.zero, debauchee.transform.localPosition);
+            Assert.True(RunUntil(() => debauchee == null, 25), "the debauchee did not leave");
+        }
+
         /// <summary>Ends the level with the gold given, closes its end window with OK and runs until the map is built.</summary>
         private static void EndLevelToMap(int gold)
         {
