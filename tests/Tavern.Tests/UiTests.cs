@@ -552,7 +552,9 @@ namespace Tavern.Tests
             Player.SetField(shop, "_itemShelfPrefabs", icons);
             Player.SetField(shop, "_leftHardCodePos", Enumerable.Repeat(Vector3.zero, 6).ToList());
             Player.SetField(shop, "_rightHardCodePos", Enumerable.Repeat(Vector3.zero, 6).ToList());
-            Player.SetField(shop, "_blockStarPrefab", Ui.Asset<Assets.Scripts.Tavern.Scenes.Shop.BlockStar>().gameObject);
+            var blockStar = Ui.Asset<Assets.Scripts.Tavern.Scenes.Shop.BlockStar>();
+            Ui.Asset<TextMesh>(blockStar.transform);
+            Player.SetField(shop, "_blockStarPrefab", blockStar.gameObject);
             new GameObject("Camera") { tag = "MainCamera" }.AddComponent<Camera>();
             go.SetActive(true);
         }
@@ -563,17 +565,29 @@ namespace Tavern.Tests
             Ui.Click(Game.Get<ThreeStates_Button>(UnityEngine.Object.FindObjectOfType<TavernGame.Scenes.Shop.Modules.BuyingModule>(), "_btnBuy"));
         }
 
-        [Fact]
-        public void TheShopSellsAnItemAndAnUpgradeForGoldAndRefusesWithoutIt()
+        /// <summary>The shop opened for a profile past the given zero-based level, with its stars and gold.</summary>
+        static User OpenShop(int lastLevel, int stars, int gold, Action<User> owned = null)
         {
             Ui.Start();
             var profile = ProfileManager.Instance.CurrentProfile;
-            profile.LastGameLevel = 10;
-            profile.Star = 5;
-            profile.Gold = 200;
+            profile.LastGameLevel = lastLevel;
+            profile.Star = stars;
+            profile.Gold = gold;
+            owned?.Invoke(profile);
             Player.SceneLoading = name => { if (name == "Shop") BuildShop(); };
             Main.ScenesManager.LoadScene("Shop");
             Player.Run(180);
+            return profile;
+        }
+
+        static TavernGame.Scenes.Shop.Shelf.ShelfItem Item(string name) => GameObject.Find("Item_" + name)?.GetComponent<TavernGame.Scenes.Shop.Shelf.ShelfItem>();
+        static bool Open(string name) => Game.Get<Collider>(Item(name), "_collider").enabled && Item(name).ItemBtn.GetComponent<Collider>().enabled;
+        static string Price(string name) => Game.Get<TextMesh>(Item(name), "_coinsViewValue").text;
+
+        [Fact]
+        public void TheShopSellsAnItemAndAnUpgradeForGoldAndRefusesWithoutIt()
+        {
+            var profile = OpenShop(10, 5, 200);
 
             Buy("Carrots");
             Assert.Equal(1, profile.Carrots);
@@ -590,6 +604,57 @@ namespace Tavern.Tests
             Assert.False(profile.RoomUpgrades[0][Tavern.Core.Profiler.Data.UpgradableObjects.Table]);
             Assert.Equal(2, profile.Carrots);
             Assert.Equal(10, profile.Gold);
+        }
+
+        [Fact]
+        public void IngredientsOpenByLevelAndUpgradesByStarsUnderTheirBuildingsTabWithTheOwnedOnesBlocked()
+        {
+            OpenShop(3, 24, 1000, p => { p.RoomUpgrades[0][UpgradableObjects.Table] = true; p.RoomUpgrades[1][UpgradableObjects.Chair] = true; });
+            // Corn comes with the fourth level (LastGameLevel 3), carrots with the eighth.
+            Assert.True(Open("Corn"));
+            Assert.False(Open("Carrots"));
+            // The eatery's tab opens first; its owned table is blocked, its 15-star entrance open.
+            Assert.Equal("...", Price("B1Table"));
+            Assert.False(Open("B1Table"));
+            Assert.True(Open("B1Entrance"));
+            Assert.Null(Item("B2Chair"));
+
+            Ui.Click(Game.Get<ThreeStates_Button>(UnityEngine.Object.FindObjectOfType<TavernGame.Scenes.Shop.Modules.UpgradesModule>(), "_barrelBtn"));
+            Assert.Null(Item("B1Chair"));
+            Assert.Equal("...", Price("B2Chair"));
+            Assert.True(Open("B2Table"));
+            Assert.False(Open("B2Bar"));
+            Assert.Equal("28", Item("B2Bar").GetComponentInChildren<Assets.Scripts.Tavern.Scenes.Shop.BlockStar>().GetComponentInChildren<TextMesh>().text);
+        }
+
+        [Fact]
+        public void TheAmountGrowsToWhatTheGoldPaysTheSellerThanksAndABoughtUpgradeIsNotSoldAgain()
+        {
+            var profile = OpenShop(3, 5, 50);
+            var buying = UnityEngine.Object.FindObjectOfType<TavernGame.Scenes.Shop.Modules.BuyingModule>();
+            string Bill() => Game.Get<TextMesh>(buying, "_amountText").text + "x=" + Game.Get<TextMesh>(buying, "_costText").text;
+            var corn = Item("Corn").ItemBtn;
+            corn.OnMouseButtonDown();
+            Assert.Equal("1x=15", Bill());
+            corn.OnMouseButtonDown();
+            Ui.Click(Game.Get<ThreeStates_Button>(buying, "_btnPlus"));
+            Assert.Equal("3x=45", Bill());
+            corn.OnMouseButtonDown();
+            Assert.Equal("3x=45", Bill());
+            Ui.Click(Game.Get<ThreeStates_Button>(buying, "_btnMinus"));
+            Assert.Equal("2x=30", Bill());
+            Ui.Click(Game.Get<ThreeStates_Button>(buying, "_btnBuy"));
+            Assert.Equal((2, 20), (profile.Corn, profile.Gold));
+            var seller = UnityEngine.Object.FindObjectOfType<TavernGame.Scenes.Shop.Seller.Seller>();
+            string Says(string bubble) { Player.Run(30); var b = Game.Get<Component>(seller, bubble); return b.gameObject.activeSelf ? Game.Get<TextMesh>(b, "_textMesh").text : null; }
+            Assert.Equal("A fine choice! Thank you!", Says("_leftBubble"));
+
+            profile.Gold = 500;
+            Buy("B1Chair");
+            Assert.Equal(350, profile.Gold);
+            Assert.Equal("A fine choice! Thank you!", Says("_rightBubble"));
+            Assert.Equal("...", Price("B1Chair"));
+            Assert.False(Item("B1Chair").ItemBtn.GetComponent<Collider>().enabled);
         }
     }
 

@@ -311,11 +311,11 @@ namespace TavernGame.Scenes.Shop
                             _selectedItem.Block();
                         }
 
-                        _sellerBob.Speak((bool)e.Data, Seller.SpeechType.CongratulationMessage);
                         PlaceVegetablesToTheShelfs();
                         // Redraws the open upgrade tab by feeding its event name back in. Before
                         // any tab has been opened, _currentUpgradeTab is null and nothing matches.
                         OnEventHandler(this, new ERespond(_currentUpgradeTab, null));
+                        _sellerBob.Speak((bool)e.Data, Seller.SpeechType.CongratulationMessage);
                     }
 
                     break;
