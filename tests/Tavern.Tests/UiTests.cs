@@ -383,7 +383,9 @@ namespace Tavern.Tests
             Player.SetField(map, "_chestPrefab", chest.gameObject);
             Player.SetField(map, "_animalsPrefabs", new[] { Ui.Blank(Ui.Asset("Animal")) });
             Player.SetField(map, "_collections", Enumerable.Range(0, 5).Select(i => Ui.Blank(Ui.Asset("Collection"))).ToList());
-            new GameObject("Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            var camera = new GameObject("Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            Ui.Fill(camera.gameObject.AddComponent<TavernGame.Scenes.GameMap.CameraManipulator.CameraManipulator>());
+            Ui.Blank(new GameObject("markerArt")).AddComponent<TavernGame.Scenes.GameMap.CurrentLevelMarker>().transform.parent = Game.Get<GameObject>(map, "_markerLevel").transform;
             go.SetActive(true);
         }
 
@@ -450,6 +452,35 @@ namespace Tavern.Tests
 
             Player.Run(2);
             Assert.Null(UnityEngine.Object.FindObjectOfType<TavernGame.Scenes.GameMap.LevelToolTip.LevelItemToolTip>());
+        }
+
+        [Fact]
+        public void HoveringAnEdgeScrollsTheCameraThatWayUntilTheMapsBoundAndNotUnderAWindow()
+        {
+            Ui.Start();
+            var profile = ProfileManager.Instance.CurrentProfile;
+            profile.TutorialCurrentIndex = -1;
+            profile.MapCurrentScrollX = 75f;
+            OpenMap();
+            var camera = Camera.main.transform;
+            void Hover(string corner, int frames) { for (int i = 0; i < frames; i++) { GameObject.Find(corner).SendMessage("OnMouseOver"); Player.Step(); } }
+
+            Hover("rightCorner", 5);
+            Assert.Equal(75.8f, camera.position.x, 3);
+            Hover("rightCorner", 20);
+            Assert.Equal(85.32f - 16f / 9f * 5f, camera.position.x, 3);
+
+            GlobalParameters.Instance.FullScreenOn = true;
+            GlobalParameters.Instance.FullScreenOn = false;
+            Hover("rightCorner", 20);
+            Assert.Equal(85.32f - 1.5f * 5f, camera.position.x, 3);
+            Assert.Equal(7f, GameObject.Find("rightCorner").transform.localPosition.x, 3);
+
+            Ui.Prefab<TavernGame.Notifications.NotificationTypes.AlertWindow>(NotificationType.AlertWindow);
+            Main.Notifications.Show(NotificationType.YesMessage, new Pack { Parameters = new object[] { "window" } }, () => { });
+            Ui.Settle();
+            Hover("leftCorner", 20);
+            Assert.Equal(85.32f - 1.5f * 5f, camera.position.x, 3);
         }
 
         [Fact]
