@@ -827,6 +827,41 @@ namespace Tavern.Tests
         }
 
         [Fact]
+        public void AFullBenchTakesNoOneMoreAndABenchCustomerDroppedAwayGoesBackToHisSeat()
+        {
+            Room.Enter("Medium.xml");
+            CalmCustomers();
+            foreach (var c in GlobalParameters.Instance.CustomersData.Customers) c.PeaceTime = 1000;
+            Room.RunSeconds(20);
+            var customers = UnityEngine.Object.FindObjectsOfType(typeof(CustomerController)).Cast<CustomerController>().ToList();
+            Assert.Equal(3, customers.Count);
+            // The first two take the bench's two seats; for the third the drag offers no bench.
+            foreach (var customer in customers)
+            {
+                var drag = customer.GetComponent<DragAndDrop3D>();
+                drag.OnMouseButtonDown();
+                Player.Step();
+                Find<BenchObject>()?.OnMouseEnterObject();
+                drag.OnMouseButtonUp();
+                Player.Step();
+            }
+            Assert.Equal(new[] { RoomContainerTypes.BenchZone, RoomContainerTypes.BenchZone, RoomContainerTypes.WaitingZone }, customers.Select(c => c.CurrentWaintgZone));
+
+            // Carried off the bench and dropped on no chair, he sits back on his seat.
+            var seated = customers[0];
+            var seat = seated.transform.parent.GetComponent<BenchContainer>();
+            var back = seated.GetComponent<DragAndDrop3D>();
+            back.OnMouseButtonDown();
+            Player.Step();
+            seated.transform.position += new Vector3(3, 0, 3);
+            back.OnMouseButtonUp();
+            Player.Step();
+            Assert.Equal(RoomContainerTypes.BenchZone, seated.CurrentWaintgZone);
+            Assert.Equal(seat.transform.position, seated.transform.position);
+            Assert.False(seat.Empty);
+        }
+
+        [Fact]
         public void ACustomersWishForSweetsIsServedFromTheBasket()
         {
             Room.Enter("Medium.xml");
@@ -1115,6 +1150,29 @@ namespace Tavern.Tests
             Serve(customer);
             Pay(customer);
             Assert.Equal(15 + 7, ProfileManager.Instance.CurrentProfile.Gold);
+        }
+
+        [Fact]
+        public void TheThiefJumpsToAnotherChairInHisTimeAndLeavesWhenHisTimeIsUpFreeingHisChair()
+        {
+            // Boss3.xml: the thief comes at 15 s, jumps every 12 s (Customers.xml) and leaves at 90 s.
+            Room.Enter("Boss3.xml");
+            CalmCustomers();
+            foreach (var c in GlobalParameters.Instance.CustomersData.Customers) c.PeaceTime = 1000;
+            Assert.True(RunUntil(() => Find<ThiefBehaviour>() != null, 20), "the thief did not come");
+            var thief = Find<ThiefBehaviour>();
+            ChairContainer Seat() => thief.transform.parent.GetComponent<ChairContainer>();
+            var first = Seat();
+            Assert.False(first.Empty);
+            Room.RunSeconds(11);
+            Assert.Same(first, Seat());
+            Assert.True(RunUntil(() => Seat() != first, 2), "the thief did not jump");
+            Assert.True(first.Empty);
+            Room.RunSeconds(70);
+            ChairContainer last = null;
+            // The chair he sat on until he left.
+            Assert.True(RunUntil(() => { if (thief == null) return true; last = Seat(); return false; }, 10), "the thief did not leave");
+            Assert.True(last.Empty);
         }
 
         [Fact]
