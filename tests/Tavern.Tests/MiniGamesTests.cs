@@ -369,6 +369,48 @@ namespace Tavern.Tests
             Assert.Equal(board.Values, FarmBoard().Values);
         }
 
+        [Fact]
+        public void FarmADiagonalOrSkippingStepIsRefusedAndALongerTraceCountsEachPieceAndTheColumnsDropAndRefill()
+        {
+            Enter("Farm", FarmBuilding, 60, null, () => BuildMatch3<MiniGames.Farm.Farm, FarmItem>("Farm"));
+            var farm = Object.FindObjectOfType<MiniGames.Farm.Farm>();
+            var board = FarmBoard();
+
+            // Corn (2) up a diagonal; flowers (5) two rows down in column 2, two columns across in row 0.
+            Trace(board[(3, 1)], board[(4, 2)], board[(3, 2)]);
+            Trace(board[(2, 2)], board[(2, 0)], board[(2, 1)]);
+            Trace(board[(2, 0)], board[(4, 0)], board[(5, 0)]);
+            Assert.Equal(board.Values, FarmBoard().Values);
+
+            // The player plays on until a trace of four or more of one vegetable lies on the board.
+            FarmItem[] path;
+            for (int move = 0; (path = LongestTrace(FarmBoard())).Length < 4 || path[0].Id > 3; move++)
+            {
+                Assert.True(move < 40, "no trace of four vegetables");
+                Trace(path);
+            }
+            var collector = Game.Get<FarmCollector>(farm, new[] { "", "_carrotsCollector", "_cornCollector", "_tomatoCollector" }[path[0].Id]);
+            int Total() => Game.Get<int>(collector, "_countVegSended") * 10 + Game.Get<int>(collector, "_count");
+            int before = Total();
+            var cleared = path.Select(i => (i.ColumnId, i.Pos)).ToList();
+            var kept = FarmBoard().Where(p => !cleared.Contains(p.Key)).OrderBy(p => p.Key.Item2).ToLookup(p => p.Key.Item1, p => p.Value);
+
+            Trace(path);
+
+            Assert.Equal(before + path.Length, Total());
+            var now = FarmBoard();
+            var ids = Game.Get<Dictionary<Vector2, int>>(Object.FindObjectOfType<MiniGames.Farm.Components.Tracert>(), "_dicItemsIds");
+            for (int column = 1; column <= 5; column++)
+            {
+                Assert.Equal(kept[column], Enumerable.Range(0, kept[column].Count()).Select(pos => now[(column, pos)]));
+                for (int pos = 0; pos < 5; pos++)
+                {
+                    Assert.Equal(ids[new Vector2(column, pos)], now[(column, pos)].Id);
+                    Assert.Equal(1.35f + 2.75f * pos, now[(column, pos)].transform.localPosition.y, 3);
+                }
+            }
+        }
+
         private const int PaddockBuilding = 4;
 
         private static Board PaddockBoard()
@@ -389,6 +431,18 @@ namespace Tavern.Tests
             }, 600);
         }
 
+        /// <summary>Whether the piece at the cell stands in a line of three or more of its kind.</summary>
+        private static bool InLine(Dictionary<(int, int), int> ids, (int, int) at)
+        {
+            int Run(int dc, int dp)
+            {
+                int n = 0;
+                for (var c = (at.Item1 + dc, at.Item2 + dp); ids.TryGetValue(c, out var id) && id == ids[at]; c = (c.Item1 + dc, c.Item2 + dp)) n++;
+                return n;
+            }
+            return Run(1, 0) + Run(-1, 0) >= 2 || Run(0, 1) + Run(0, -1) >= 2;
+        }
+
         /// <summary>A swap that lines up three pieces, food (ids 1 to 3) first.</summary>
         private static (PaddockItem, PaddockItem) MatchingSwap(Board board)
         {
@@ -398,14 +452,8 @@ namespace Tavern.Tests
                 {
                     var ids = board.ToDictionary(p => p.Key, p => p.Value.Id);
                     (ids[a], ids[b]) = (ids[b], ids[a]);
-                    int Run((int, int) at, int dc, int dp)
-                    {
-                        int n = 0;
-                        for (var c = (at.Item1 + dc, at.Item2 + dp); ids.TryGetValue(c, out var id) && id == ids[at]; c = (c.Item1 + dc, c.Item2 + dp)) n++;
-                        return n;
-                    }
                     foreach (var at in new[] { a, b })
-                        if (Run(at, 1, 0) + Run(at, -1, 0) >= 2 || Run(at, 0, 1) + Run(at, 0, -1) >= 2)
+                        if (InLine(ids, at))
                         {
                             if (ids[at] <= 3) return (board[a], board[b]);
                             if (any.Item1 == null) any = (board[a], board[b]);
@@ -458,6 +506,40 @@ namespace Tavern.Tests
             Assert.Equal(board, PaddockBoard());
             Assert.All(board, p => Assert.Equal(places[p.Key], p.Value.transform.position));
             Assert.Equal(2, Game.Get<Dictionary<Vector2, int>>(Object.FindObjectOfType<MiniGames.Paddock.Components.Tracert>(), "_dicItemsIds")[new Vector2(1, 0)]);
+        }
+
+        [Fact]
+        public void PaddockAfterIdleTheHintShowsASwapThatClearsAndEveryDropSettlesWithNoLineLeft()
+        {
+            Enter("Paddock", PaddockBuilding, 60, null, () => BuildMatch3<MiniGames.Paddock.Paddock, PaddockItem>("Paddock"));
+            var tracert = Object.FindObjectOfType<MiniGames.Paddock.Components.Tracert>();
+            var hint = Game.Get<MiniGames.Paddock.Components.Hint>(tracert, "_hint");
+            Object.Destroy(Game.Get<GameObject>(hint, "_hintGraphic")); // the arrow is a prefab, not the hint's child
+            Player.SetField(hint, "_hintGraphic", Prefab("HintArrow"));
+            Player.Step();
+
+            for (int round = 0; round < 3; round++)
+            {
+                var board = PaddockBoard();
+                if (round > 0)
+                {
+                    Player.Run(150);
+                    Assert.Equal(0, hint.transform.childCount);
+                }
+                RunUntil(() => hint.transform.childCount > 0, 200);
+                var pair = new[] { "_hintItem1", "_hintItem2" }.Select(f => Game.Get<Vector2>(tracert, f)).Select(v => board[((int)v.x, (int)v.y)]).ToArray();
+                Vector3 a = pair[0].transform.position, b = pair[1].transform.position, shown = hint.transform.GetChild(0).position;
+                Assert.Equal(Vector3.Distance(a, b), Vector3.Distance(a, shown) + Vector3.Distance(shown, b), 2);
+
+                Swap(pair[0], pair[1]);
+
+                Assert.Equal(0, hint.transform.childCount);
+                Assert.True(pair[0] == null || pair[1] == null);
+                var ids = PaddockBoard().ToDictionary(p => p.Key, p => p.Value.Id);
+                var record = Game.Get<Dictionary<Vector2, int>>(tracert, "_dicItemsIds");
+                Assert.Equal(record.OrderBy(p => p.Key.x * 10 + p.Key.y).Select(p => p.Value), ids.OrderBy(p => p.Key.Item1 * 10 + p.Key.Item2).Select(p => p.Value));
+                Assert.DoesNotContain(ids.Keys, at => InLine(ids, at));
+            }
         }
 
         // ---------------------------------------------------------------- Kitchen
@@ -655,17 +737,17 @@ namespace Tavern.Tests
         [Fact]
         public void KlondikeAGrabbedNuggetPaysItsGoldAndTheTimersEndPaysTheMineAndGoesBackToTheMap()
         {
-            Enter("Klondike", KlondikeBuilding, 8, null, BuildKlondike((GrabPrefab("Nugget", false, 5f, 15), new[] { Vector3.zero, new Vector3(5f, 0f, 0f) })));
+            Enter("Klondike", KlondikeBuilding, 8, null, BuildKlondike((GrabPrefab("Nugget", false, 5f, 30), new[] { Vector3.zero, new Vector3(5f, 0f, 0f) })));
             EndWindowPrefab<MGEnd>(NotificationType.MGEnd);
             int gold = ProfileManager.Instance.CurrentProfile.Gold;
 
             DropHook();
 
-            Assert.Equal("15", Game.Get<TextMesh>(Object.FindObjectOfType<MiniGames.Klondike.Klondike>(), "_goldTextMesh").text);
+            Assert.Equal("30", Game.Get<TextMesh>(Object.FindObjectOfType<MiniGames.Klondike.Klondike>(), "_goldTextMesh").text);
             Assert.Equal(new[] { 5f }, GrabObjects().Select(g => g.transform.position.x));
             var window = CloseEndWindow<MGEnd>(600);
-            Assert.Equal("15", Game.Get<TextMesh>(window, "_levelPrice").text);
-            Assert.Equal(gold + 15, ProfileManager.Instance.CurrentProfile.Gold);
+            Assert.Equal("30", Game.Get<TextMesh>(window, "_levelPrice").text);
+            Assert.Equal(gold + 30, ProfileManager.Instance.CurrentProfile.Gold);
             AssertAsleep(KlondikeBuilding);
         }
 
@@ -674,14 +756,14 @@ namespace Tavern.Tests
         {
             Enter("Klondike", KlondikeBuilding, 8, null, BuildKlondike(
                 (GrabPrefab("Bomb", true, 0f, 0), new[] { Vector3.zero }),
-                (GrabPrefab("Nugget", false, 5f, 15), new[] { new Vector3(-1.5f, 0f, 0f), new Vector3(1.5f, 0f, 0f), new Vector3(6f, 0f, 0f) })));
+                (GrabPrefab("Nugget", false, 5f, 30), new[] { new Vector3(-1.5f, 0f, 0f), new Vector3(1.5f, 0f, 0f), new Vector3(6f, 0f, 0f) })));
 
             DropHook();
 
             Assert.Equal(new[] { 6f }, GrabObjects().Select(g => g.transform.position.x));
             Assert.NotNull(GameObject.Find("fireExplosion(Clone)"));
             Assert.Equal("0", Game.Get<TextMesh>(Object.FindObjectOfType<MiniGames.Klondike.Klondike>(), "_goldTextMesh").text);
-            Assert.Equal(15, Game.Get<int>(Object.FindObjectOfType<Hook>(), "_logicGold"));
+            Assert.Equal(30, Game.Get<int>(Object.FindObjectOfType<Hook>(), "_logicGold"));
         }
     }
 }
