@@ -1,6 +1,7 @@
 using System.Linq;
 using eSavca.Observer;
 using Tavern.Common.Links;
+using Tavern.Common.Unity.Utils;
 using Tavern.Core;
 using Tavern.Core.Localizator;
 using Tavern.Core.Resources;
@@ -28,6 +29,17 @@ namespace Tavern.Tests
             Assert.Equal("error", LocalizatorManager.Instance.GetString(-7));
             Assert.Equal(44, Main.AchManager.GetWinValue(AchTypes.Ach4));
             Assert.Equal(Main.AchManager.GetWinValue(AchTypes.Ach15), Links.Instance.Main.GetWinValueOfAch(15));
+        }
+
+        [Fact]
+        public void TheTextsTakeTheirValuesInOrderAndWrapAtTheWidthAtAWordBoundary()
+        {
+            Game.Start(5);
+
+            Assert.Equal(WrapType.Normal, LocalizatorManager.Instance.GetWrapType()); // id 124 is not the Korean "Level"
+            Assert.Equal(" 3 gold, 7 stars", StringUtil.WordWrap("#INT# gold, #INT# stars", new[] { 3, 7 }));
+            // Each line breaks at the last space within the width.
+            Assert.Equal("Collect 4 parts\r\nof the lucky\r\nticket.\r\n", StringUtil.WordWrap(LocalizatorManager.Instance.GetString(58), new[] { 4 }, 16));
         }
 
         [Fact]
