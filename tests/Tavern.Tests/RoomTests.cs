@@ -1192,6 +1192,26 @@ namespace Tavern.Tests
         }
 
         [Fact]
+        public void TheLayoutsCustomersComeInItsOrderEachAtItsTimeAfterTheLastWithItsLookAndTheLevelEndsWhenAllHaveLeftBossAside()
+        {
+            Room.Enter("Boss1.xml");
+            EndWindowArt();
+            foreach (var c in GlobalParameters.Instance.CustomersData.Customers) (c.PeaceTime, c.LoosingPatienceSpeedAngered) = (0.5f, 100);
+            var arrivals = new List<(float Time, string Look)>();
+            float last = Time.time;
+            Tavern.Common.EventSystem.Streams.GameStream.AddEventListener(Tavern.Common.EventSystem.Streams.GameStreamEvent.Announcement_newCustomerEnter, e =>
+            {
+                if (((Tavern.Common.EventSystem.Streams.StreamEvent)e).Data is CustomerController c)
+                    (arrivals, last) = (arrivals.Append((Time.time - last, c.CustomerBehaviour.name)).ToList(), Time.time);
+            });
+            // Each leaves unpleased before the next comes; the rogue of the layout is not one of its customers.
+            Assert.True(RunUntil(() => Ui.Head is TavernGame.Notifications.NotificationTypes.EndLevel, 80), "the level did not end");
+            Assert.Equal(new[] { "peasant_m", "peasant_f", "kid_f", "peasant_f", "knight_m", "peasant_f", "kid_f", "peasant_f" }.Select(l => l + "(Clone)"), arrivals.Select(a => a.Look));
+            Assert.All(arrivals.Select((a, i) => a.Time - (i == 0 ? 2 : 7)), d => Assert.InRange(d, 0, 0.05f));
+            Assert.Contains("8", Game.Get<TextMesh>(Ui.Head, "_customersLoosedTxt").text);
+        }
+
+        [Fact]
         public void TheCookPreparesEachFoodInItsTypesTimeLessTheUpgradedBarsShare()
         {
             Room.Enter("Easy.xml", user => user.RoomUpgrades[0][UpgradableObjects.Bar] = true);
