@@ -1549,5 +1549,62 @@ namespace Tavern.Tests
             Click(a.GetComponent<CustomerButton>());
             Assert.True(RunUntil(() => a.CustomerBehaviour.CurrentState == a.CustomerBehaviour.StateEating, 20), "the dish did not reach its owner");
         }
+
+        [Fact]
+        public void AKidWishingForSweetsTakesHisOwnDishAndEatsItOnceGivenTheCandy()
+        {
+            Room.Enter("Medium.xml");
+            CalmCustomers();
+            Peasant.SweetsRequireChance = 100;
+            Peasant.LoosingPatienceSpeedAngered = 0;
+            var g = Room.Garcon;
+            var customer = SeatCustomer();
+            var b = customer.CustomerBehaviour;
+            Order(customer);
+            Assert.True(RunUntil(() => b.CurrentState == b.StateWishingCandies && Food() != null, 60), "no wish for sweets or no dish");
+            Click(Food());
+            Assert.True(WaiterIs(g.StateIdleRight));
+            // The dish leaves the waiter's right hand; the kid keeps wishing until the candy comes.
+            Click(customer.GetComponent<CustomerButton>());
+            Assert.True(RunUntil(() => g.CurrentState == g.StateWalkRight, 1) && WaiterIs(g.StateIdleEmpty), "the kid did not take his dish");
+            Assert.Equal(GarconBehaviour.GarconOnPlateObjectTypes.Empty, g.RHandPlateData.ObjectType);
+            Assert.Same(b.StateWishingCandies, b.CurrentState);
+            Click(Find<BasketWithCandies>());
+            Assert.True(WaiterIs(g.StateIdleRight), "the waiter took no candy");
+            Click(customer.GetComponent<CustomerButton>());
+            Assert.True(RunUntil(() => b.CurrentState == b.StateEating, 10), "given the candy, the kid does not eat");
+        }
+
+        [Fact]
+        public void TheTwisterAndTheHeapLeaveADishInHandAndASlipWhoseCustomerLeavesOnTheWayIsDropped()
+        {
+            Room.Enter("Easy.xml");
+            var g = Room.Garcon;
+            var (a, b) = SeatTwo();
+            Order(a);
+            Assert.True(RunUntil(() => DishOf(a) != null, 30), "no dish came from the cook");
+            Click(DishOf(a));
+            Assert.True(WaiterIs(g.StateIdleRight));
+            // Neither the twister (no slip) nor the heap of the ordinary room (no garbage) takes the dish.
+            foreach (Component target in new Component[] { Find<BarTwisterTool>(), Find<GarbageCollector>() })
+            {
+                Click(target);
+                Assert.True(RunUntil(() => g.CurrentState == g.StateWalkRight, 1) && WaiterIs(g.StateIdleRight), target.name + " changed the waiter's state");
+                Assert.Equal((GarconBehaviour.GarconOnPlateObjectTypes.CustomerOrderFood, a.CustomerBehaviour.ID), (g.RHandPlateData.ObjectType, g.RHandPlateData.CustomerOrder.Value.CustomerID));
+            }
+            Click(a.GetComponent<CustomerButton>());
+            Assert.True(WaiterIs(g.StateIdleEmpty));
+            // b's slip on its way to the twister: b leaves, the slip is dropped and the walk ends.
+            Assert.True(RunUntil(() => b.CustomerBehaviour.CurrentState == b.CustomerBehaviour.StateReadyToOrder, 20));
+            Click(b.GetComponent<CustomerButton>());
+            Assert.True(WaiterIs(g.StateIdleRight), "the waiter took no slip");
+            Click(Find<BarTwisterTool>());
+            Assert.Same(g.StateWalkRight, g.CurrentState);
+            b.CustomerBehaviour.LifeTimeProp = 0;
+            Tavern.Common.EventSystem.Streams.GameStream.DispatchEvent(Tavern.Common.EventSystem.Streams.GameStreamEvent.GreatNoise, null);
+            Assert.True(RunUntil(() => b == null, 1), "b did not leave");
+            Assert.Same(g.StateIdleEmpty, g.CurrentState);
+            Assert.Equal((GarconBehaviour.GarconOnPlateObjectTypes.Empty, 0, false), (g.RHandPlateData.ObjectType, g.GetNrMarks(), g.canMove));
+        }
     }
 }
