@@ -495,6 +495,41 @@ namespace Tavern.Tests
             Assert.NotNull(Level(15));
             Assert.Null(Level(16));
         }
+
+        [Fact]
+        public void EachScenesHudSettingsShowOrHideTheirOwnPartsAndThePanelFollowsTheProfile()
+        {
+            Ui.Start();
+            var profile = ProfileManager.Instance.CurrentProfile;
+            profile.TutorialCurrentIndex = -1;
+            var parts = new[] { "Vegetables", "Gold", "Stars", "ShopBtn", "PauseBtn", "BagBtn", "MenuRoomBtn", "WardrobeBtn" };
+            var views = new[] { "_vegetables", "_golds", "_stars", "_shopBtn", "_pauseBtn", "_bagBtn", "_menuRoomBtn", "_wardrobeBtn" };
+            var gui = Main.GuiElements;
+            var vegetables = Game.Get<Component>(gui, "_vegetables");
+            // A hidden button's collider is off, so the mouse's ray passes it by.
+            bool Shown(Component view) => view == vegetables ? Game.Get<Component>(view, "_tomato").gameObject.activeSelf
+                : view.GetComponent<Collider2D>()?.enabled ?? !Game.Get<bool>(view, "_hided");
+            foreach (int hiddenParity in new[] { 0, 1 })
+            {
+                // Every other part hidden by the scene's settings, the others in the next scene.
+                Player.SceneLoading = name =>
+                {
+                    MapTests.BuildMap();
+                    var hud = new GameObject("Hud").AddComponent<TavernGame.Scenes.GuiElements.GuiElementsHideManager>();
+                    for (int i = 0; i < parts.Length; i++) hud.GetType().GetField("Hide" + parts[i]).SetValue(hud, i % 2 == hiddenParity);
+                };
+                Main.ScenesManager.LoadScene("Map");
+                Player.Run(240);
+                Assert.Equal(views.Select((v, i) => i % 2 != hiddenParity), views.Select(v => Shown(Game.Get<Component>(gui, v))));
+            }
+
+            profile.Gold = 1234; profile.Star = 7;
+            profile.Tomato = 1; profile.Corn = 2; profile.Carrots = 3; profile.Cheese = 4; profile.Egg = 5; profile.Meat = 6;
+            Player.Run(120);
+            string Text(object view) => Game.Get<TextMesh>(view, "_textMesh").text;
+            Assert.Equal(new[] { "1234", "7" }, new[] { "_golds", "_stars" }.Select(v => Text(Game.Get<object>(gui, v))));
+            Assert.Equal(new[] { "1", "2", "3", "4", "5", "6" }, new[] { "_tomato", "_corn", "_carrots", "_cheese", "_egg", "_meat" }.Select(v => Text(Game.Get<object>(vegetables, v))));
+        }
     }
 
     public class ManagerTests
