@@ -528,7 +528,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class HelpURLAttribute : Attribute
     {
-        public HelpURLAttribute(string url) { URL = url; }
-        public string URL { get; }
+        public HelpURLAttribute(string url) { }
     }
 }

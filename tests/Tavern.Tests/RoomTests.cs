@@ -1336,17 +1336,7 @@ namespace Tavern.Tests
         /// <summary>The window of a collection piece won (a Resources prefab) with the eleven collections' art.</summary>
         private static void CollectionWindowArt()
         {
-            var window = Ui.Prefab<TavernGame.Notifications.NotificationTypes.Collections.GettingCollectionItem>(Tavern.Common.Notifications.NotificationType.OnCollectionPiece);
-            var buildType = window.GetType().GetNestedType("CollectionBuild", BindingFlags.NonPublic);
-            var builds = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(buildType));
-            for (int c = 1; c <= 11; c++)
-            {
-                var build = Activator.CreateInstance(buildType);
-                foreach (var part in new[] { "Composed", "Item1", "Item2", "Item3", "Item4" })
-                    buildType.GetField(part).SetValue(build, Ui.Blank(Ui.Asset(c + part)));
-                builds.Add(build);
-            }
-            Player.SetField(window, "_collections", builds);
+            Ui.Collections(Ui.Prefab<TavernGame.Notifications.NotificationTypes.Collections.GettingCollectionItem>(Tavern.Common.Notifications.NotificationType.OnCollectionPiece));
         }
 
         [Fact]

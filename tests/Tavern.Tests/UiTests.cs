@@ -79,6 +79,22 @@ namespace Tavern.Tests
             return component;
         }
 
+        /// <summary>A collections window's art: the eleven collections, each a finished item and its four pieces.</summary>
+        public static T Collections<T>(T window) where T : Component
+        {
+            var buildType = window.GetType().GetNestedType("CollectionBuild", BindingFlags.NonPublic);
+            var builds = (IList)Activator.CreateInstance(typeof(System.Collections.Generic.List<>).MakeGenericType(buildType));
+            for (int c = 1; c <= 11; c++)
+            {
+                var build = Activator.CreateInstance(buildType);
+                foreach (var part in new[] { "Composed", "Item1", "Item2", "Item3", "Item4" })
+                    buildType.GetField(part).SetValue(build, Ui.Blank(Ui.Asset(c + part)));
+                builds.Add(build);
+            }
+            Player.SetField(window, "_collections", builds);
+            return window;
+        }
+
         /// <summary>An object of a prefab: outside the scene until instantiated.</summary>
         public static GameObject Asset(string name)
         {
@@ -755,14 +771,7 @@ namespace Tavern.Tests
         public void TheFirstStarOfACollectionLevelGivesItsPieceAndShowsItAmongThoseOwned()
         {
             Room.Enter("Medium.xml");
-            var window = Ui.Prefab<TavernGame.Notifications.NotificationTypes.Collections.GettingCollectionItem>(NotificationType.OnCollectionPiece);
-            var buildType = window.GetType().GetNestedType("CollectionBuild", BindingFlags.NonPublic);
-            var builds = (IList)Activator.CreateInstance(typeof(System.Collections.Generic.List<>).MakeGenericType(buildType));
-            var build = Activator.CreateInstance(buildType);
-            foreach (var part in new[] { "Composed", "Item1", "Item2", "Item3", "Item4" })
-                buildType.GetField(part).SetValue(build, Ui.Blank(Ui.Asset(part)));
-            builds.Add(build);
-            Player.SetField(window, "_collections", builds);
+            Ui.Collections(Ui.Prefab<TavernGame.Notifications.NotificationTypes.Collections.GettingCollectionItem>(NotificationType.OnCollectionPiece));
             var profile = ProfileManager.Instance.CurrentProfile;
             profile.Collections.Add(1, new User.CollectionByLevel { CollectionType = 1, PieceNumber = 0 });
 
@@ -787,17 +796,7 @@ namespace Tavern.Tests
             profile.TutorialCurrentIndex = -1;
             // One piece of the first collection, all four of the second.
             for (int level = 1; level < 6; level++) profile.Collections.Add(level, new User.CollectionByLevel { CollectionType = level == 1 ? 1 : 2 });
-            var window = Ui.Prefab<TavernGame.Notifications.NotificationTypes.Collections.AllCollectionsWindow.AllCollections>(NotificationType.ShowAllCollections);
-            var buildType = window.GetType().GetNestedType("CollectionBuild", BindingFlags.NonPublic);
-            var builds = (IList)Activator.CreateInstance(typeof(System.Collections.Generic.List<>).MakeGenericType(buildType));
-            for (int c = 1; c <= 11; c++)
-            {
-                var build = Activator.CreateInstance(buildType);
-                foreach (var part in new[] { "Composed", "Item1", "Item2", "Item3", "Item4" })
-                    buildType.GetField(part).SetValue(build, Ui.Blank(Ui.Asset(c + part)));
-                builds.Add(build);
-            }
-            Player.SetField(window, "_collections", builds);
+            var window = Ui.Collections(Ui.Prefab<TavernGame.Notifications.NotificationTypes.Collections.AllCollectionsWindow.AllCollections>(NotificationType.ShowAllCollections));
             // The map's scene holds the HUD's settings: there the bag is shown.
             Player.SceneLoading = name => { MapTests.BuildMap(); new GameObject("Hud").AddComponent<TavernGame.Scenes.GuiElements.GuiElementsHideManager>().HideBagBtn = false; };
             Main.ScenesManager.LoadScene("Map");
