@@ -201,6 +201,12 @@ namespace UnityEngine
         public float length { get; set; }
     }
 
+    public sealed class AnimationEvent
+    {
+        public string stringParameter { get; set; }
+        public float floatParameter { get; set; }
+    }
+
     public class AnimationState
     {
         public string name { get; internal set; }

@@ -502,7 +502,7 @@ namespace Tavern.Tests
 
         private static bool WaiterIs(object state) => RunUntil(() => Room.Garcon.CurrentState == state, 20);
 
-        /// <summary>A dish of food, not on the pet's heap (which keeps what is thrown on it, see the README).</summary>
+        /// <summary>A dish of food, not on the pet's heap (which keeps what is thrown on it until the pet's burn clip events arrive).</summary>
         private static Dish Food() => UnityEngine.Object.FindObjectsOfType(typeof(Dish)).Cast<Dish>().FirstOrDefault(d => !d.IsGarbageOnTheDish() && d.transform.parent.name != "_garbageContainer");
 
         /// <summary>Order taken and its slip left on the bar twister.</summary>
@@ -957,9 +957,17 @@ namespace Tavern.Tests
             var dish = Room.Garcon.RHandPlateData.GOInHand;
             Find<GarbageCollector>().OnMouseButtonClick();
             Assert.True(WaiterIs(Room.Garcon.StateIdleEmpty), "the waiter did not throw the garbage away");
-            // In the pet's heap; the pet clears it when its burning clip's "PetDoneBurning" event
-            // arrives, which nothing in the project relays yet (see the report).
-            Assert.Equal("_garbageContainer", dish.transform.parent.name);
+            // In the pet's heap, which the pet clears when its burning clip's events arrive.
+            var heap = dish.transform.parent;
+            Assert.Equal("_garbageContainer", heap.name);
+            var pet = Find<Tavern.Core.Bots.Pet.PetBehaviour>();
+            foreach (var clipEvent in new[] { "PetFireOn", "PetFireOff" })
+                pet.SendMessage("AnimationTalk", new AnimationEvent { stringParameter = clipEvent });
+            Player.Step();
+            Assert.Equal(1, heap.childCount);
+            pet.SendMessage("AnimationTalk", new AnimationEvent { stringParameter = "PetDoneBurning" });
+            Player.Step();
+            Assert.Equal(0, heap.childCount);
         }
 
         [Fact]
@@ -1490,6 +1498,25 @@ namespace Tavern.Tests
             Assert.Same(b.StateAnger, b.CurrentState);
             Assert.True(RunUntil(() => b.CurrentState != b.StateAnger, 8));
             Assert.Same(b.StateEating, b.CurrentState);
+        }
+
+        [Fact]
+        public void ACustomerLeavingInAngerBreaksHisChairWhenHisClipHitsItAndTheTableLetsItGo()
+        {
+            Room.Enter("Easy.xml");
+            CalmCustomers();
+            Peasant.BreakTheChairChance = 100;
+            Peasant.PeaceTime = 0.5f;
+            Peasant.LoosingPatienceSpeedAngered = 100;
+            var customer = SeatCustomer();
+            var b = customer.CustomerBehaviour;
+            var chair = customer.GetComponentInParent<ChairSittingZone>();
+            var table = UnityEngine.Object.FindObjectsOfType(typeof(Table)).Cast<Table>().Single(t => Game.Get<List<ChairSittingZone>>(t, "_chairs").Contains(chair));
+            Assert.True(RunUntil(() => b.CurrentState == b.StateLeavingUnpleased, 10), "the customer did not leave in anger");
+            b.SendMessage("AnimationTalk", new AnimationEvent { stringParameter = "HitChair" });
+            Player.Step();
+            Assert.True(chair == null, "the chair was not broken");
+            Assert.DoesNotContain(chair, Game.Get<List<ChairSittingZone>>(table, "_chairs"));
         }
 
         [Fact]

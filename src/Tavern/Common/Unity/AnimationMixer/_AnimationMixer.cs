@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using eSavca.Observer;
 using eSavca.Observer.Unity;
 using UnityEngine;
 
@@ -63,6 +64,14 @@ namespace Tavern.Common.Unity.AnimationMixer
         public void PrepareAnimationForPathFinder(string name)
         {
             PlayAnimation(name, true);
+        }
+
+        /// <summary>
+        /// The art's clips call this with their events; the bot hears "AnimationTalk:" and the event's string.
+        /// </summary>
+        public void AnimationTalk(AnimationEvent animationEvent)
+        {
+            OnEventHandler(this, new ERespond("AnimationTalk:" + animationEvent.stringParameter, animationEvent.floatParameter));
         }
 
         public void AnimationMixerTick()
