@@ -69,7 +69,7 @@ namespace UnityEngine
             return (Object[])result;
         }
 
-        // Instantiate: copy the hierarchy, shallow-copy each component's fields, point references into the copied hierarchy at the copies.
+        // Instantiate: copy the hierarchy and each component's serialized fields, point references into the copied hierarchy at the copies.
         static Object Clone(Object original, Vector3? position, Quaternion? rotation)
         {
             if (original is null) throw new ArgumentException("The Object you want to instantiate is null.");
@@ -104,7 +104,7 @@ namespace UnityEngine
             foreach (var c in source.components)
             {
                 if (c is Transform) continue;
-                var copy = (Component)c.MemberwiseClone();
+                var copy = CopyComponent(c);
                 copy.OnCloned(go);
                 go.components.Add(copy);
                 map[c] = copy;
@@ -116,6 +116,20 @@ namespace UnityEngine
                 go.transform.children.Add(childCopy.transform);
             }
             return go;
+        }
+
+        // The engine's own components are copied whole; a script is built anew (its field initializers run)
+        // and given only the fields the engine serializes: public or [SerializeField], not readonly or [NonSerialized].
+        static Component CopyComponent(Component c)
+        {
+            if (c.GetType().Assembly == typeof(Object).Assembly) return (Component)c.MemberwiseClone();
+            var copy = (Component)Activator.CreateInstance(c.GetType(), true);
+            for (var t = c.GetType(); t != null; t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (t.Assembly == typeof(Object).Assembly
+                        || (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsInitOnly && !f.IsNotSerialized)
+                        f.SetValue(copy, f.GetValue(c));
+            return copy;
         }
 
         static void RemapFields(object target, Dictionary<object, object> map)

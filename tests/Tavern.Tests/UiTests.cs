@@ -195,7 +195,7 @@ namespace Tavern.Tests
             Ui.Prefab<TavernGame.Notifications.NotificationTypes.Profiler.DeleteWindow>(NotificationType.ProfileDeleteWindow);
             var items = Game.Get<object>(Game.Get<object>(profiler, "_scrollerObject"), "_itemsContainer");
             Player.SetField(items, "_itemPrefab", Ui.Asset<TavernGame.Notifications.NotificationTypes.Profiler.ProfileItem>());
-            string save = Environment.GetEnvironmentVariable("HOME") + "/TorlaNix/PrincessOfTavern/";
+            string save = Game.Get<System.Text.StringBuilder>(ProfileManager.Instance, "_savePath") + "/";
 
             Main.Notifications.Show(NotificationType.Notification_SelectProfile, new Pack { Parameters = new object[0] }, () => { });
             Ui.Settle();
@@ -208,6 +208,15 @@ namespace Tavern.Tests
             Assert.Equal("Anna", ProfileManager.Instance.GameConfig.CurrentPlayerName);
             Assert.True(System.IO.File.Exists(save + "Anna.save"));
             Assert.IsType<TavernGame.Notifications.NotificationTypes.Profiler.ProfilerWindow>(Ui.Head);
+
+            // A second create window starts empty.
+            Ui.Click(Button("_btnCreate"));
+            Ui.Settle();
+            Input.inputString = "Joe\n";
+            Player.Step();
+            Ui.Settle();
+            Assert.Equal("Joe", ProfileManager.Instance.GameConfig.CurrentPlayerName);
+            Assert.True(System.IO.File.Exists(save + "Joe.save"));
 
             PressProfile("Tavern");
             Ui.Click(Button("_btnDone"));
@@ -224,7 +233,7 @@ namespace Tavern.Tests
             Ui.Click(Button("_btnOk"));
             Ui.Settle();
 
-            Assert.Equal(new[] { "Tavern" }, ProfileManager.Instance.GameConfig.PlayersName);
+            Assert.Equal(new[] { "Tavern", "Joe" }, ProfileManager.Instance.GameConfig.PlayersName);
             Assert.False(System.IO.File.Exists(save + "Anna.save"));
             Assert.IsType<TavernGame.Notifications.NotificationTypes.Profiler.ProfilerWindow>(Ui.Head);
         }
@@ -293,7 +302,7 @@ namespace Tavern.Tests
             ProfileManager.Instance.SwitchToProfile("Hero");
             ProfileManager.Instance.CurrentProfile.LastGameLevel = 4;
             ProfileManager.Instance.SaveProfile();
-            string save = Environment.GetEnvironmentVariable("HOME") + "/TorlaNix/PrincessOfTavern/";
+            string save = Game.Get<System.Text.StringBuilder>(ProfileManager.Instance, "_savePath") + "/";
             System.IO.File.WriteAllText(save + "Hero.save", "damaged");
             System.IO.File.WriteAllText(save + "Anna.save", "damaged");
 
