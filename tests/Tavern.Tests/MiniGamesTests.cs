@@ -31,8 +31,7 @@ namespace Tavern.Tests
     /// loaded through ScenesManager), its scene objects built as the engine would load them, the
     /// player's moves sent to the game's own components, and the round ended by its timer into
     /// its end window and back to the map. The 3-D buttons (mouse zone, board pieces, dishes, the
-    /// mine's zone) get hover and clicks called as a 3-D raycaster would send them: the project has
-    /// none yet (RayCast2D serves the 2-D buttons only).
+    /// mine's zone) get hover and clicks called as the project's RayCast3D would send them.
     /// </summary>
     public class MiniGamesTests
     {

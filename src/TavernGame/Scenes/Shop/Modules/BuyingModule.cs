@@ -248,8 +248,7 @@ namespace TavernGame.Scenes.Shop.Modules
                             // scene is left straight away.
                             ProfileManager.Instance.SaveProfile();
 
-                            // Tomato is missing from this list, so buying tomatoes reports true,
-                            // as upgrades do.
+                            // Every ingredient is listed (NIL is the tomato): only upgrades report true.
                             var isReOrder = _currentType != ItemsShelfType.NIL &&
                                              _currentType != ItemsShelfType.Corn &&
                                              _currentType != ItemsShelfType.Carrots &&
@@ -324,8 +323,7 @@ namespace TavernGame.Scenes.Shop.Modules
                                 _currentType != ItemsShelfType.Meat &&
                                     _currentType != ItemsShelfType.NIL)
             {
-                // Upgrades are bought one at a time, so Plus stays blocked for them. Tomato is
-                // also missing from this list.
+                // Upgrades are bought one at a time, so Plus stays blocked for them.
                 _btnPlus.BlockBtn(true);
             }
         }

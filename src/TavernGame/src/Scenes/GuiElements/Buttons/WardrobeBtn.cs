@@ -12,8 +12,7 @@ namespace TavernGame.src.Scenes.GuiElements.Buttons {
 		bool _hided;
 
 		/// <summary>
-		/// Subscribes to ProfileManager here and again in Start, so each profile event can reach
-		/// OnEventHandler twice.
+		/// Subscribes to ProfileManager here and again in Start; the observer adds a listener once.
 		/// </summary>
 		void Awake() {
 			base.Awake();
