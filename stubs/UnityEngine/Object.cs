@@ -127,7 +127,7 @@ namespace UnityEngine
             for (var t = c.GetType(); t != null; t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (t.Assembly == typeof(Object).Assembly
-                        || (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsInitOnly && !f.IsNotSerialized)
+                        || (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false))
                         f.SetValue(copy, f.GetValue(c));
             return copy;
         }
