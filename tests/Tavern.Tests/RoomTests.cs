@@ -1511,12 +1511,12 @@ namespace Tavern.Tests
             var customer = SeatCustomer();
             var b = customer.CustomerBehaviour;
             var chair = customer.GetComponentInParent<ChairSittingZone>();
-            var table = UnityEngine.Object.FindObjectsOfType(typeof(Table)).Cast<Table>().Single(t => Game.Get<List<ChairSittingZone>>(t, "_chairs").Contains(chair));
+            var tableChairs = UnityEngine.Object.FindObjectsOfType(typeof(Table)).Select(t => Game.Get<List<ChairSittingZone>>(t, "_chairs")).Single(c => c.Contains(chair));
             Assert.True(RunUntil(() => b.CurrentState == b.StateLeavingUnpleased, 10), "the customer did not leave in anger");
             b.SendMessage("AnimationTalk", new AnimationEvent { stringParameter = "HitChair" });
             Player.Step();
             Assert.True(chair == null, "the chair was not broken");
-            Assert.DoesNotContain(chair, Game.Get<List<ChairSittingZone>>(table, "_chairs"));
+            Assert.DoesNotContain(chair, tableChairs);
         }
 
         [Fact]

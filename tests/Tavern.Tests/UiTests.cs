@@ -197,26 +197,23 @@ namespace Tavern.Tests
             Player.SetField(items, "_itemPrefab", Ui.Asset<TavernGame.Notifications.NotificationTypes.Profiler.ProfileItem>());
             string save = Game.Get<System.Text.StringBuilder>(ProfileManager.Instance, "_savePath") + "/";
 
+            void Create(string name)
+            {
+                Ui.Click(Button("_btnCreate"));
+                Ui.Settle();
+                Input.inputString = name + "\n";
+                Player.Step();
+                Ui.Settle();
+                Assert.Equal(name, ProfileManager.Instance.GameConfig.CurrentPlayerName);
+                Assert.True(System.IO.File.Exists(save + name + ".save"));
+            }
+
             Main.Notifications.Show(NotificationType.Notification_SelectProfile, new Pack { Parameters = new object[0] }, () => { });
             Ui.Settle();
-            Ui.Click(Button("_btnCreate"));
-            Ui.Settle();
-            Input.inputString = "Anna\n";
-            Player.Step();
-            Ui.Settle();
-
-            Assert.Equal("Anna", ProfileManager.Instance.GameConfig.CurrentPlayerName);
-            Assert.True(System.IO.File.Exists(save + "Anna.save"));
+            Create("Anna");
             Assert.IsType<TavernGame.Notifications.NotificationTypes.Profiler.ProfilerWindow>(Ui.Head);
-
             // A second create window starts empty.
-            Ui.Click(Button("_btnCreate"));
-            Ui.Settle();
-            Input.inputString = "Joe\n";
-            Player.Step();
-            Ui.Settle();
-            Assert.Equal("Joe", ProfileManager.Instance.GameConfig.CurrentPlayerName);
-            Assert.True(System.IO.File.Exists(save + "Joe.save"));
+            Create("Joe");
 
             PressProfile("Tavern");
             Ui.Click(Button("_btnDone"));
