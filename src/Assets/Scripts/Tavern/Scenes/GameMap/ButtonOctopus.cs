@@ -50,7 +50,7 @@ namespace Assets.Scripts.Tavern.Scenes.GameMap
             // Only green and blue are animated, from 1 to 0 and back, so white turns red and
             // returns. ignoretimescale keeps the fade running while the game is paused.
             iTween.ValueTo(gameObject,
-                iTween.Hash("from", 1,
+                iTween.Hash("from", 1f,
                 "to", 0f,
                 "time", _time,
                 "ignoretimescale", true,
@@ -65,7 +65,7 @@ namespace Assets.Scripts.Tavern.Scenes.GameMap
                 ,"oncomplete", new System.Action<object>((newVal) =>
                 {
                     iTween.ValueTo(gameObject,
-                      iTween.Hash("from", 0,
+                      iTween.Hash("from", 0f,
                       "to", 1f,
                       "time", _time,
                       "ignoretimescale", true,
