@@ -121,7 +121,7 @@ namespace MiniGames.Dragons.Components
             // any mouse point from the Gun centre is generating a rotation angle along the both axes
 
             // rotation angle X
-            float angY = _minMaxAngleX.x + ((_minMaxAngleX.y - _minMaxAngleX.x) * (y - _dY.x)) / _collSize.y;
+            float angY = _minMaxAngleX.x + ((_minMaxAngleX.y - _minMaxAngleX.x) * (_dY.x - y)) / _collSize.y;
 
             // rotation angle Y
             float angX = _minMaxAngleY.x + ((_minMaxAngleY.y - _minMaxAngleY.x) * (x - _dX.x)) / _collSize.x;
