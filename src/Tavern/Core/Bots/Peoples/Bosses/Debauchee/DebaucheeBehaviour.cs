@@ -78,6 +78,7 @@ namespace Tavern.Core.Bots.Peoples.Bosses.Debauchee
       // If the lifetime ran out mid-action, the boss is destroyed as soon as it returns to idle.
       if (_readyToLeave && CurrentState.Equals(StateIdle))
       {
+        TavernGame.Main.CPieceManager.ShowPiece("boss2");
         Destroy(gameObject);
       }
     }
