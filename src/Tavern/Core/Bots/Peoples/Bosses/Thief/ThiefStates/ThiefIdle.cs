@@ -105,8 +105,8 @@ namespace Tavern.Core.Bots.Peoples.Bosses.Thief.ThiefStates
                     //Find new chair id different from _remChairId
                     var chairId = _remChairId;
 
-                    // With exactly one candidate equal to _remChairId this loop never ends.
-                    while (chairId == _remChairId)
+                    // If every candidate equals _remChairId, the thief keeps that chair.
+                    while (chairId == _remChairId && chairIds.Any(id => id != _remChairId))
                     {
                         chairId = chairIds[UnityEngine.Random.Range(0, chairIds.Count)];
                     }
