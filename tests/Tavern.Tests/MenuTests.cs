@@ -92,6 +92,7 @@ namespace Tavern.Tests
             tip.EnterObject();
             Assert.True(Shown(CursorType.Loading));
             Assert.False(Shown(CursorType.Over));
+            Assert.False(Shown(CursorType.Default));
 
             Player.Run(120);
             tip.EnterObject();

@@ -29,6 +29,11 @@ namespace Tavern.Core.HighlightingSystem.Cursors
             GameStream.AddEventListener(GameStreamEvent.SetCursor, OnCursorChangeCall);
         }
 
+        private void OnDestroy()
+        {
+            GameStream.RemoveEventListener(GameStreamEvent.SetCursor, OnCursorChangeCall);
+        }
+
         private void Start()
         {
             // Invoke finds the method by its string name, so renaming InitializeCursor stops the
@@ -72,8 +77,8 @@ namespace Tavern.Core.HighlightingSystem.Cursors
                 Cursor.SetCursor(null, Vector2.zero, CursorMode.Auto);
                 return;
             }
-            // The Default entry's object is never hidden by this step.
-            if(_currentCursorType != CursorType.Default)
+            // Nothing is hidden while the current type is still the initial Null value.
+            if(_currentCursorType != CursorType.Null)
                 GetCursorGOFromList(_currentCursorType).SetActive(false);
             _currentCursorType = cursorIndex;
             GetCursorGOFromList(_currentCursorType).SetActive(true);
