@@ -94,9 +94,11 @@ namespace Tavern.Core.Resources
 
             // The callback runs before Dispose and before the next task starts, so the task's
             // Status and DataHolding can still be read.
+            var wasEmpty = _tasksPool.Count == 0;
             holder.CallOnDone(this, new ERespond("task done", task));
             task.Dispose();
-            RunNextTask();
+            if (!wasEmpty)
+                RunNextTask();
         }
 
         public override string ToString()
