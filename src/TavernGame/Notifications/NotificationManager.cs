@@ -296,7 +296,7 @@ namespace TavernGame.Notifications
 
             _darkBG.gameObject.SetActive(true);
             _darkBG.color = new Color(1f, 1f, 1f, 0f);
-            iTween.ValueTo(gameObject, iTween.Hash("from", 0, "to", 0.5f, "time", TimeAppear, "ignoretimescale", true, "onupdate", new Action<object>((newVal) => { colorCashe.a = (float)newVal; _darkBG.color = colorCashe; })));
+            iTween.ValueTo(gameObject, iTween.Hash("from", 0f, "to", 0.5f, "time", TimeAppear, "ignoretimescale", true, "onupdate", new Action<object>((newVal) => { colorCashe.a = (float)newVal; _darkBG.color = colorCashe; })));
         }
     }
 }
