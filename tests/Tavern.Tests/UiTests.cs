@@ -252,6 +252,12 @@ namespace Tavern.Tests
             Assert.False(Button("_btnCancel").gameObject.activeSelf);
             Assert.Equal(new[] { "Hero" }, ProfileManager.Instance.GameConfig.PlayersName);
             Assert.NotNull(Ui.Head);
+
+            // Deleting a letter of the taken name leaves a new name, which is accepted.
+            Input.inputString = "\b";
+            Player.Step();
+            Ui.Click(Button("_btnOk"));
+            Assert.Equal(new[] { "Hero", "Her" }, ProfileManager.Instance.GameConfig.PlayersName);
         }
 
         /// <summary>

@@ -139,7 +139,7 @@ namespace TavernGame.Notifications.NotificationTypes.Profiler
 						_nameField.text = _nameInserted.ToString();
 						// Deleting a character re-blocks OK when the name gets too short or
 						// matches an existing one.
-						if(_nameInserted.Length<3 || !IsUnique(_nameInserted.ToString())) _btnOk.BlockBtn(true);
+						_btnOk.BlockBtn(_nameInserted.Length<3 || !IsUnique(_nameInserted.ToString()));
 					}
 				}else if (c=="\n"[0] || c=="\r"[0]) {
 
