@@ -99,7 +99,7 @@ namespace TavernGame.Scenes.GuiElements.ResourcePanel
 
         void OnDestroy()
         {
-            
+            ProfileManager.Instance.RemoveEventListener(OnEventHandler);
         }
     }
 }
