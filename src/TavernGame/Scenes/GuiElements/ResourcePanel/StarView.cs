@@ -67,7 +67,7 @@ namespace TavernGame.Scenes.GuiElements.ResourcePanel
                     // already hold an integer before the first change arrives.
                     int start = int.Parse(_textMesh.text);
                     int gold = 0;
-                    iTween.ValueTo(gameObject, iTween.Hash("from", start, "to", stars, "time", 1f, "easetype", iTween.EaseType.easeOutSine, "onupdate", new System.Action<object>((xxx) =>
+                    iTween.ValueTo(gameObject, iTween.Hash("from", (float)start, "to", (float)stars, "time", 1f, "easetype", iTween.EaseType.easeOutSine, "onupdate", new System.Action<object>((xxx) =>
                     {
                         gold = Mathf.FloorToInt((float)xxx);
                         _textMesh.text = gold.ToString();
