@@ -107,10 +107,13 @@ namespace TavernGame.Scenes.Room.Builders {
 
 				var parameters = new object[] {Settings.AppDataPath + linkBundle, new TaskTicket(linkBundle)};
 				TaskManager.Instance.CreateTask(new TaskDescription(TaskType.Bundle, parameters), TaskRespondHandle);
-				// A failed load never clears _bundleIsLoading, so this customer and every later
-				// one stall.
+				// A failed load also clears _bundleIsLoading; this customer is then dropped.
 				while (_bundleIsLoading) {
 					yield return new WaitForEndOfFrame();
+				}
+				if (!BundleExist(linkBundle)) {
+					Destroy(customerController.gameObject);
+					yield break;
 				}
 			}
 
@@ -134,6 +137,7 @@ namespace TavernGame.Scenes.Room.Builders {
 			} else {
 				Debug.LogException(new System.Exception(
 					"CustomerBuilder провал текущего таска (возможно неправильная ссылка бандла)"));
+				_bundleIsLoading = false;
 			}
 		}
 	}
