@@ -156,7 +156,7 @@ namespace TavernGame.Scenes.Room.Builders {
 		}
 
 		/// <summary>
-		/// A failure is only logged and _bundleIsLoading stays true, so LoadBundles waits forever.
+		/// A failure is logged and _bundleIsLoading is cleared, so LoadBundles moves on.
 		/// </summary>
 		void TaskRespondHandle(object sender, eSavca.Observer.ERespond data) {
 			var task = (ATask) data.Data;
@@ -168,6 +168,7 @@ namespace TavernGame.Scenes.Room.Builders {
 			} else {
 				Debug.LogException(new System.Exception(
 					"CustomerBuilder провал текущего таска (возможно неправильная ссылка бандла)"));
+				_bundleIsLoading = false;
 			}
 		}
 	}
