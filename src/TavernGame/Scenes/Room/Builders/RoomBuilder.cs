@@ -1067,15 +1067,23 @@ namespace TavernGame.Scenes.Room.Builders
           break;
 
         case "Boss3":
-          // A thief entering later is hidden until CreateBoss3. One present from the start only
-          // raises its tip flag and is not initialised here.
+          // A thief entering later is hidden until CreateBoss3. One present from the start is
+          // initialised here and raises its tip flag.
           if (_room.Boss.TimeEnter > 0)
           {
             instance.SetActive(false);
             StartCoroutine(CreateBoss3(instance, _room.Boss.TimeEnter));
           }
-          else if (!ProfileManager.Instance.CurrentProfile.InfoBoss3)
-            _showInfoBoss3 = true;
+          else
+          {
+            instance.GetComponent<ThiefBehaviour>().Initialize
+            (
+              GlobalParameters.Instance.CustomersData.Bosses.Single(item => item.Type == 3),
+              _fxCollection, _room.Boss.ExitParam, _room.Boss.TimeEnter > 0
+            );
+            if (!ProfileManager.Instance.CurrentProfile.InfoBoss3)
+              _showInfoBoss3 = true;
+          }
           break;
 
         // Коллекция общих FX компонентов
