@@ -34,7 +34,7 @@ namespace TavernGame.Scenes.Room.RoomContainers.Chair
 
         /// <summary>
         /// Shared by every chair, so only the first empty chair that sees OnRogueBossCreate is
-        /// picked to hold the rogue boss; nothing in this class sets it back to null.
+        /// picked to hold the rogue boss; it is set back to null when that boss leaves.
         /// </summary>
         private static ChairSittingZone _chairForBoss = null;
         /// <summary>
@@ -120,6 +120,7 @@ namespace TavernGame.Scenes.Room.RoomContainers.Chair
                     {
                         _chairContainer.Empty = true;
                         AgreeToHoldRogueBoss = false;
+                        _chairForBoss = null;
                         ((RogueBehaviour) e.Data).RemoveEventListener(OnBossEvents);
                         UnityEngine.Object.Destroy(((RogueBehaviour) e.Data).gameObject);
                         Main.CPieceManager.ShowPiece("boss1");
@@ -393,6 +394,7 @@ namespace TavernGame.Scenes.Room.RoomContainers.Chair
         public void Add(CustomerController client)
         {
             _tempCustomer = null;
+            _dragBlockFlag = false;
             DispatchEvent(new ERespond("OnCustomerSit", client.CustomerType));
             _chairContainer.Empty = false;
             client.transform.parent = _chairContainer.transform;
@@ -530,9 +532,9 @@ namespace TavernGame.Scenes.Room.RoomContainers.Chair
 
         public override void OnRogueBossCreate(GameObject bossGO) {
             if (_rogueGO == null) _rogueGO = bossGO;
-            // Equals on the static field is used because _chairForBoss may be a destroyed object;
+            // Unity's == on the static field is used because _chairForBoss may be a destroyed object;
             // the first empty chair that is not mid-drop is picked.
-            if (_chairContainer.Empty && Equals(_chairForBoss, null) && !_dragBlockFlag)
+            if (_chairContainer.Empty && _chairForBoss == null && !_dragBlockFlag)
             {
                 _chairForBoss = this;
                 AgreeToHoldRogueBoss = true;
