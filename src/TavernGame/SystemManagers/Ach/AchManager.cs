@@ -81,6 +81,7 @@ namespace TavernGame.SystemManagers.Ach
     private void OnDestroy()
     {
       GameStream.RemoveEventListener(GameStreamEvent.OnScreenResize, OnStreamEvent);
+      ProfileManager.Instance.RemoveEventListener(OnEventHandler);
     }
 
     private void OnStreamEvent(BaseEvent e)
