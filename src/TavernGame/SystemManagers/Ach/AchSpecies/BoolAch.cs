@@ -15,7 +15,7 @@ namespace TavernGame.SystemManagers.Ach.AchSpecies
 
     public BoolAch(List<bool> _varsToListen, AchTypes eId, out bool active) : base(eId)
     {
-      _counter = -1;
+      _counter = 0;
 
       // Despite its name, this is true when at least one flag is still false.
       bool areAllCompleted = _varsToListen.Any(item => !item);
@@ -25,7 +25,7 @@ namespace TavernGame.SystemManagers.Ach.AchSpecies
         return;
       }
 
-      // Counts the false flags minus one; a single false flag leaves 0, so the first event fires.
+      // Counts the false flags; a single false flag leaves 1, so the first event fires.
       foreach (bool flag in _varsToListen.Where(item => !item))
         _counter ++;
 
