@@ -13,9 +13,11 @@ namespace TavernGame
             {
                 _switcher = !_switcher;
 
-                // Every Space key release adds one more directional Light with hard shadows to
-                // this object.
-                Light lShadows = gameObject.AddComponent<Light>();
+                // Every Space key release makes sure this object has a directional Light with
+                // hard shadows.
+                Light lShadows = gameObject.GetComponent<Light>();
+                if (lShadows == null)
+                    lShadows = gameObject.AddComponent<Light>();
                 lShadows.type = LightType.Directional;
                 lShadows.shadows = LightShadows.Hard;
             }
