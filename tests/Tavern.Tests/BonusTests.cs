@@ -221,6 +221,14 @@ namespace Tavern.Tests
             Press(song, "_btnStop");
             Assert.False(music.isPlaying);
             Assert.Equal(volume, gameMusic.volume);
+            // A song played to its end gives the game music back, and its play button starts it again.
+            Press(song, "_btnPlay");
+            Player.Run(60 * 91);
+            Assert.False(music.isPlaying);
+            Assert.Equal(volume, gameMusic.volume);
+            Press(song, "_btnPlay");
+            Player.Step();
+            Assert.True(music.isPlaying);
 
             Tab("MiniGames");
             Ui.Click(window.GetComponentsInChildren<MgBtn>().Single(b => b._levelName == "Klondike"));

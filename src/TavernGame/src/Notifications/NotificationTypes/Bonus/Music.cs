@@ -136,6 +136,8 @@ namespace TavernGame.src.Notifications.NotificationTypes.Bonus
         {
             if (_currentMusicPlaying == soundType && !_player.isPlaying)
             {
+                if (_timer <= 0)
+                    _timer = _currentSong._audioClip.length;
                 _player.Play();
                 return;
             }
