@@ -1454,6 +1454,13 @@ namespace Tavern.Tests
             Assert.Equal(3, profile.CarnavalLevelHearts[1]);
             Assert.Equal(2, profile.CarnavalLevelUnlocked);
             Assert.Equal(75 + 150 + 225, profile.Gold);
+
+            // Ending level 1 again, with level 3 open by then, keeps level 3 open.
+            profile.CarnavalLevelUnlocked = 3;
+            TavernGame.Main.Notifications.Show(Tavern.Common.Notifications.NotificationType.CarnivalEnd, new eSavca.Observer.Pack { Parameters = new object[] { new[] { 75, 150, 225 }, 1 } }, () => { }, false);
+            Assert.True(RunUntil(() => Ui.Head is TavernGame.src.Notifications.NotificationTypes.EndCarnival, 5), "the carnival's end did not show");
+            Room.RunSeconds(3);
+            Assert.Equal(3, profile.CarnavalLevelUnlocked);
         }
 
         [Fact]

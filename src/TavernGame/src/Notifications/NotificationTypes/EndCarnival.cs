@@ -120,7 +120,7 @@ namespace TavernGame.src.Notifications.NotificationTypes
             ProfileManager.Instance.CurrentProfile.CarnavalLevelHearts[GlobalParameters.Instance.CarnivalLevel] = curLevelRes > lastLevelRes ? curLevelRes : lastLevelRes;
             ProfileManager.Instance.CurrentProfile.Ach15_Carnival = true;
             // Any run with fewer than 3 missed unlocks the next carnival level.
-            if (_missed < 3)
+            if (_missed < 3 && ProfileManager.Instance.CurrentProfile.CarnavalLevelUnlocked < GlobalParameters.Instance.CarnivalLevel + 1)
             {
                 ProfileManager.Instance.CurrentProfile.CarnavalLevelUnlocked = GlobalParameters.Instance.CarnivalLevel + 1;
             }
