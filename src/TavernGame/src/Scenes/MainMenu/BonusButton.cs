@@ -61,7 +61,8 @@ namespace TavernGame.src.Scenes.MainMenu
                 case "Clicked":
                     // Clicks are ignored while CarnivalTabTrigger is set, matching the other menu
                     // buttons.
-                    if (!ProfileManager.Instance.CurrentProfile.CarnivalTabTrigger)
+                    if (ProfileManager.Instance.CurrentProfile != null
+                        && !ProfileManager.Instance.CurrentProfile.CarnivalTabTrigger)
                     {
                         Show();
                     }
