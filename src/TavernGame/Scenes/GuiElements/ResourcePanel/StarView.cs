@@ -21,6 +21,11 @@ namespace TavernGame.Scenes.GuiElements.ResourcePanel
             ProfileManager.Instance.AddEventListener(OnEventHandler);
         }
 
+        void OnDestroy()
+        {
+            ProfileManager.Instance.RemoveEventListener(OnEventHandler);
+        }
+
         /// <summary>
         /// The stars use sorting order 3, one above the gold text's 2 in the same layer.
         /// </summary>

@@ -26,6 +26,11 @@ namespace TavernGame.Scenes.GuiElements.ResourcePanel.Vegetables
             ProfileManager.Instance.AddEventListener(OnEventHandler);
         }
 
+        void OnDestroy()
+        {
+            ProfileManager.Instance.RemoveEventListener(OnEventHandler);
+        }
+
         void OnEventHandler(object sender, eSavca.Observer.ERespond e)
         {
             switch (e.Type)
