@@ -82,6 +82,7 @@ namespace Tavern.Core.Bots.Peoples.Bosses.Thief
             // A leave requested during an action is carried out once the thief is back in Idle.
             if (_readyToLeave && CurrentState.Equals(StateIdle))
             {
+                TavernGame.Main.CPieceManager.ShowPiece("boss3");
                 Destroy(gameObject);
             }
         }
