@@ -1079,7 +1079,7 @@ namespace TavernGame.Scenes.Room.Builders
             instance.GetComponent<ThiefBehaviour>().Initialize
             (
               GlobalParameters.Instance.CustomersData.Bosses.Single(item => item.Type == 3),
-              _fxCollection, _room.Boss.ExitParam, _room.Boss.TimeEnter > 0
+              _fxCollection, _room.Boss.ExitParam, false
             );
             if (!ProfileManager.Instance.CurrentProfile.InfoBoss3)
               _showInfoBoss3 = true;
