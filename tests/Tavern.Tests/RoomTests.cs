@@ -1184,6 +1184,36 @@ namespace Tavern.Tests
         }
 
         [Fact]
+        public void ARobbingThiefWhoseOtherFreeChairIsTakenMeanwhileSitsBackOnHisOwn()
+        {
+            Room.Enter("Boss3.xml");
+            CalmCustomers();
+            foreach (var c in GlobalParameters.Instance.CustomersData.Customers) c.PeaceTime = 1000;
+            Assert.True(RunUntil(() => Find<ThiefBehaviour>() != null, 20), "the thief did not come");
+            var thief = Find<ThiefBehaviour>();
+            // His robbery's clip lasts a second, as the art's does.
+            thief.GetComponentsInChildren<Animation>(true)[0]["Action"].length = 1f;
+            var chairs = UnityEngine.Object.FindObjectsOfType(typeof(ChairSittingZone)).Cast<ChairSittingZone>().ToList();
+            ChairSittingZone[] Free() => chairs.Where(c => c.GetComponentInChildren<ChairContainer>().Empty).ToArray();
+            // A table's chairs stand apart, as in the art, for a customer to be dropped on each.
+            foreach (var c in chairs) c.transform.position += new Vector3(0.1f * c.ID, 0, 0);
+            // Eleven chairs: the thief and nine customers leave one free, and the tenth waits.
+            var robbed = SeatCustomer(chairId: Free()[0].ID);
+            while (Free().Length > 1) SeatCustomer(chairId: Free()[0].ID);
+            Serve(robbed);
+            Assert.True(RunUntil(() => thief.CurrentState == thief.StateAction, 30), "the thief robbed no one");
+            var own = thief.transform.parent.GetComponent<ChairContainer>();
+            SeatCustomer(chairId: Free().First(c => c.GetComponentInChildren<ChairContainer>() != own).ID);
+            // The frames run on a thread of their own, so that a search for a chair that never ends fails the test rather than hangs it.
+            var back = false;
+            var frames = new System.Threading.Thread(() => back = RunUntil(() => thief.CurrentState == thief.StateIdle, 3)) { IsBackground = true };
+            frames.Start();
+            Assert.True(frames.Join(TimeSpan.FromSeconds(60)) && back, "the thief found no chair to go back to");
+            Assert.Same(own, thief.transform.parent.GetComponent<ChairContainer>());
+            Assert.False(own.Empty);
+        }
+
+        [Fact]
         public void AFullWaitingZoneHoldsTheNextCustomerUntilASpotFrees()
         {
             Room.Enter("Hard.xml");
