@@ -428,8 +428,7 @@ namespace Tavern.Core.Profiler.Data
             }
             set
             {
-                // If the sound call throws, the setter returns before storing the new amount, so
-                // the gold change is dropped and no GoldChange event is sent.
+                // A failing sound call is ignored, so the new amount is still stored and sent.
                 try
                 {
                     if (_gold < value)
@@ -443,7 +442,6 @@ namespace Tavern.Core.Profiler.Data
                 }
                 catch (Exception)
                 {
-                    return;
                 }
 
                 // The event fires on every set, even when the amount is unchanged, unlike the

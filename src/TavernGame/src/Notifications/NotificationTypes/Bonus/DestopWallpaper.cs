@@ -47,15 +47,16 @@ namespace TavernGame.src.Notifications.NotificationTypes.Bonus
             MemoryStream ms = new MemoryStream(bytes);
             ms.Seek(0, SeekOrigin.Begin);
 
+            // The image decoded from the stream needs the stream open until it is saved.
             Image image = Image.FromStream(ms);
-            ms.Close();
-            ms = null;
 
             // The same temp file name is reused, so each call overwrites the previous wallpaper
             // file.
             string tempPath = Path.Combine(Path.GetTempPath(), "wallpaper.bmp");
 
             image.Save(tempPath, ImageFormat.Bmp);
+            ms.Close();
+            ms = null;
 
             RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Control Panel\Desktop", true);
             // Registry values are written as strings; stretched is style 2 with no tiling,

@@ -23,6 +23,10 @@ namespace Tavern.Core.Bots.Peoples.Customers.CustomerStates
 
         public override void OnEnable(bool resetLifeTime = true)
         {
+            // если не гнев
+            if (!ReferenceEquals(Customer.PreviousState, Customer.StateAnger))
+                _previousState = (AState)Customer.PreviousState;
+
             bool tableMessed = false;
             // The listener answers synchronously through the callback; if nobody answers, the flag
             // stays false and the state exits at once.
@@ -32,10 +36,6 @@ namespace Tavern.Core.Bots.Peoples.Customers.CustomerStates
                 OnTableClear();
                 return;
             }
-
-            // если не гнев
-            if (!ReferenceEquals(Customer.PreviousState, Customer.StateAnger))
-                _previousState = (AState)Customer.PreviousState;
 
             Customer.PlayAnimation(CustomerAnimationTypes.SittingAtTheTableWishing.ToString());
         }
@@ -66,8 +66,8 @@ namespace Tavern.Core.Bots.Peoples.Customers.CustomerStates
 
         public override void OnTableClear()
         {
-            // Uses the stored state, which stays null if this state was never entered from
-            // anything but anger.
+            // Uses the stored state, stored on entry before the mess check, unless the entry came
+            // from anger.
             Customer.SetState(_previousState);
             // Clears the shared messed flag after the state switch.
             Eating.isMessed = false;
